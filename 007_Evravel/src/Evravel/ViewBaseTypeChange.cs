@@ -1,0 +1,9 @@
+using Evravel.ViewUtils;
+
+namespace Evravel
+{
+    /// <summary>
+    /// Carries the newly selected view type.
+    /// </summary>
+    public delegate void ViewBaseTypeChange(ViewType type);
+}

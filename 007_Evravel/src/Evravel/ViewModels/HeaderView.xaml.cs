@@ -1,0 +1,33 @@
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using Microsoft.Win32;
+using DMCStack;
+using DMCStack.Upnp;
+using DMCStack.Common;
+using DMCStack.Utils;
+using Evravel.ViewUtils;
+using Evravel.Views.Popup;
+using Evravel.ViewModels;
+using Evravel.Models;
+using Evravel.Common;
+using FolderVisitor = Evravel.Subtitle.FolderVisitor;
+using SmartShare;
+
+namespace Evravel.ViewModels
+{
+    public partial class HeaderView : System.Windows.Controls.UserControl
+    {
+
+        /// <summary>
+        /// Only loads the markup; the three DMS areas each carry their own movie, photo and music
+        /// buttons.
+        /// </summary>
+        public HeaderView()
+        {
+            InitializeComponent();
+        }
+    }
+}
