@@ -42,15 +42,15 @@ namespace DMCStack.MediaServerAggregation
         private string dbConnection = null;
 
         /// <summary>
-        /// Maps 1 to music, 2 to image and 3 to video. Any other value becomes DIDLObject, which
+        /// Maps 1 to music, 2 to image and 3 to video. Any other value becomes None, which
         /// gets no resource data because no Set...ContentData branch matches it.
         /// </summary>
         public libDragType.LibraryObjectType TypeConverter(int i)
         {
-            if (i == 1) return libDragType.LibraryObjectType.musicTrack;
-            if (i == 2) return libDragType.LibraryObjectType.imageItem;
-            if (i == 3) return libDragType.LibraryObjectType.videoItem;
-            return libDragType.LibraryObjectType.DIDLObject;
+            if (i == 1) return libDragType.LibraryObjectType.AudioItem;
+            if (i == 2) return libDragType.LibraryObjectType.ImageItem;
+            if (i == 3) return libDragType.LibraryObjectType.VideoItem;
+            return libDragType.LibraryObjectType.None;
         }
 
         /// <summary>
@@ -572,7 +572,7 @@ namespace DMCStack.MediaServerAggregation
             {
                 string uri = ""; ;
 
-                if (type == libDragType.LibraryObjectType.videoItem)
+                if (type == libDragType.LibraryObjectType.VideoItem)
                 {
                     foreach (StringArtUri litem in VideoAriUri)
                     {
@@ -582,7 +582,7 @@ namespace DMCStack.MediaServerAggregation
                         }
                     }
                 }
-                else if (type == libDragType.LibraryObjectType.imageItem)
+                else if (type == libDragType.LibraryObjectType.ImageItem)
                 {
                     foreach (StringArtUri litem in PhotoAriUri)
                     {
@@ -592,7 +592,7 @@ namespace DMCStack.MediaServerAggregation
                         }
                     }
                 }
-                else if (type == libDragType.LibraryObjectType.musicTrack)
+                else if (type == libDragType.LibraryObjectType.AudioItem)
                 {
                     foreach (StringArtUri litem in MusicAriUri)
                     {
@@ -724,9 +724,7 @@ namespace DMCStack.MediaServerAggregation
                             object_item.Id = row[0].ToString();
                             object_item.ParentID = row[1].ToString();
                             object_item.Title = row[2].ToString();
-                            // The cast unboxes, so the column must load as Int32. Any other stored
-                            // type throws, and the row is skipped by the inner catch.
-                            object_item.Type = TypeConverter((int)row[4]);
+                            object_item.Type = TypeConverter(Convert.ToInt32(row[4]));
                             object_item.StoragePath = row[8].ToString();
                             object_item.LibraryPath = row[9].ToString();
                             // DMSUUID is read straight from the field here. It holds the id only
@@ -746,15 +744,15 @@ namespace DMCStack.MediaServerAggregation
                             sRtnXML = sRtnXML.Replace("upnp:", "");
                             sRtnXML = sRtnXML.Replace("dlna:", "");
 
-                            if (object_item.Type == libDragType.LibraryObjectType.musicTrack)
+                            if (object_item.Type == libDragType.LibraryObjectType.AudioItem)
                             {
                                 SetMusicContentData(sRtnXML, ref object_item);
                             }
-                            else if (object_item.Type == libDragType.LibraryObjectType.videoItem)
+                            else if (object_item.Type == libDragType.LibraryObjectType.VideoItem)
                             {
                                 SetVideoContentData(sRtnXML, ref object_item);
                             }
-                            else if (object_item.Type == libDragType.LibraryObjectType.imageItem)
+                            else if (object_item.Type == libDragType.LibraryObjectType.ImageItem)
                             {
                                 SetPhotoContentData(sRtnXML, ref object_item);
                             }
@@ -832,15 +830,15 @@ namespace DMCStack.MediaServerAggregation
                             sRtnXML = sRtnXML.Replace("dc:", "");
                             sRtnXML = sRtnXML.Replace("upnp:", "");
 
-                            if (object_item.Type == libDragType.LibraryObjectType.musicTrack)
+                            if (object_item.Type == libDragType.LibraryObjectType.AudioItem)
                             {
                                 SetMusicContentData(sRtnXML, ref object_item);
                             }
-                            else if (object_item.Type == libDragType.LibraryObjectType.videoItem)
+                            else if (object_item.Type == libDragType.LibraryObjectType.VideoItem)
                             {
                                 SetVideoContentData(sRtnXML, ref object_item);
                             }
-                            else if (object_item.Type == libDragType.LibraryObjectType.imageItem)
+                            else if (object_item.Type == libDragType.LibraryObjectType.ImageItem)
                             {
                                 SetPhotoContentData(sRtnXML, ref object_item);
                             }
@@ -1019,7 +1017,7 @@ namespace DMCStack.MediaServerAggregation
                             object_item.Id = row[0].ToString();
                             object_item.ParentID = row[1].ToString();
                             object_item.Title = row[2].ToString();
-                            object_item.Type = TypeConverter((int)row[4]);
+                            object_item.Type = TypeConverter(Convert.ToInt32(row[4]));
                             object_item.StoragePath = row[8].ToString();
                             object_item.LibraryPath = row[9].ToString();
                             object_item.UniqueDeviceName = "uuid:" + DMSUUID;
@@ -1033,15 +1031,15 @@ namespace DMCStack.MediaServerAggregation
                             sRtnXML = sRtnXML.Replace("upnp:", "");
                             sRtnXML = sRtnXML.Replace("dlna:", "");
 
-                            if (object_item.Type == libDragType.LibraryObjectType.musicTrack)
+                            if (object_item.Type == libDragType.LibraryObjectType.AudioItem)
                             {
                                 SetMusicContentData(sRtnXML, ref object_item);
                             }
-                            else if (object_item.Type == libDragType.LibraryObjectType.videoItem)
+                            else if (object_item.Type == libDragType.LibraryObjectType.VideoItem)
                             {
                                 SetVideoContentData(sRtnXML, ref object_item);
                             }
-                            else if (object_item.Type == libDragType.LibraryObjectType.imageItem)
+                            else if (object_item.Type == libDragType.LibraryObjectType.ImageItem)
                             {
                                 SetPhotoContentData(sRtnXML, ref object_item);
                             }
@@ -1148,7 +1146,7 @@ namespace DMCStack.MediaServerAggregation
             item.ArtUri = string.Format(@"{0}Thumbnail\{1}.jpg", UserSettings.Instance.UserApplicationDirectory, item.Id);
             // This replaces the path built on the line above. The video thumbnail name comes from
             // the albumarturi value in tbl_movie_mt, not from the item id.
-            item.ArtUri = GetArtUriPath(item.Id, libDragType.LibraryObjectType.videoItem);
+            item.ArtUri = GetArtUriPath(item.Id, libDragType.LibraryObjectType.VideoItem);
             item.Date = GetElementText(root, "date");
             // DIDL -> item -> res
 
