@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
@@ -73,6 +74,15 @@ namespace Tests.DMCStack
             Assert.True(next.verifyDMSList(new[] { "uuid:b", "uuid:a" }));
             Assert.False(next.verifyDMSList(new[] { "uuid:a" }));
             Assert.False(next.verifyDMSList(new[] { "uuid:a", "uuid:c" }));
+        }
+
+        [Fact]
+        public void AServerOutsideThisSubnetIsToldApart()
+        {
+            IPAddress current = IPAddress.Parse("192.168.1.20"), mask = IPAddress.Parse("255.255.255.0");
+            Assert.True(NetUtils.IsNetworkAreaEqual("192.168.1.7", current, mask));
+            Assert.False(NetUtils.IsNetworkAreaEqual("192.168.2.7", current, mask));
+            Assert.False(NetUtils.IsNetworkAreaEqual("no address", current, mask));
         }
     }
 }
