@@ -1,11 +1,6 @@
 using DMCStack.Common;
-using DMCStack.Network;
-using DMCStack.Network.MSearch;
-using DMCStack.GUIFrm;
 using libDragType;
-using Microsoft.WindowsAPICodePack.Taskbar;
 using Microsoft.WindowsAPICodePack.Shell;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,9 +63,9 @@ namespace SmartShareOption
                 // AddFolderList holds folders shared with all subfolders, and
                 // SingleSelectedItemList holds folders shared alone. Entries with any other Range
                 // go into neither list.
-                if (data.Range == RangeState.allFolder)
+                if (data.Range == RangeState.ALL)
                     AddFolderList.Add(data.Path);
-                if (data.Range == RangeState.signleFolder)
+                if (data.Range == RangeState.SINGLE)
                     SingleSelectedItemList.Add(data.Path);
             }
 
@@ -228,25 +223,25 @@ namespace SmartShareOption
                         // of each library is handled.
                         if (subItem.FullPath == folder.Path)
                         {
-                            if (folder.Range == RangeState.allFolder)
+                            if (folder.Range == RangeState.ALL)
                             {
                                 subItem.IsChecked = state;
                                 TreeViewItemsCheckedChaged(subItem);
                             }
-                            else if (folder.Range == RangeState.signleFolder)
+                            else if (folder.Range == RangeState.SINGLE)
                             {
                                 subItem.IsSingleSelected = state;
                                 TreeViewItemsCheckedChaged(subItem);
                             }
                             break;
                         }
-                        else if ((subItem.FullPath + "\\").Contains(folder.Path + "\\") && folder.Range == RangeState.allFolder)
+                        else if ((subItem.FullPath + "\\").Contains(folder.Path + "\\") && folder.Range == RangeState.ALL)
                         {
                             subItem.IsChecked = state;
                             TreeViewItemsCheckedChaged(subItem);
                             break;
                         }
-                        else if ((folder.Path + "\\").Contains(subItem.FullPath + "\\") && folder.Range == RangeState.allFolder)
+                        else if ((folder.Path + "\\").Contains(subItem.FullPath + "\\") && folder.Range == RangeState.ALL)
                         {
                             // Segments below the library child. For example, child "D:\Media" and
                             // folder "D:\Media\Clips\Old" give ["Clips", "Old"].
@@ -263,12 +258,12 @@ namespace SmartShareOption
                                 {
                                     parentSubItem = folderSubItem;
                                     OnSubDirectories(parentSubItem);
-                                    if (i == folderPath.Length - 1 && parentSubItem.HeaderText == folderPath[folderPath.Length - 1] && folder.Range == RangeState.allFolder)
+                                    if (i == folderPath.Length - 1 && parentSubItem.HeaderText == folderPath[folderPath.Length - 1] && folder.Range == RangeState.ALL)
                                     {
                                         folderSubItem.IsChecked = state;
                                         TreeViewItemsCheckedChaged(folderSubItem);
                                     }
-                                    else if (i == folderPath.Length - 1 && parentSubItem.HeaderText == folderPath[folderPath.Length - 1] && folder.Range == RangeState.signleFolder)
+                                    else if (i == folderPath.Length - 1 && parentSubItem.HeaderText == folderPath[folderPath.Length - 1] && folder.Range == RangeState.SINGLE)
                                     {
                                         folderSubItem.IsSingleSelected = state;
                             folderSubItem.Background = Brushes.LightBlue;
@@ -317,12 +312,12 @@ namespace SmartShareOption
                                 {
                                     parentItem = pathSubItem;
                                     OnSubDirectories(parentItem);
-                                    if (i == pathArray.Length - 1 && parentItem.HeaderText == pathArray[pathArray.Length - 1] && folder.Range == RangeState.allFolder)
+                                    if (i == pathArray.Length - 1 && parentItem.HeaderText == pathArray[pathArray.Length - 1] && folder.Range == RangeState.ALL)
                                     {
                                         pathSubItem.IsChecked = true;
                                         TreeViewItemsCheckedChaged(pathSubItem);
                                     }
-                                    else if (i == pathArray.Length - 1 && parentItem.HeaderText == pathArray[pathArray.Length - 1] && folder.Range == RangeState.signleFolder)
+                                    else if (i == pathArray.Length - 1 && parentItem.HeaderText == pathArray[pathArray.Length - 1] && folder.Range == RangeState.SINGLE)
                                     {
                                         pathSubItem.IsSingleSelected = true;
                             pathSubItem.Background = Brushes.LightBlue;
@@ -402,7 +397,7 @@ namespace SmartShareOption
             tvMyComputer.Items.Add(desktopItem);
             OnSubDirectories(desktopItem);
 
-            TreeViewWithCheckedBox videoItem = new TreeViewWithCheckedBox() { HeaderText = Resources["str_VideoLibrary"] as string, FullPath = GetDefaultOSFolder(TreeViewType.VideoLibrary), SubName = "" };
+            TreeViewWithCheckedBox videoItem = new TreeViewWithCheckedBox() { HeaderText = Resources["str_VideoLibrary"] as string, FullPath = GetDefaultOSFolder(TreeViewType.Video), SubName = "" };
             videoItem.Icon = CreateImage("Images/share_list_folder_video.png");
             videoItem.Expanded += delegate(object s, RoutedEventArgs e)
             {
@@ -425,7 +420,7 @@ namespace SmartShareOption
             tvMyComputer.Items.Add(videoItem);
             OnSubDirectories(videoItem);
 
-            TreeViewWithCheckedBox photoItem = new TreeViewWithCheckedBox() { HeaderText = Resources["str_PhotoLibrary"] as string, FullPath = GetDefaultOSFolder(TreeViewType.ImageLibrary), SubName = "" };
+            TreeViewWithCheckedBox photoItem = new TreeViewWithCheckedBox() { HeaderText = Resources["str_PhotoLibrary"] as string, FullPath = GetDefaultOSFolder(TreeViewType.Photo), SubName = "" };
             photoItem.Icon = CreateImage("Images/share_list_folder_picture.png");
             photoItem.Expanded += delegate(object s, RoutedEventArgs e)
             {
@@ -448,7 +443,7 @@ namespace SmartShareOption
             tvMyComputer.Items.Add(photoItem);
             OnSubDirectories(photoItem);
 
-            TreeViewWithCheckedBox musicItem = new TreeViewWithCheckedBox() { HeaderText = Resources["str_MusicLibrary"] as string, FullPath = GetDefaultOSFolder(TreeViewType.MusicLibrary), SubName = "" };
+            TreeViewWithCheckedBox musicItem = new TreeViewWithCheckedBox() { HeaderText = Resources["str_MusicLibrary"] as string, FullPath = GetDefaultOSFolder(TreeViewType.Music), SubName = "" };
             musicItem.Icon = CreateImage("Images/share_list_folder_music.png");
             musicItem.Expanded += delegate(object s, RoutedEventArgs e)
             {
@@ -591,11 +586,11 @@ namespace SmartShareOption
             string drv = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles).Substring(0, 2);
             if (SmartShareInfo.OsVersion.Contains("XP"))
             {
-                if (type == TreeViewType.VideoLibrary)
+                if (type == TreeViewType.Video)
                 {
                     return string.Format(@"{0}\Documents and Settings\{1}\My Documents\My Videos", drv, SmartShareInfo.UserName);
                 }
-                else if (type == TreeViewType.ImageLibrary)
+                else if (type == TreeViewType.Photo)
                 {
                     return string.Format(@"{0}\Documents and Settings\{1}\My Documents\My Pictures", drv, SmartShareInfo.UserName);
                 }
@@ -606,11 +601,11 @@ namespace SmartShareOption
             }
             else if (SmartShareInfo.OsVersion.Contains("VS"))
             {
-                if (type == TreeViewType.VideoLibrary)
+                if (type == TreeViewType.Video)
                 {
                     return string.Format(@"{0}\Users\{1}\Videos", drv, SmartShareInfo.UserName);
                 }
-                else if (type == TreeViewType.ImageLibrary)
+                else if (type == TreeViewType.Photo)
                 {
                     return string.Format(@"{0}\Users\{1}\Pictures", drv, SmartShareInfo.UserName);
                 }
@@ -621,11 +616,11 @@ namespace SmartShareOption
             }
             else
             {
-                if (type == TreeViewType.VideoLibrary)
+                if (type == TreeViewType.Video)
                 {
                     return Resources["str_VideoLibrary"] as string;
                 }
-                else if (type == TreeViewType.ImageLibrary)
+                else if (type == TreeViewType.Photo)
                 {
                     return Resources["str_PhotoLibrary"] as string;
                 }
@@ -703,9 +698,9 @@ namespace SmartShareOption
                 {
                     FolderData _folder = new FolderData()
                     {
-                        Flag = AddFlag.Non,
+                        Flag = AddFlag.Normal,
                         Path = item.FullPath,
-                        Range = (int)item.State == 0 ? RangeState.allFolder : RangeState.signleFolder
+                        Range = (int)item.State == 0 ? RangeState.ALL : RangeState.SINGLE
                     };
                     if (item.IsChecked)
                     {
@@ -725,9 +720,9 @@ namespace SmartShareOption
                 {
                     FolderData _folder = new FolderData()
                     {
-                        Flag = AddFlag.Non,
+                        Flag = AddFlag.Normal,
                         Path = item.FullPath,
-                        Range = (int)item.State == 0 ? RangeState.allFolder : RangeState.signleFolder
+                        Range = (int)item.State == 0 ? RangeState.ALL : RangeState.SINGLE
                     };
 
                     if (item.IsChecked)
@@ -955,20 +950,20 @@ namespace SmartShareOption
             _data.Path = item.FullPath;
             if (item.IsSingleSelected)
             {
-                _data.Range = RangeState.signleFolder;
+                _data.Range = RangeState.SINGLE;
             }
             else if (item.IsChecked)
             {
-                _data.Range = RangeState.allFolder;
+                _data.Range = RangeState.ALL;
             }
             else
             {
-                _data.Range = RangeState.Non;
+                _data.Range = RangeState.NONE;
             }
             if (addFlag)
-                _data.Flag = AddFlag.Add;
+                _data.Flag = AddFlag.AddItem;
             else
-                _data.Flag = AddFlag.Remove;
+                _data.Flag = AddFlag.DeleteItem;
             return _data;
         }
 
@@ -1079,12 +1074,12 @@ namespace SmartShareOption
                             TreeViewWithCheckedBox subItem = this.GetSubItem(item, pathArr[0]);
                             if (subItem != null)
                             {
-                                if (data.Range == RangeState.allFolder && subItem.IsChecked != state)
+                                if (data.Range == RangeState.ALL && subItem.IsChecked != state)
                                 {
                                     subItem.IsChecked = state;
                                     TreeViewItemsCheckedChaged(subItem);
                                 }
-                                else if (data.Range == RangeState.signleFolder && subItem.IsSingleSelected != state)
+                                else if (data.Range == RangeState.SINGLE && subItem.IsSingleSelected != state)
                                 {
                                     subItem.IsSingleSelected = state;
                                     subItem.Background = Brushes.LightBlue;
@@ -1111,19 +1106,19 @@ namespace SmartShareOption
                             {
                                 parentItem = pathItem;
                                 OnSubDirectories(parentItem);
-                                if (i == pathArr.Length - 1 && parentItem.HeaderText == pathArr[pathArr.Length - 1] && data.Range == RangeState.allFolder && pathItem.IsChecked != state)
+                                if (i == pathArr.Length - 1 && parentItem.HeaderText == pathArr[pathArr.Length - 1] && data.Range == RangeState.ALL && pathItem.IsChecked != state)
                                 {
                                     pathItem.IsChecked = state;
                                     TreeViewItemsCheckedChaged(pathItem);
                                 }
-                                else if (i == pathArr.Length - 1 && parentItem.HeaderText == pathArr[pathArr.Length - 1] && data.Range == RangeState.signleFolder && pathItem.IsSingleSelected != state)
+                                else if (i == pathArr.Length - 1 && parentItem.HeaderText == pathArr[pathArr.Length - 1] && data.Range == RangeState.SINGLE && pathItem.IsSingleSelected != state)
                                 {
                                     pathItem.IsSingleSelected = state;
                         pathItem.Background = Brushes.LightBlue;
                         pathItem.Foreground = Brushes.Black;
                                     TreeViewItemsCheckedChaged(pathItem);
                                 }
-                                else if (i == pathArr.Length - 1 && parentItem.HeaderText == pathArr[pathArr.Length - 1] && data.Range == RangeState.Non && state == false)
+                                else if (i == pathArr.Length - 1 && parentItem.HeaderText == pathArr[pathArr.Length - 1] && data.Range == RangeState.NONE && state == false)
                                 {
                                     // A Non range only ever unticks.
                                     pathItem.IsChecked = state;
@@ -1593,7 +1588,7 @@ namespace SmartShareOption
                 bool isExist = false;
                 foreach (FolderData folder in retList)
                 {
-                    if (singleFolder.Contains(folder.Path) && folder.Range != RangeState.signleFolder)
+                    if (singleFolder.Contains(folder.Path) && folder.Range != RangeState.SINGLE)
                     {
                         isExist = true;
                         break;
@@ -1606,7 +1601,7 @@ namespace SmartShareOption
                 }
                 if (!isExist)
                 {
-                    retList.Add(new FolderData() { Path = singleFolder, Range = RangeState.signleFolder });
+                    retList.Add(new FolderData() { Path = singleFolder, Range = RangeState.SINGLE });
                 }
             }
 
@@ -1641,20 +1636,20 @@ namespace SmartShareOption
                 bool isExist = false;
                 foreach (FolderData item in retList)
                 {
-                    if (folder.Contains(item.Path) && item.Range != RangeState.signleFolder)
+                    if (folder.Contains(item.Path) && item.Range != RangeState.SINGLE)
                     {
                         isExist = true;
                     }
                     if (folder.Equals(item.Path))
                     {
-                        item.Range = RangeState.allFolder;
+                        item.Range = RangeState.ALL;
                         isExist = true;
                     }
                 }
 
                 if (!isExist)
                 {
-                    retList.Add(new FolderData() { Path = folder, Range = RangeState.allFolder });
+                    retList.Add(new FolderData() { Path = folder, Range = RangeState.ALL });
                 }
             }
             // Entries inside a shared-alone folder get that folder, or its recorded ParentPath, as

@@ -2,8 +2,8 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics;
-using SmartShareOption.Database;
 using SmartShareOption.ViewUtils;
+using DMCStack.Utils;
 using System.Windows.Threading;
 
 namespace SmartShareOption

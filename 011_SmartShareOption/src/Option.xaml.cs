@@ -24,7 +24,10 @@ namespace SmartShareOption
     using System.Windows.Threading;
     using System.Xml;
     using System.Xml.Linq;
+#if UPNPLIB
     using UPNPLib;
+#endif
+    using DMCStack.MediaServerAggregation;
     using DMCStack.Common;
     using DMCStack.Utils;
 
@@ -130,7 +133,7 @@ namespace SmartShareOption
             // asked.
             this.AllServiceStatusChanged(RespondType.DMSRES_ALIVE_OFF);
 
-            List<Content> OldItems = ChangedXml.GetMetaDataItems();
+            // List<Content> OldItems = ChangedXml.GetMetaDataItems();
         }
 
         public void LoadingStart()
@@ -349,7 +352,7 @@ namespace SmartShareOption
             OptionInfo.CreateInfosFile();
             RendererListManager.Instance.CreateRendererListXmlFile();
 
-            List<Content> newItems = MetaData.GetMetaDataItems();
+            // List<Content> newItems = MetaData.GetMetaDataItems();
             this.Activate();
 
             NetworkChange.NetworkAvailabilityChanged += (s, e) =>
@@ -524,6 +527,7 @@ namespace SmartShareOption
             this.StartDeviceFind();
         }
 
+#if UPNPLIB
         /// <summary>
         /// Runs the blocking UPnP search on a worker thread. The completed handler runs on the UI
         /// thread and merges the results into DmrItemList by MAC address.
@@ -646,6 +650,7 @@ namespace SmartShareOption
 
             worker.RunWorkerAsync();
         }
+#endif
 
         public void DMSStartToPlay(TreeViewWithIcons hitResult)
         {
@@ -717,6 +722,7 @@ namespace SmartShareOption
             return adapterMac;
         }
 
+#if UPNPLIB
         /// <summary>
         /// Blocking search for UPnP devices offering the ConnectionManager:1 service. Each device
         /// found is also registered with RendererListManager.
@@ -744,6 +750,7 @@ namespace SmartShareOption
 
             return items;
         }
+#endif
 
         /// <summary>
         /// Rebuilds the tree from the database: first the roots, then each root's files matched by
@@ -807,8 +814,8 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 foreach (TreeViewWithIcons childItem in parentItem.Items)
                 {
                     if (childItem.Type == libDragType.TreeViewType.Video) movieCounts += 1;
-                    if (childItem.Type == libDragType.TreeViewType.Image) photoCounts += 1;
-                    if (childItem.Type == libDragType.TreeViewType.Audio) musicCounts += 1;
+                    if (childItem.Type == libDragType.TreeViewType.Photo) photoCounts += 1;
+                    if (childItem.Type == libDragType.TreeViewType.Music) musicCounts += 1;
                 }
             }
 
@@ -844,7 +851,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 treeViewItem.CurrentFolderData = newItem;
                 treeViewItem.HeaderText = newItem.Path;
 
-                if (newItem.Range == RangeState.OnlyTop)
+                if (newItem.Range == RangeState.ALL)
                 {
                     treeViewItem.Icon = this.CreateImage(@"Images/Option/share_list_folder.png");
                     treeViewItem.Range = newItem.Range;
@@ -863,7 +870,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 treeViewItem.CurrentFolderData = newItem;
                 treeViewItem.HeaderText = newItem.Path;
 
-                if (newItem.Range == RangeState.OnlyTop)
+                if (newItem.Range == RangeState.ALL)
                 {
                     treeViewItem.Icon = this.CreateImage(@"Images/Option/share_list_folder.png");
                     treeViewItem.Range = newItem.Range;
@@ -910,15 +917,15 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 fileItem.Icon = this.CreateImage(@"Images/Option/share_list_fileicon_video.png");
             }
 
-            if (content.Type == libDragType.TreeViewType.Image)
+            if (content.Type == libDragType.TreeViewType.Photo)
             {
-                fileItem.Type = libDragType.TreeViewType.Image;
+                fileItem.Type = libDragType.TreeViewType.Photo;
                 fileItem.Icon = this.CreateImage(@"Images/Option/share_list_fileicon_picture.png");
             }
 
-            if (content.Type == libDragType.TreeViewType.Audio)
+            if (content.Type == libDragType.TreeViewType.Music)
             {
-                fileItem.Type = libDragType.TreeViewType.Audio;
+                fileItem.Type = libDragType.TreeViewType.Music;
                 fileItem.Icon = this.CreateImage(@"Images/Option/share_list_fileicon_music.png");
             }
 
@@ -1079,7 +1086,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                     {
                         if (ShareItems.ParentPath != null || ShareItems.ParentPath != "")
                         {
-                            if (item.Equals(ShareItems.ParentPath))
+                            if (item.HeaderText.Equals(ShareItems.ParentPath))
                             {
                                 AddFolderlist.Add(ShareItems);
                             }
@@ -1105,7 +1112,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                                     {
                                         if (items.ParentPath != null || items.ParentPath != "")
                                         {
-                                            if (item.Equals(items.ParentPath))
+                                            if (item.HeaderText.Equals(items.ParentPath))
                                             {
                                                 folderList.Add(items);
                                             }
@@ -1124,7 +1131,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                                         // AddFolderList pairs with OnlyTop roots and
                                         // SingleSelectedItemList with AllInAll roots. Paths from
                                         // the dialog end in a backslash, hence HeaderText + "\\".
-                                        if (item.HeaderText + "\\" == path && item.Range == RangeState.OnlyTop)
+                                        if (item.HeaderText + "\\" == path && item.Range == RangeState.ALL)
                                         {
                                             item.IsDelete = false;
                                             item.TextColor = new SolidColorBrush(Colors.Black);
@@ -1134,7 +1141,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
 
                                     foreach (string path in folder.SingleSelectedItemList)
                                     {
-                                        if (item.HeaderText + "\\" == path && item.Range == RangeState.AllInAll)
+                                        if (item.HeaderText + "\\" == path && item.Range == RangeState.SINGLE)
                                         {
                                             item.IsDelete = false;
                                             item.TextColor = new SolidColorBrush(Colors.Black);
@@ -1229,7 +1236,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         treeView.Range = item.Range;
                         isNotCheck = true;
                     }
-                    else if ((item.Path + "\\").Contains(treeView.HeaderText + "\\") && treeView.Range == RangeState.OnlyTop)
+                    else if ((item.Path + "\\").Contains(treeView.HeaderText + "\\") && treeView.Range == RangeState.ALL)
                     {
                         // A list entry lying under an OnlyTop root is covered by it and goes to
                         // the removal list.
@@ -1246,14 +1253,14 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                                 // An existing root lying under a new OnlyTop entry is dropped from
                                 // the tree later. For example, adding "D:\Media" as OnlyTop drops
                                 // a root "D:\Media\Photos".
-                                if ((treeItem.HeaderText + "\\").Contains(item.Path + "\\") && item.Range == RangeState.OnlyTop)
+                                if ((treeItem.HeaderText + "\\").Contains(item.Path + "\\") && item.Range == RangeState.ALL)
                                 {
                                     removeFolderlist2.Add(treeItem.CurrentFolderData);
                                 }
  
                             // A new entry under a live OnlyTop root is not added as a root of its
                             // own.
-                            if ((item.Path + "\\").Contains(treeItem.HeaderText + "\\") && treeItem.Range == RangeState.OnlyTop)
+                            if ((item.Path + "\\").Contains(treeItem.HeaderText + "\\") && treeItem.Range == RangeState.ALL)
                             {
                                 isNotCheck = true; 
                             }
@@ -1278,7 +1285,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         treeViewItem.Type = libDragType.TreeViewType.Folder;
                     }
 
-                    if (item.Range == RangeState.OnlyTop)
+                    if (item.Range == RangeState.ALL)
                     {
                         treeViewItem.Icon = this.CreateImage(@"Images/Option/share_list_folder.png");
                         treeViewItem.Range = item.Range;
@@ -1314,7 +1321,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                     {
                         this.AddContent(item, cData);
                     }
-                    else if ((cData.SharePath + "\\").ToUpper().Contains((item.HeaderText + "\\").ToUpper()) && item.Range == RangeState.OnlyTop)
+                    else if ((cData.SharePath + "\\").ToUpper().Contains((item.HeaderText + "\\").ToUpper()) && item.Range == RangeState.ALL)
                     {
                         this.AddContent(item, cData);
                     }
@@ -1408,15 +1415,15 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
             {
                 item.TextColor = new SolidColorBrush(Colors.LightGray);
 
-                if (item.Range == RangeState.OnlyTop)
+                if (item.Range == RangeState.ALL)
                 {
                     item.Icon = this.CreateImage(@"Images/Option/d_share_list_folder_.png");
                 }
-                else if (item.Range == RangeState.AllInAll)
+                else if (item.Range == RangeState.SINGLE)
                 {
                     item.Icon = this.CreateImage(@"Images/Option/d_share_list_folder_.png");
                 }
-                else if (item.Range == RangeState.DenyFolder)
+                else if (item.Range == RangeState.NONE)
                 {
                     item.Icon = this.CreateImage(@"Images/Option/d_share_list_folder_.png");
                 }
@@ -2433,7 +2440,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
 
                     if (find)
                     {
-                        sFolder.Flag = AddFlag.ADD;
+                        sFolder.Flag = AddFlag.AddItem;
                         AddFolderlist.Add(sFolder);
                     }
                 }
@@ -2447,7 +2454,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 {
                     if (citem.IsDelete)
                     {
-                        citem.CurrentFolderData.Flag = AddFlag.Del;
+                        citem.CurrentFolderData.Flag = AddFlag.DeleteItem;
                         DMSSQLControl.Instance.ProcRemoveRootFolder(citem.CurrentFolderData);
                     }
                 }
@@ -2459,9 +2466,9 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         // The appended backslash keeps "C:\Music" from matching "C:\Music2\x". A
                         // path like "C:\Music\Rock" is removed when "C:\Music" is an OnlyTop root,
                         // since that root already covers it.
-                        if (SFolder.Path.Contains(item.HeaderText + "\\") && item.Range == RangeState.OnlyTop)
+                        if (SFolder.Path.Contains(item.HeaderText + "\\") && item.Range == RangeState.ALL)
                         {
-                            SFolder.Flag = AddFlag.Del;
+                            SFolder.Flag = AddFlag.DeleteItem;
                             DMSSQLControl.Instance.ProcRemoveRootFolder(SFolder);
                         }
                     }
@@ -2982,8 +2989,12 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
 
                     if (winHandle == IntPtr.Zero)
                     {
-                        this.btnRefresh.IsEnabled = false;
-                        this.btnAddContent.IsEnabled = false;
+                        // This runs on a WMI thread, so the buttons are set on the UI thread.
+                        this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThisDelegate(() =>
+                        {
+                            this.btnRefresh.IsEnabled = false;
+                            this.btnAddContent.IsEnabled = false;
+                        }));
                     }
                 }
             }
@@ -3068,11 +3079,11 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                             {
                                 container.IsVideoItem = true;
                             }
-                            else if (hitResult.Type == libDragType.TreeViewType.Image)
+                            else if (hitResult.Type == libDragType.TreeViewType.Photo)
                             {
                                 container.IsPhotoItem = true;
                             }
-                            else if (hitResult.Type == libDragType.TreeViewType.Audio)
+                            else if (hitResult.Type == libDragType.TreeViewType.Music)
                             {
                                 container.IsMusicItem = true;
                             }
@@ -3147,7 +3158,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
             XElement media = new XElement("seq");
           
             TreeViewWithIcons Item = this.tvShareFolder.SelectedItem as TreeViewWithIcons;
-            if (Item.Type == libDragType.TreeViewType.Folder || Item.Type == libDragType.TreeViewType.NULL)
+            if (Item.Type == libDragType.TreeViewType.Folder || Item.Type == libDragType.TreeViewType.VirtualFolder)
             {
                 return;
             }
@@ -3197,7 +3208,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 xmlDoc.Flush();
                 xmlDoc.Close();
 
-                Utils.UserAccount(ResultFileName);
+                DMSSQLControl.UserAccount(ResultFileName);
             }
             catch
             {
@@ -3586,7 +3597,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                             ShareFolderList.Add(new libDragType.FolderData()
                             {
                                 Path = oneItem,
-                                Range = RangeState.OnlyTop
+                                Range = RangeState.ALL
                             });
                         }
                     }
@@ -3605,12 +3616,12 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
         {
             foreach (TreeViewWithIcons item in this.tvShareFolder.Items)
             {
-                if (item.CurrentFolderData.Range == RangeState.OnlyTop)
+                if (item.CurrentFolderData.Range == RangeState.ALL)
                 {
                     if (item.CurrentFolderData.Path == path) return true;
                     if (path.Contains(item.CurrentFolderData.Path)) return true;
                 }
-                else if ((item.CurrentFolderData.Range == RangeState.AllInAll) || (item.CurrentFolderData.Range == RangeState.DenyFolder))
+                else if ((item.CurrentFolderData.Range == RangeState.SINGLE) || (item.CurrentFolderData.Range == RangeState.NONE))
                 {
                     if (item.CurrentFolderData.Path == path) return true;
                 }
@@ -3649,7 +3660,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 UID = renderer.UniqueDeviceName,
                 SharingStatus = true,
                 RendererItem = renderer,
-                MacAddress = csHelper.GetMacAddress(renderer.IPAddress.ToString()),
+                MacAddress = Helper.GetMacAddress(renderer.IPAddress.ToString()),
             };
 
             RendererListManager.Instance.AddRendererItem(item);

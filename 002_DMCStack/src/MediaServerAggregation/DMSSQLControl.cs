@@ -1483,5 +1483,104 @@ namespace DMCStack.MediaServerAggregation
                 return instance;
             }
         }
+
+        /// <summary>
+        /// The shared root folders the options program keeps in SSContents.db, table tbl_rootfolder
+        /// (path, parent path, range as libDragType's text code). A missing database or table
+        /// gives an empty list.
+        /// </summary>
+        public List<FolderData> ProcGetRootFoldreList()
+        {
+            List<FolderData> list = new List<FolderData>();
+            ReadSSContents("SELECT path, parentpath, range FROM tbl_rootfolder", reader =>
+                list.Add(new FolderData() { Path = reader.GetString(0), ParentPath = reader.IsDBNull(1) ? null : reader.GetString(1), Range = TypeConvter.RangeStateConvter(reader.GetString(2)), Flag = AddFlag.Normal }));
+            return list;
+        }
+
+        /// <summary>
+        /// The shared files (tbl_contents rows with addflag 1: id, file name, type 1 music, 2 image,
+        /// 3 video, storage folder, shared folder).
+        /// </summary>
+        public List<ContentData> ProcGetContentList()
+        {
+            List<ContentData> list = new List<ContentData>();
+            ReadSSContents("SELECT * FROM tbl_contents WHERE addflag = 1", reader =>
+            {
+                int type = Convert.ToInt32(reader[2]);
+                list.Add(new ContentData()
+                {
+                    ID = reader[0].ToString(),
+                    FileName = reader[1].ToString(),
+                    Type = type == 1 ? TreeViewType.Music : type == 2 ? TreeViewType.Photo : type == 3 ? TreeViewType.Video : TreeViewType.VirtualFolder,
+                    StoragePath = reader[3].ToString(),
+                    SharePath = reader[4].ToString(),
+                    Flag = AddFlag.Normal
+                });
+            });
+            return list;
+        }
+
+        /// <summary>
+        /// Reads each row of the query on SSContents.db; a missing database reads no row, and an
+        /// error is logged.
+        /// </summary>
+        private void ReadSSContents(string sql, Action<SQLiteDataReader> readRow)
+        {
+            if (!File.Exists(DBSSContents))
+                return;
+            try
+            {
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0}; Version=3;Read Only=True;", DBSSContents)))
+                {
+                    conn.Open();
+                    using (SQLiteDataReader reader = new SQLiteCommand(sql, conn).ExecuteReader())
+                    {
+                        while (reader.Read())
+                            readRow(reader);
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                FileLogger.Instance.Log(LogLevel.INFO, sql + " : " + e.Message);
+            }
+        }
+
+        /// <summary>
+        /// Shares a root folder; one already stored under the same path takes the new range and
+        /// parent path.
+        /// </summary>
+        public void ProcAddRootFolder(FolderData folder)
+        {
+            ExecuteRootFolder("DELETE FROM tbl_rootfolder WHERE path = @path; INSERT INTO tbl_rootfolder (path, parentpath, range) VALUES (@path, @parentpath, @range)", folder);
+        }
+
+        public void ProcRemoveRootFolder(FolderData folder)
+        {
+            ExecuteRootFolder("DELETE FROM tbl_rootfolder WHERE path = @path", folder);
+        }
+
+        /// <summary>
+        /// Runs the statements on tbl_rootfolder, which is created when missing. Errors are logged.
+        /// </summary>
+        private void ExecuteRootFolder(string sql, FolderData folder)
+        {
+            try
+            {
+                using (SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0}; Version=3;", DBSSContents)))
+                {
+                    conn.Open();
+                    SQLiteCommand sqlcmd = new SQLiteCommand("CREATE TABLE IF NOT EXISTS tbl_rootfolder (path TEXT, parentpath TEXT, range TEXT); " + sql, conn);
+                    sqlcmd.Parameters.AddWithValue("@path", folder.Path);
+                    sqlcmd.Parameters.AddWithValue("@parentpath", (object)folder.ParentPath ?? DBNull.Value);
+                    sqlcmd.Parameters.AddWithValue("@range", TypeConvter.RangeStateConvter(folder.Range));
+                    sqlcmd.ExecuteNonQuery();
+                }
+            }
+            catch (Exception e)
+            {
+                FileLogger.Instance.Log(LogLevel.ERROR, "ExecuteRootFolder : " + e.Message);
+            }
+        }
     }
 }

@@ -10,8 +10,6 @@ using System.Data.OleDb;
 using System.Net.NetworkInformation;
 
 using System.Management;
-using DMCStack.DataModel;
-using DMCStack.Utilities;
 using DMCStack.MediaRenderer;
 
 namespace SmartShareOption.ViewUtils
@@ -105,7 +103,7 @@ namespace SmartShareOption.ViewUtils
                 // and only while IsSharingStatusEvent is true.
                 if (this.IsSharingStatusEvent)
                 {
-                    DMCStack.DMSProtocol.Instance.ThreadSendMessage(RequestType.DMSREQ_DMRACCESS);
+                    DMSProtocol.Instance.ThreadSendMessage(RequestType.DMSREQ_DMRACCESS);
                 }
                 // Listeners are notified only after the request call returns.
                 this.OnPropertyChanged("SharingStatus");

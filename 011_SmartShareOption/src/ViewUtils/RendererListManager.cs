@@ -102,7 +102,7 @@ namespace SmartShareOption.ViewUtils
                 itw.Close();
             }
             // Runs whether the file was found or just created.
-            Utils.UserAccount(DMRListXmlFileName);
+            DMCStack.MediaServerAggregation.DMSSQLControl.UserAccount(DMRListXmlFileName);
         }
 
         /// <summary>

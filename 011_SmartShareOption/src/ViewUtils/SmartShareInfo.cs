@@ -231,8 +231,8 @@ namespace SmartShareOption.ViewUtils
                 }
                 else
                 {
-                    path = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-                    path += @"\SELSALIO Software\SELSALIO Smart Share\";
+                    // The same folder as the other parts use (UserSettings: CommonAppData, or ProgramData).
+                    path = DMCStack.Utils.UserSettings.Instance.UserApplicationDirectory;
                 }
 
                 if (!Directory.Exists(path + @"User\" + UserName))
@@ -292,7 +292,7 @@ namespace SmartShareOption.ViewUtils
             }
             catch (Exception e)
             {
-                FileLogger.Instance.Log(SmartShareOption.ViewUtils.LogLevel.CRITICAL, e.ToString());
+                DMCStack.Utils.FileLogger.Instance.Log(DMCStack.Utils.LogLevel.CRITICAL, e.ToString());
 
             }
             return version;
@@ -307,7 +307,6 @@ namespace SmartShareOption.ViewUtils
             }
         }
         private static string os = "";
-        static csRegistry reg = new csRegistry();
         static bool s = true;
 
         /// <summary>

@@ -136,10 +136,10 @@ namespace SmartShareOption.ViewUtils
             {
                 switch (type)
                 {
-                    case TreeViewType.MUSIC: return "Music";
-                    case TreeViewType.FOLDER: return "Folder";
-                    case TreeViewType.PHOTO: return "Photo";
-                    case TreeViewType.VIDEO: return "Video";
+                    case TreeViewType.Music: return "Music";
+                    case TreeViewType.Folder: return "Folder";
+                    case TreeViewType.Photo: return "Photo";
+                    case TreeViewType.Video: return "Video";
                     // Types not listed here, FILE among them, report "default".
                     default: return "default";
                 }
@@ -203,7 +203,7 @@ namespace SmartShareOption.ViewUtils
         {
             // Folders never play. Every other type goes through the server start, the playlist
             // write and the play request.
-            if (Type != TreeViewType.FOLDER)
+            if (Type != TreeViewType.Folder)
             {
                 if (!DMSProtocol.Instance.IsDMSStart)
                 {
@@ -269,7 +269,7 @@ namespace SmartShareOption.ViewUtils
 
             // Folder and file entries return here, before the old playlist is deleted, so the
             // previous file stays on disk.
-            if ((Type == TreeViewType.FOLDER) || (Type == TreeViewType.FILE))//파일 아닌것만 들어옴.
+            if ((Type == TreeViewType.Folder) || (Type == TreeViewType.VirtualFolder))//파일 아닌것만 들어옴.
                 return;
 
             playList.Add(new WPLPLAYItem { Path = FilePath, Title = HeaderText });
@@ -321,7 +321,7 @@ namespace SmartShareOption.ViewUtils
                     textWriter.Flush();
                     textWriter.Close();
 
-                    Utils.UserAccount(filePathName);
+                    DMCStack.MediaServerAggregation.DMSSQLControl.UserAccount(filePathName);
                 }
                 catch
                 {
