@@ -9,13 +9,11 @@ using System.Collections.ObjectModel;
 using System.Threading;
 using System.Net.NetworkInformation;
 using System.Windows.Threading;
-using DMCStack.MediaServer.Utils;
 using DMCStack.MediaServer;
 using DMCStack.MediaServerAggregation;
 
 using Evravel.ViewUtils;
 using DMCStack.Utils;
-using DMCStack.Xml;
 
 namespace Evravel
 {

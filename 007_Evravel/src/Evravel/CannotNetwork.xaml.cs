@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;
 using System.Threading;
-using MDRCommon.Utils;
 
 using System.Net.NetworkInformation;
 

@@ -11,13 +11,11 @@ using System.Windows.Media;
 using Microsoft.Win32;
 using DMCStack.Common;
 using DMCStack.Utils;
-using Evravel.Constants;
 using Evravel.Models;
 using Evravel.ViewModels;
 using Evravel.Views;
 using Evravel.ViewUtils;
 using Evravel.Subtitle;
-using SmartShare.Resource.Language;
 using SmartShare;
 
 namespace Evravel

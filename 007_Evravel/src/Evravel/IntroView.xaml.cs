@@ -10,16 +10,10 @@ using Evravel.ViewUtils;
 using DMCStack.Utils;
 using DMCStack.MediaServer;
 using Evravel.Views;
-using DMCStack.MediaServer.Utils;
 using DMCStack.MediaServerAggregation;
 using System.Net.NetworkInformation;
-using SmartShare.Evravel.ViewUtils;
 using System.Management;
-using DMCStack.Xml;
 
-using DMCStack.Renderer;
-using ManagedUPnP;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using CoverFlowLib;
 using SmartShare;
 using System.Media;

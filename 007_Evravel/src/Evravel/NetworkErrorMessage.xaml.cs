@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Windows.Media.Animation;
-using DMCStack.Library.Structure;
 using System.Net.NetworkInformation;
-using DMCStack.Library.Shared;
 
 
 namespace Evravel

@@ -5,15 +5,11 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Microsoft.Win32;
 using DMCStack;
-using DMCStack.Upnp;
 using DMCStack.Common;
 using DMCStack.Utils;
 using Evravel.ViewUtils;
-using Evravel.Views.Popup;
 using Evravel.ViewModels;
 using Evravel.Models;
-using Evravel.Common;
-using FolderVisitor = Evravel.Subtitle.FolderVisitor;
 using SmartShare;
 
 namespace Evravel.ViewModels

@@ -16,7 +16,6 @@ using System.Windows.Forms;
 using System.Windows.Interop;
 
 using DMCStack.Utils;
-using Evravel.ContentEntry;
 using Evravel.ViewUtils;
 namespace Evravel.ViewUtils
 {

@@ -7,8 +7,6 @@ using Evravel.Models;
 using System.Xml.Linq;
 using System.Windows;
 using System.Xml;
-using Microsoft.WindowsAPICodePack.Shell;
-using Evravel.ViewController.ViewControls;
 using System.Windows.Controls;
 using System.Text.RegularExpressions;
 using DMCStack.MediaServer;
@@ -17,8 +15,6 @@ using Encoder = System.Text.Encoder;
 using System.Net;
 using DMCStack.Utils;
 using DMCStack.MediaRenderer;
-using DMCStack.MediaController;
-using Common.Image.ImageManager;
 using SmartShare.ViewUtils;
 
 namespace Evravel.ViewUtils

@@ -7,8 +7,6 @@ namespace Evravel.Views
     using System.Windows.Controls;
     using System.Windows.Media.Animation;
     using DMCStack.Utils;
-    using DMCStack.Management;
-    using DMCStack.Managed;
     using Localization;
     using CoverFlowLib;
     using System.Collections.Generic;

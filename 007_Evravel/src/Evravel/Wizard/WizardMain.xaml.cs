@@ -3,7 +3,6 @@ namespace Evravel.Wizard
     using DMCStack.Utils;
     using Evravel.Subtitle;
     using Evravel.ViewModels;
-    using Evravel.Wizard.UserControls;
     using Localization;
     using Microsoft.Win32;
     using System;
