@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Shell32
 {
-    [ComImport, Guid("FAC32C80-CBE4-11CE-8350-444553540000"), TypeIdentifier]
+    [ComImport, Guid("FAC32C80-CBE4-11CE-8350-444553540000")]
     public interface FolderItem
     {
     }

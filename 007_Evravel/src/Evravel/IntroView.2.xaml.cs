@@ -172,98 +172,20 @@ namespace Evravel
             }
         }
 
-        /// <summary>
-        /// Also stores the sharing state in OptionProperties as a side effect; GetSharing is called
-        /// twice, and any exception yields false.
-        /// </summary>
+        // The three checks stand in csCommon, which the wizard shares.
         public bool isSetDMSSetting()
         {
-            try
-            {
-                SharingService sharingService = new SharingService();
-
-                Evravel.ViewUtils.OptionProperties.Instance.EvravelStartShareingStatus = sharingService.GetSharing();
-
-                if (sharingService.GetSharing() == true)
-                {
-                    return true;
-                }
-                else
-                {
-                    return false;
-                }
-            }
-            catch (Exception ex)
-            {
-                return false;
-            }
+            return csCommon.isSetDMSSetting();
         }
 
-        /// <summary>
-        /// The key name under PreferredNetworks is the WpadLastNetwork value, so a missing Wpad key
-        /// or value throws and yields false. Both flags must equal "1".
-        /// </summary>
         public bool isSetDMRSetting()
         {
-            try
-            {
-                object DMRValue;
-                RegistryKey Regkey = Registry.CurrentUser;
-                Regkey = Regkey.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings\Wpad", false);
-                DMRValue = Regkey.GetValue(@"WpadLastNetwork");
-
-                Regkey = Registry.CurrentUser;
-                Regkey = Regkey.OpenSubKey(@"Software\Microsoft\MediaPlayer\Preferences\DMR\PreferredNetworks", false);
-                string first_value = Convert.ToString(Regkey.GetValue(DMRValue.ToString(), "0"));
-
-                Regkey = Registry.CurrentUser;
-                Regkey = Regkey.OpenSubKey(@"Software\Microsoft\MediaPlayer\Preferences", false);
-                string second_value = Convert.ToString(Regkey.GetValue("EnableWMPDMR", "0"));
-
-                if (first_value == "1" && second_value == "1")
-                {
-                    return true;
-                }
-                else
-                {
-                    return false;
-                }
-            }
-            catch (Exception ex)
-            {
-                return false;
-            }
+            return csCommon.isSetDMRSetting();
         }
 
-        /// <summary>
-        /// All three must hold: local SAMI files enabled, captions shown, and HomeGroup membership.
-        /// A missing Preferences key throws and yields false.
-        /// </summary>
         public bool isSetSTSetting()
         {
-            try
-            {
-                Evravel.Subtitle.HomeGroup HG = new Evravel.Subtitle.HomeGroup();
-
-                RegistryKey Regkey = Registry.CurrentUser;
-                Regkey = Regkey.OpenSubKey(@"Software\Microsoft\MediaPlayer\Preferences", false);
-                string first_value = Convert.ToString(Regkey.GetValue("LocalSAMIFilesEnabled", "0"));
-                string second_value = Convert.ToString(Regkey.GetValue("ShowCaptions", "0"));
-
-
-                if (first_value == "1" && second_value == "1" && HG.IsMember() == true)
-                {
-                    return true;
-                }
-                else
-                {
-                    return false;
-                }
-            }
-            catch (Exception ex)
-            {
-                return false;
-            }
+            return csCommon.isSetSTSetting();
         }
         private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
         {
