@@ -29,7 +29,6 @@ using DMCStack.Utils;
 using Evravel.Models;
 using Evravel.ViewUtils;
 using Evravel.Views;
-using LibDragType;
 using Microsoft.Win32;
 using SmartShare;
 using SmartShare.ViewUtils;
@@ -895,6 +894,7 @@ namespace Evravel.ViewModels
 		/// </summary>
 		public MainViewModel(Window win, ContentType contenttype)
 		{
+			this._mainView = win as MainView;
 			this.runTimerInterval = 10;
 			this.isAggregationCompletedEvent = new AutoResetEvent(false);
 			this.dispatcherTimer = new DispatcherTimer();
@@ -1010,6 +1010,15 @@ namespace Evravel.ViewModels
 			this.cvm.dmrViewModel = this.dmrvm;
 			this.cvm.DmrItems = this.DmrItems;
 			this.CurrentHeaderViewMdoel.CurrentContentType = contenttype;
+			// The first renderer search is delayed by 2 seconds after construction. The timer
+			// stops itself after one tick.
+			DispatcherTimer timer = new DispatcherTimer();
+			timer.Interval = new TimeSpan(0, 0, 2);
+			timer.Tick += (object s, EventArgs e) => {
+				timer.Stop();
+				this.RefreshRenderer(true);
+			};
+			timer.Start();
 			this.dmrvm._dmrView.DMRItemMouseEnter += new Evravel.Views.DMRItemMouseEvent((bool e) => {
 				if (this.cvm.ContentViewWin != null)
 				{

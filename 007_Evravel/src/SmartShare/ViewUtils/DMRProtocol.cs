@@ -13,15 +13,15 @@ namespace SmartShare.ViewUtils
 {
     /// <summary>
     /// Singleton that talks to the renderer helper program through its top-level window, which is
-    /// found by class name and title.
+    /// found by its title.
     /// </summary>
     public class DMRProtocol
     {
         /// <summary>
-        /// Message id sent to the renderer window. MiniControllerProtocol uses the same value, and
-        /// DMSProtocol uses a different one.
+        /// Message id sent to the renderer window (3005, the id whose wParam the renderer reads as
+        /// a DMRRequestType).
         /// </summary>
-        public const int WM_USER = 0x0bb5;
+        public const int WM_USER = 0x0bbd;
         public const int WM_COPYDATA = 74;
         public const int WM_CLOSE = 16;
 
@@ -54,7 +54,7 @@ namespace SmartShare.ViewUtils
 
         public string DMRTitle
         {
-            get { return "SmartShare DMR";}
+            get { return "SmartShareDMR_" + DMCStack.Utils.UserInfo.UserName; }
         }
         public string DMRClassName
         {
@@ -65,13 +65,13 @@ namespace SmartShare.ViewUtils
 
 
         /// <summary>
-        /// True only while a window matches both the class name and the title.
+        /// True only while a window has the renderer's title.
         /// </summary>
         public bool IsDMRStart
         {
             get
             {
-                IntPtr Wind = FindWindow(DMRClassName , DMRTitle);
+                IntPtr Wind = FindWindow(null, DMRTitle);
                 FileLogger.Instance.Log(LogLevel.Normal, string.Format("IsDMRStart : ClassNamee == {0}, Title == {1}", DMRClassName, DMRTitle));
                 if (Wind != System.IntPtr.Zero)
                 {
@@ -94,14 +94,13 @@ namespace SmartShare.ViewUtils
         public void DMRPostMessage(DMRRequestType type)
         {
             FileLogger.Instance.Log(LogLevel.Normal, "SET DMRPostMessage START : DMRPostMessage(DMRRequestType type, string urlPath)");
-            // Only the class name is matched here, because a null title matches any title.
             // PostMessage does not wait, and its result is not checked, so nothing is sent and no
             // error is raised when the window is missing.
-            IntPtr Wind = FindWindow(DMRClassName, null);
+            IntPtr Wind = FindWindow(null, DMRTitle);
             if (Wind != System.IntPtr.Zero)
             {
                 FileLogger.Instance.Log(LogLevel.Normal, "SET DMRPostMessage : {0}" + type);
-                PostMessage(Wind, 0x0bb5, (int)type, 0);
+                PostMessage(Wind, WM_USER, (int)type, 0);
             }
         }
 

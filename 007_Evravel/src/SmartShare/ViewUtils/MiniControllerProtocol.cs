@@ -17,7 +17,7 @@ namespace SmartShare.ViewUtils
     public class MiniControllerProtocol
     {
         /// <summary>
-        /// Same message id as DMRProtocol.WM_USER.
+        /// Message id sent to the mini controller windows.
         /// </summary>
         public const int WM_USER = 0x0bb5;
 
