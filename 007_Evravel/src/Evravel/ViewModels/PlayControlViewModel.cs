@@ -164,7 +164,7 @@ namespace Evravel.ViewModels
         public bool PlayEnabled { get { return _playEnabled; } }
 
         public ICommand PlayPause { get { return _playPause ?? (_playPause = new DelegateCommand(OnPlayPause)); } }
-        public ICommand Stop { get { return _stop ?? (_stop = new DelegateCommand(() => StopAction())); } }
+        public ICommand Stop { get { return _stop ?? (_stop = new DelegateCommand(OnStop)); } }
         public ICommand Next { get { return _next ?? (_next = new DelegateCommand(MoveNextContent)); } }
         public ICommand Previous { get { return _previous ?? (_previous = new DelegateCommand(MovePreviousContent)); } }
         public ICommand Mute { get { return _mute ?? (_mute = new DelegateCommand(OnMute)); } }
@@ -257,9 +257,9 @@ namespace Evravel.ViewModels
         }
 
         /// <summary>
-        /// Stops the renderer and shows the current item stopped at its start. The state is set to
-        /// STOPPED first, so the renderer's stop report is not taken for the end of the item.
-        /// With updateView false (all renderers stopped at once) only the renderer is stopped.
+        /// Stops the renderer and shows the current item stopped at its start; with updateView false
+        /// (all renderers stopped at once) only the renderer is stopped. The play state follows the
+        /// renderer's reports; callers that end playback set it themselves.
         /// </summary>
         public void StopAction(bool updateView = true)
         {
@@ -312,7 +312,6 @@ namespace Evravel.ViewModels
 
         private void PlayMovedItem(int count)
         {
-            StopView(true);
             PlayControlButtonEnabled(count, Dmr.CurrentPlayItemIndex);
             if (Dmr.DmrModel != null)
             {
@@ -336,6 +335,15 @@ namespace Evravel.ViewModels
             {
                 PlayPhoto();
             }
+        }
+
+        /// <summary>
+        /// STOPPED is set first, so the renderer's stop report is not taken for the end of the item.
+        /// </summary>
+        private void OnStop()
+        {
+            Dmr.CurrentState = PlayState.STOPPED;
+            StopAction();
         }
 
         private void OnMute()
@@ -390,7 +398,6 @@ namespace Evravel.ViewModels
 
         private PlayListItem StopView(bool updateView)
         {
-            Dmr.CurrentState = PlayState.STOPPED;
             if (updateView)
             {
                 PlayPauseState = PlayPauseState.Play;
