@@ -22,10 +22,10 @@ namespace Tests.Renderers
         class Observer : IRendererManagerCallback
         {
             public readonly List<Renderer> Added = new List<Renderer>();
-            public bool Completed;
+            public readonly ManualResetEventSlim Completed = new ManualResetEventSlim();
             public void RendererAdded(Renderer renderer) { Added.Add(renderer); }
             public void RendererRemoved(Renderer renderer) { }
-            public void RendererSearchComplete() { Completed = true; }
+            public void RendererSearchComplete() { Completed.Set(); }
         }
 
         static RendererManager Find(Observer observer, params StandInRenderer[] devices)
@@ -37,6 +37,7 @@ namespace Tests.Renderers
                 RendererManager manager = new RendererManager();
                 manager.Observers.Add(observer);
                 manager.FindRenderers();
+                Assert.True(observer.Completed.Wait(TimeSpan.FromSeconds(20)));
                 return manager;
             }
             finally
@@ -81,7 +82,6 @@ namespace Tests.Renderers
                 RendererManager manager = Find(observer, device);
 
                 Renderer renderer = observer.Added.Single();
-                Assert.True(observer.Completed);
                 Assert.Equal(device.UniqueDeviceName, renderer.UniqueDeviceName);
                 Assert.Equal("Test Renderer", renderer.ModelName);
                 Assert.Equal("127.0.0.1", renderer.IPAddress.ToString());

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using DMCStack.Common;
 
 namespace DMCStack.MediaRenderer
@@ -23,7 +24,8 @@ namespace DMCStack.MediaRenderer
 
     /// <summary>
     /// Finds the MediaRenderer:1 devices (the device URLs of the setting, else SSDP) and keeps them by
-    /// UDN. The observers are called on the thread that calls FindRenderers or ReportRemoval.
+    /// UDN. The search runs on a worker thread; the observers are called on the thread that called
+    /// FindRenderers (through its SynchronizationContext, such as the UI thread's), else on the worker.
     /// </summary>
     public class RendererManager : IRendererManager
     {
@@ -45,7 +47,21 @@ namespace DMCStack.MediaRenderer
         /// </summary>
         public void FindRenderers()
         {
-            foreach (UpnpDevice device in UpnpDiscovery.Search(DeviceType))
+            SynchronizationContext context = SynchronizationContext.Current;
+            new Thread(() =>
+            {
+                List<UpnpDevice> devices = UpnpDiscovery.Search(DeviceType);
+                SendOrPostCallback report = state => ReportFound(devices);
+                if (context != null)
+                    context.Post(report, null);
+                else
+                    report(null);
+            }) { IsBackground = true, Name = "RendererManager.FindRenderers" }.Start();
+        }
+
+        private void ReportFound(List<UpnpDevice> devices)
+        {
+            foreach (UpnpDevice device in devices)
             {
                 Renderer renderer;
                 lock (RendererMap)
