@@ -1,9 +1,12 @@
-using System.Windows;
 using System.Windows.Threading;
 
 namespace Evravel.ViewUtils
 {
-    public class WpfApplication : System.Windows.Application
+    /// <summary>
+    /// Lets a long job on the UI thread keep the window responsive. It needs only the dispatcher,
+    /// so it does not derive from Application.
+    /// </summary>
+    public static class WpfApplication
     {
         /// <summary>
         /// Pushes a nested frame that ends when a Background-priority callback runs, so queued work
