@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using DMCStack.Common;
+using DMCStack.Utils;
+
+namespace DMCStack.MediaServer
+{
+    /// <summary>
+    /// Finds the media servers (MediaServer:1 devices) and keeps those found, by UDN.
+    /// </summary>
+    public class ServerManager : IServerManager
+    {
+        private const string MediaServerType = "urn:schemas-upnp-org:device:MediaServer:1";
+        private readonly List<IServerManagerCallback> observers = new List<IServerManagerCallback>();
+        private readonly Dictionary<string, Server> servers = new Dictionary<string, Server>();
+
+        public ICollection<IServerManagerCallback> Observers
+        {
+            get { return observers; }
+        }
+
+        private IServerManagerCallback[] Callbacks()
+        {
+            lock (observers)
+            {
+                return observers.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Searches on a worker thread and returns at once. Every server found, known or new, is
+        /// reported through ServerAdded; then ServerSearchComplete.
+        /// </summary>
+        public void FindServers()
+        {
+            new Thread(() =>
+            {
+                foreach (UpnpDevice device in UpnpDiscovery.Search(MediaServerType))
+                {
+                    Server server;
+                    lock (servers)
+                    {
+                        if (!servers.TryGetValue(device.UniqueDeviceName, out server))
+                        {
+                            server = new Server { UniqueDeviceName = device.UniqueDeviceName, ServerManager = this };
+                            servers[device.UniqueDeviceName] = server;
+                        }
+                        server.Name = device.FriendlyName;
+                        server.IPAddress = device.IPAddress;
+                        server.Device = device;
+                    }
+                    foreach (IServerManagerCallback callback in Callbacks())
+                        Report(() => callback.ServerAdded(server));
+                }
+                foreach (IServerManagerCallback callback in Callbacks())
+                    Report(callback.ServerSearchComplete);
+            }) { IsBackground = true, Name = "ServerManager.FindServers" }.Start();
+        }
+
+        private static void Report(Action call)
+        {
+            try
+            {
+                call();
+            }
+            catch (Exception e)
+            {
+                FileLogger.Instance.Log(LogLevel.ERROR, e);
+            }
+        }
+
+        public Server FindByUDN(string uniqueDeviceName)
+        {
+            lock (servers)
+            {
+                Server server;
+                return uniqueDeviceName != null && servers.TryGetValue(uniqueDeviceName, out server) ? server : null;
+            }
+        }
+
+        public void ServerRemove(string uniqueDeviceName)
+        {
+            Server server = FindByUDN(uniqueDeviceName);
+            if (server != null)
+                ReportRemoval(server);
+        }
+
+        /// <summary>
+        /// Forgets the server and tells every observer, before it returns.
+        /// </summary>
+        public void ReportRemoval(Server server)
+        {
+            lock (servers)
+            {
+                servers.Remove(server.UniqueDeviceName);
+            }
+            foreach (IServerManagerCallback callback in Callbacks())
+                Report(() => callback.ServerRemoved(server));
+        }
+    }
+}
