@@ -34,8 +34,14 @@ namespace DMCStack.MediaServerAggregation
     public class LibraryAggregation
     {
         private static readonly object cacheListLock = new object();
-        private readonly Dictionary<string, Thread> running = new Dictionary<string, Thread>();
-        private readonly HashSet<string> stopped = new HashSet<string>();
+        private readonly Dictionary<string, Run> runs = new Dictionary<string, Run>();
+
+        /// <summary>One server's run; StopAggregation marks it stopped, and its thread then ends.</summary>
+        private class Run
+        {
+            public Thread Thread;
+            public volatile bool Stopped;
+        }
 
         public event EventHandler<LibraryAggregationEventArgs> ItemAdded;
         public event EventHandler<LibraryAggregationEventArgs> ItemRemoved;
@@ -69,15 +75,15 @@ namespace DMCStack.MediaServerAggregation
         /// </summary>
         public void StartAggregation(Server server)
         {
-            lock (running)
+            lock (runs)
             {
-                Thread thread;
-                if (running.TryGetValue(server.UniqueDeviceName, out thread) && thread.IsAlive)
+                Run run;
+                if (runs.TryGetValue(server.UniqueDeviceName, out run) && !run.Stopped && run.Thread.IsAlive)
                     return;
-                stopped.Remove(server.UniqueDeviceName);
-                thread = new Thread(() => Aggregate(server)) { IsBackground = true, Name = "Aggregation " + server.Name };
-                running[server.UniqueDeviceName] = thread;
-                thread.Start();
+                run = new Run();
+                run.Thread = new Thread(() => Aggregate(server, run)) { IsBackground = true, Name = "Aggregation " + server.Name };
+                runs[server.UniqueDeviceName] = run;
+                run.Thread.Start();
             }
         }
 
@@ -86,20 +92,14 @@ namespace DMCStack.MediaServerAggregation
         /// </summary>
         public void StopAggregation(Server server, bool clearCache)
         {
-            lock (running)
+            lock (runs)
             {
-                stopped.Add(server.UniqueDeviceName);
+                Run run;
+                if (runs.TryGetValue(server.UniqueDeviceName, out run))
+                    run.Stopped = true;
             }
             if (clearCache)
                 ClearServer(server, true);
-        }
-
-        private bool IsStopped(Server server)
-        {
-            lock (running)
-            {
-                return stopped.Contains(server.UniqueDeviceName);
-            }
         }
 
         /// <summary>
@@ -143,23 +143,23 @@ namespace DMCStack.MediaServerAggregation
             return item.Type == LibraryObjectType.AudioItem || item.Type == LibraryObjectType.VideoItem || item.Type == LibraryObjectType.ImageItem;
         }
 
-        private void Aggregate(Server server)
+        private void Aggregate(Server server, Run run)
         {
             try
             {
                 LibraryCollection library = IsLocalServer(server) ? LocalLibrary(server) : CachedLibrary(server);
                 if (library == null)
-                    library = Browse(server);
+                    library = Browse(server, run);
                 else
                 {
                     foreach (LibraryContainer item in library.Items)
                     {
-                        if (IsStopped(server))
+                        if (run.Stopped)
                             return;
                         Raise(ItemAdded, item);
                     }
                 }
-                if (IsStopped(server))
+                if (run.Stopped)
                     return;
             }
             catch (Exception e)
@@ -206,13 +206,13 @@ namespace DMCStack.MediaServerAggregation
         /// item as it is found. A container whose Browse faults is skipped; a network error ends
         /// the walk. Only a walk that reached every container is written to the cache.
         /// </summary>
-        private LibraryCollection Browse(Server server)
+        private LibraryCollection Browse(Server server, Run run)
         {
             LibraryCollection library = new LibraryCollection();
             Queue<string> containers = new Queue<string>();
             containers.Enqueue("0");
             bool complete = true;
-            while (containers.Count > 0 && !IsStopped(server))
+            while (containers.Count > 0 && !run.Stopped)
             {
                 string id = containers.Dequeue();
                 List<string> children = new List<string>();
@@ -237,7 +237,7 @@ namespace DMCStack.MediaServerAggregation
                 foreach (string child in children)
                     containers.Enqueue(child);
             }
-            if (complete && !IsStopped(server))
+            if (complete && !run.Stopped)
                 SaveCache(server, library);
             return library;
         }
