@@ -31,32 +31,44 @@ namespace DMCStack.MediaServer
 
         /// <summary>
         /// Searches on a worker thread and returns at once. Every server found, known or new, is
-        /// reported through ServerAdded; then ServerSearchComplete.
+        /// reported through ServerAdded, then ServerSearchComplete follows; the observers are called
+        /// on the caller's SynchronizationContext (such as the UI thread's), else on the worker.
         /// </summary>
         public void FindServers()
         {
+            SynchronizationContext context = SynchronizationContext.Current;
             new Thread(() =>
             {
-                foreach (UpnpDevice device in UpnpDiscovery.Search(MediaServerType))
+                List<UpnpDevice> devices = UpnpDiscovery.Search(MediaServerType);
+                SendOrPostCallback report = state => ReportFound(devices);
+                if (context != null)
+                    context.Post(report, null);
+                else
+                    report(null);
+            }) { IsBackground = true, Name = "ServerManager.FindServers" }.Start();
+        }
+
+        private void ReportFound(List<UpnpDevice> devices)
+        {
+            foreach (UpnpDevice device in devices)
+            {
+                Server server;
+                lock (servers)
                 {
-                    Server server;
-                    lock (servers)
+                    if (!servers.TryGetValue(device.UniqueDeviceName, out server))
                     {
-                        if (!servers.TryGetValue(device.UniqueDeviceName, out server))
-                        {
-                            server = new Server { UniqueDeviceName = device.UniqueDeviceName, ServerManager = this };
-                            servers[device.UniqueDeviceName] = server;
-                        }
-                        server.Name = device.FriendlyName;
-                        server.IPAddress = device.IPAddress;
-                        server.Device = device;
+                        server = new Server { UniqueDeviceName = device.UniqueDeviceName, ServerManager = this };
+                        servers[device.UniqueDeviceName] = server;
                     }
-                    foreach (IServerManagerCallback callback in Callbacks())
-                        Report(() => callback.ServerAdded(server));
+                    server.Name = device.FriendlyName;
+                    server.IPAddress = device.IPAddress;
+                    server.Device = device;
                 }
                 foreach (IServerManagerCallback callback in Callbacks())
-                    Report(callback.ServerSearchComplete);
-            }) { IsBackground = true, Name = "ServerManager.FindServers" }.Start();
+                    Report(() => callback.ServerAdded(server));
+            }
+            foreach (IServerManagerCallback callback in Callbacks())
+                Report(callback.ServerSearchComplete);
         }
 
         private static void Report(Action call)
