@@ -155,7 +155,7 @@ namespace libSSMessage
                         }
                     }
 
-                    hwnd = FindWindow("SmartShareDMR_" + csInfo.UserName, null);
+                    hwnd = FindWindow(null, "SmartShareDMR_" + csInfo.UserName);
                     if (!hwnd.Equals(IntPtr.Zero))
                     {
                         SendMessageTimeout(hwnd, WM_USER_DMR, new IntPtr(42), IntPtr.Zero, SendMessageTimeoutFlags.SMTO_ABORTIFHUNG, 1000, out hwnd);
@@ -242,9 +242,9 @@ namespace libSSMessage
                 IntPtr hwnd;
                 if (mNumber == 1)
                 {
-                    // DMR is found by window class and DMS by window title. Both carry the user
+                    // DMR and DMS are both found by window title. Both carry the user
                     // name, so only this user's instances match.
-                    hwnd = FindWindow("SmartShareDMR_" + csInfo.UserName, null);
+                    hwnd = FindWindow(null, "SmartShareDMR_" + csInfo.UserName);
                     if (!hwnd.Equals(IntPtr.Zero))
                     {
                         Process[] procs;
@@ -291,7 +291,7 @@ namespace libSSMessage
                         SendMessageTimeout(hwnd, WM_USER_DMS, new IntPtr(2), IntPtr.Zero, SendMessageTimeoutFlags.SMTO_ABORTIFHUNG, 1000, out hwnd);
                     }
 
-                    hwnd = FindWindow("SmartShareDMR_" + csInfo.UserName, null);
+                    hwnd = FindWindow(null, "SmartShareDMR_" + csInfo.UserName);
                     if (!hwnd.Equals(IntPtr.Zero))
                     {
                         SendMessageTimeout(hwnd, WM_USER_DMR, new IntPtr(42), IntPtr.Zero, SendMessageTimeoutFlags.SMTO_ABORTIFHUNG, 1000, out hwnd);

@@ -271,7 +271,7 @@ namespace libSSMessage
                 else if (WindowIndex == 3)
                 {
                     IntPtr hwnd1;
-                    hwnd1 = FindWindow(null, "SmartShare");
+                    hwnd1 = FindWindow(null, "SmartShare_" + csInfo.UserName);
                     if (hwnd1.Equals(IntPtr.Zero))
                     {
                         Process.Start(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "\\SELSALIO Software\\SELSALIO Smart Share\\DMC\\SmartShare.exe", csInfo.LCName);

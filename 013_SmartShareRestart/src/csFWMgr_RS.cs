@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NetFwTypeLib;
+using Type = NetFwTypeLib.ComType; // the COM types by ProgID, or the in-memory firewall where there is no COM
 
 namespace SmartShareRestart
 {

@@ -160,7 +160,7 @@ namespace SmartShareStart
 
                     }
 
-                    hWnd = FindWindow("SmartShareDMR_" + csInfo.UserName, null);
+                    hWnd = FindWindow(null, "SmartShareDMR_" + csInfo.UserName);
                     if (hWnd != IntPtr.Zero)
                     {
                         SendMessageTimeout(hWnd, WM_USER_DMR, new System.IntPtr(42), System.IntPtr.Zero, SendMessageTimeoutFlags.SMTO_ABORTIFHUNG, 1000, out hWnd);
@@ -241,7 +241,7 @@ namespace SmartShareStart
             {
                 if (mNumber == 1)
                 {
-                    IntPtr DMR_hWnd = FindWindow("SmartShareDMR_" + csInfo.UserName, null);
+                    IntPtr DMR_hWnd = FindWindow(null, "SmartShareDMR_" + csInfo.UserName);
                     if (DMR_hWnd != IntPtr.Zero)
                     {
                         Process[] DMR_pname = Process.GetProcessesByName("SmartShareDMR");
@@ -286,7 +286,7 @@ namespace SmartShareStart
                         SendMessageTimeout(hWnd, WM_USER_DMS, new System.IntPtr(2), System.IntPtr.Zero, SendMessageTimeoutFlags.SMTO_ABORTIFHUNG, 1000, out hWnd);
                     }
 
-                    hWnd = FindWindow("SmartShareDMR_" + csInfo.UserName, null);
+                    hWnd = FindWindow(null, "SmartShareDMR_" + csInfo.UserName);
                     if (hWnd != IntPtr.Zero)
                     {
                         SendMessageTimeout(hWnd, WM_USER_DMR, new System.IntPtr(42), System.IntPtr.Zero, SendMessageTimeoutFlags.SMTO_ABORTIFHUNG, 1000, out hWnd);

@@ -228,9 +228,7 @@ namespace SmartShareStart
                 }
                 else if (WindowIndex == 3)
                 {
-                    // This check looks for a window titled exactly "SmartShare", with no user-name
-                    // suffix.
-                    IntPtr hWnd2 = FindWindow(null, "SmartShare");
+                    IntPtr hWnd2 = FindWindow(null, "SmartShare_" + csInfo.UserName);
                     if (hWnd2 == IntPtr.Zero)
                     {
                         ProcessStart(System.AppDomain.CurrentDomain.BaseDirectory + @"\DMC\SmartShareIntro.exe", "start");

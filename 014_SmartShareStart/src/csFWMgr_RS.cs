@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 // Firewall Policy COM-object Used to Manage Firewall Rules to allow UPnP Traffic to connect/disconnect to/from devices
 using NetFwTypeLib;
+using Type = NetFwTypeLib.ComType; // the COM types by ProgID, or the in-memory firewall where there is no COM
 
 namespace SmartShareStart
 {

@@ -172,7 +172,7 @@ namespace SmartShareStart
                 case 18:
                     strLang = "Kor";
                     break;
-                case 1046:
+                case 22:
                     strLang = "Brz";
                     break;
                 case 6:
@@ -451,7 +451,7 @@ namespace SmartShareStart
                     if (osActiveInfo.dwMajorVersion == 5) // XP 이상
                     {
 
-                        if (osActiveInfo.dwMinorVersion == 0)
+                        if (osActiveInfo.dwMinorVersion != 0)
                         {
                             OsVer = "XP";
 
