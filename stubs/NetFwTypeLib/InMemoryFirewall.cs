@@ -21,9 +21,9 @@ namespace NetFwTypeLib
 
         static FirewallState Load()
         {
-            XmlSerializer serializer = new XmlSerializer(typeof(FirewallState));
             if (string.IsNullOrEmpty(file))
                 return new FirewallState();
+            XmlSerializer serializer = new XmlSerializer(typeof(FirewallState));
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { using (Stream w = File.Create(file)) serializer.Serialize(w, Current); };
             if (!File.Exists(file))
                 return new FirewallState();
