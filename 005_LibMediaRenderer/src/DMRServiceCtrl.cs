@@ -6,7 +6,7 @@ namespace LibMediaRenderer {
     /// event handlers, and SetChangedState* methods cache a state value and report it to the native
     /// renderer.
     /// </summary>
-    public unsafe class DMRServiceCtrl : IDisposable {
+    public unsafe partial class DMRServiceCtrl : IDisposable {
         private MediaRenderer* m_pRenderer;
         private PLT_UPnP* m_pUpnp;
 

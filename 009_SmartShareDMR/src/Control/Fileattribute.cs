@@ -4,7 +4,6 @@ using System.Management;
 using System.Runtime.InteropServices;
 
 using Microsoft.WindowsAPICodePack.Shell;
-using PropertyKey = Microsoft.WindowsAPICodePack.Shell.PropertySystem.PropertyKey;
 using Microsoft.Win32;
 
 namespace SmartShareDMR.Control

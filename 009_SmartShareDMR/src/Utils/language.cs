@@ -829,6 +829,35 @@ namespace SmartShareDMR.Utils
         }
         #endregion
 
+        #region language file and lists of the window's parts
+        /// <summary>
+        /// The language file for a culture name. One file ships (LanguageConfigPath), so every
+        /// culture gets it; the bottom bar loads it from this path.
+        /// </summary>
+        public string language_xml(string cultureName)
+        {
+            return SmartShareDMR.Properties.UiConstants.LanguageConfigPath;
+        }
+
+        public List<btnTooltip> Button_Tooltip_menu(string name)
+        {
+            fctLanguageInit();
+            return new List<btnTooltip> { _tooltip };
+        }
+
+        public List<ToolTip_List_item> ToolTip_list_item_menu(string name)
+        {
+            fctLanguageInit();
+            return new List<ToolTip_List_item> { _ToolTip_List_item };
+        }
+
+        public List<file_unknown> unknown(string name)
+        {
+            fctLanguageInit();
+            return new List<file_unknown> { _file_unknown };
+        }
+        #endregion
+
         #endregion
     }
 

@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Win32;
 
 namespace SmartShareDMR.Utils
@@ -101,6 +102,31 @@ namespace SmartShareDMR.Utils
         }
 
         /// <summary>
+        /// Writes a string value, as fctSetReg does.
+        /// </summary>
+        public int fctSetRegStr(string regPath, string regKey, string regValue)
+        {
+            return fctSetReg(regPath, regKey, regValue);
+        }
+
+        /// <summary>
+        /// Reads an int value under HKLM\SOFTWARE\regPath; defaultValue when the key or the value
+        /// is missing or not a number.
+        /// </summary>
+        public int fctGetReg(string regPath, string regKey, int defaultValue)
+        {
+            try
+            {
+                using (RegistryKey testRegKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\" + regPath))
+                    return Convert.ToInt32(testRegKey.GetValue(regKey, defaultValue));
+            }
+            catch
+            {
+                return defaultValue;
+            }
+        }
+
+        /// <summary>
         /// Loads every setting into the fields. A missing value, and for most keys an empty one,
         /// falls back to a default. If the key cannot be opened, the exception is swallowed and all
         /// fields remain null.
@@ -114,7 +140,7 @@ namespace SmartShareDMR.Utils
                 RegistryKey myRegKey = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
                 // If the subkey is absent this returns null, and the next GetValue throws into the
                 // empty catch, leaving every field null.
-                RegistryKey testRegKey = myRegKey.OpenSubKey("LGE\\SELSALIO Smart Share", true);
+                RegistryKey testRegKey = myRegKey.OpenSubKey("GALRALIO\\SELSALIO Smart Share", true);
 
                 // Each GetValue is called twice, once to test and once to read, so a concurrent
                 // write between the two calls could be seen inconsistently.
