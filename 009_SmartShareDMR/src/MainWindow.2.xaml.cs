@@ -1,4 +1,3 @@
-using MyDragForMediaPlayer;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -9,12 +8,10 @@ using System.Windows.Forms;
 using System.Windows.Interop;
 using System.Windows.Controls;
 using System.ComponentModel;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System.Management;
 using System.Windows.Input;
 using System.Windows.Media;
 using SmartShareDMR.Utils;
-using MyDragForMediaPlayer.Api;
 using System.Windows.Threading;
 using MediaPlayerCtrl;
 using FullscreenUser;
@@ -92,17 +89,17 @@ namespace SmartShareDMR
                         if (DMC_request_list[i].type.ToString() == "Video")
                         {
 
-                            libraryContainer.type = LibraryObjectType.Video;
+                            libraryContainer.type = LibraryObjectType.VideoItem;
                         }
                         else if (DMC_request_list[i].type.ToString() == "Photo")
                         {
 
-                            libraryContainer.type = LibraryObjectType.Photo;
+                            libraryContainer.type = LibraryObjectType.ImageItem;
                         }
                         else if (DMC_request_list[i].type.ToString() == "Music")
                         {
 
-                            libraryContainer.type = LibraryObjectType.Music;
+                            libraryContainer.type = LibraryObjectType.AudioItem;
                         }
 
                         queueList.Add(libraryContainer);
@@ -707,15 +704,15 @@ namespace SmartShareDMR
                             if (lc.FontColor == "2")
                             {
                                 Currentlib = lc;
-                                if (lc.type == LibraryObjectType.Video)
+                                if (lc.type == LibraryObjectType.VideoItem)
                                 {
                                     Media_TYPE_value = 3;
                                 }
-                                else if (lc.type == LibraryObjectType.Photo)
+                                else if (lc.type == LibraryObjectType.ImageItem)
                                 {
                                     Media_TYPE_value = 2;
                                 }
-                                else if (lc.type == LibraryObjectType.Music)
+                                else if (lc.type == LibraryObjectType.AudioItem)
                                 {
                                     Media_TYPE_value = 1;
                                 }
@@ -877,17 +874,17 @@ namespace SmartShareDMR
                                     if (DMC_request_list[i].type.ToString() == "Video")
                                     {
 
-                                        libraryContainer.type = LibraryObjectType.Video;
+                                        libraryContainer.type = LibraryObjectType.VideoItem;
                                     }
                                     else if (DMC_request_list[i].type.ToString() == "Photo")
                                     {
 
-                                        libraryContainer.type = LibraryObjectType.Photo;
+                                        libraryContainer.type = LibraryObjectType.ImageItem;
                                     }
                                     else if (DMC_request_list[i].type.ToString() == "Music")
                                     {
 
-                                        libraryContainer.type = LibraryObjectType.Music;
+                                        libraryContainer.type = LibraryObjectType.AudioItem;
                                     }
 
                                     queueList.Add(libraryContainer);
@@ -1024,7 +1021,7 @@ namespace SmartShareDMR
                                     int mediaType = 0;
 
 
-                                    if (queueList[0].type == LibraryObjectType.Video)
+                                    if (queueList[0].type == LibraryObjectType.VideoItem)
                                     {
 
                                         // A non-empty subtitle path starts the subtitle download
@@ -1039,14 +1036,14 @@ namespace SmartShareDMR
                                         }
                                         mediaType = 3;
                                     }
-                                    else if (queueList[0].type == LibraryObjectType.Photo)
+                                    else if (queueList[0].type == LibraryObjectType.ImageItem)
                                     {
                                         mediaType = 2;
                                         // image_type = 1 switches dispatchTimer_Tick to the fixed
                                         // photo timeline.
                                         image_type = 1;
                                     }
-                                    else if (queueList[0].type == LibraryObjectType.Music)
+                                    else if (queueList[0].type == LibraryObjectType.AudioItem)
                                     {
 
                                         mediaType = 1;
@@ -1063,7 +1060,7 @@ namespace SmartShareDMR
 
 
                                     main_title.Text = queueList[0].Title.ToString();
-                                    m_DMRServiceCtrl.TransportState = TRANSPORTSTATE.STATE_TRANSITIONING;
+                                    m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.TRANSITIONING;
                                     int rt_value;
                                     rt_value = m_Player.DoPlay(queueList[0].ContentURL, mediaType);
 

@@ -48,7 +48,7 @@ namespace SmartShareDMR
                     image_play_btn.Visibility = Visibility.Visible;
 
                     List<ToolTip_List_item> tooltip_list = new List<ToolTip_List_item>();
-                    tooltip_list = utils.language_io.ToolTip_list_item_menu(public_language_lan);
+                    tooltip_list = this.language_io.ToolTip_list_item_menu(public_language_lan);
                     DMR_ToolTip(tooltip_list);
                 }));
             }
@@ -226,7 +226,7 @@ namespace SmartShareDMR
                     // The control button code written to the registry and to Control_bottom is 3
                     // here, 2 for paused and 1 when playing. These two are always set together so
                     // other readers of the value see the same state as the window.
-                    utils.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 3);
+                    this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 3);
                     Control_bottom.control_btn = 3;
                     dispatchTimer.Stop();
                     play_to_check_start = false;
@@ -244,7 +244,7 @@ namespace SmartShareDMR
                     break;
                 case PlayerState.PlayerState_PAUSED:
                     dispatchTimer.Stop();
-                    utils.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 2);
+                    this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 2);
                     Control_bottom.control_btn = 2;
                     break;
                 case PlayerState.PlayerState_PLAYING:
@@ -407,7 +407,7 @@ namespace SmartShareDMR
                     }
                     this.Show();
 
-                    int windowsstate = utils.regedit_io.fctGetReg(@"GALRALIO\SELSALIO Smart Share", "WindowState", 0);
+                    int windowsstate = this.regedit_io.fctGetReg(@"GALRALIO\SELSALIO Smart Share", "WindowState", 0);
                     if (windowsstate == 1)
                     {
                         this.WindowState = System.Windows.WindowState.Maximized;
@@ -565,7 +565,7 @@ namespace SmartShareDMR
                                         }
                                         item.Size = metadata_list[0].dcFilesize;
                                         item.ContentURL = str_uri;
-                                        item.type = libDragType.LibraryObjectType.MusicTrack;
+                                        item.type = libDragType.LibraryObjectType.AudioItem;
                                     }
                                     else if (media_type == Const_ImageValue)
                                     {
@@ -578,7 +578,7 @@ namespace SmartShareDMR
                                         item.Size = metadata_list[0].dcFilesize;
                                         item.ContentURL = str_uri;
                                         item.Duration = "";
-                                        item.type = libDragType.LibraryObjectType.Photo;
+                                        item.type = libDragType.LibraryObjectType.ImageItem;
                                     }
                                     else if (media_type == Const_VideoValue)
                                     {
@@ -595,7 +595,7 @@ namespace SmartShareDMR
                                         item.Size = metadata_list[0].dcFilesize;
                                         item.ContentURL = str_uri;
                                         item.SubTitlePath = metadata_list[0].dcSubtitle;
-                                        item.type = libDragType.LibraryObjectType.MusicVideoClip;
+                                        item.type = libDragType.LibraryObjectType.VideoItem;
                                         
                                     }
                                     queueList.Add(item);
@@ -615,7 +615,7 @@ namespace SmartShareDMR
                             new ThisDelegate(
                             delegate
                             {
-                                utils.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
+                                this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                                 Control_bottom.control_btn = 1;
 
 
@@ -676,7 +676,7 @@ namespace SmartShareDMR
                                 sumres = Math.Truncate(sumres);
 
                                 hour = Convert.ToInt32(System.Math.Abs(sumres));
-                                result = utils.system_io.duration_info(hour);
+                                result = this.system_io.duration_info(hour);
 
                                 // The newest entry is the last one in the queue. It alone gets
                                 // FontColor "2" and is selected and scrolled into view, while the
@@ -688,7 +688,7 @@ namespace SmartShareDMR
                                 playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
 
                                 List<ToolTip_List_item> tooltip_list = new List<ToolTip_List_item>();
-                                tooltip_list = utils.language_io.ToolTip_list_item_menu(public_language_lan);
+                                tooltip_list = this.language_io.ToolTip_list_item_menu(public_language_lan);
                                 DMR_ToolTip(tooltip_list);
                             }));
                         }
@@ -725,7 +725,7 @@ namespace SmartShareDMR
                             Last_playURL = Last_playURL.Substring(0, nUrlS);
                         }
 
-                        utils.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
+                        this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                         Control_bottom.control_btn = 1;
 
                         m_DMRServiceCtrl.TransportState = 3;
@@ -742,7 +742,7 @@ namespace SmartShareDMR
                             image_play_btn.Visibility = Visibility.Hidden;
 
                             List<ToolTip_List_item> tooltip_list = new List<ToolTip_List_item>();
-                            tooltip_list = utils.language_io.ToolTip_list_item_menu(public_language_lan);
+                            tooltip_list = this.language_io.ToolTip_list_item_menu(public_language_lan);
                             DMR_ToolTip(tooltip_list);
                         }));
                     }
@@ -756,13 +756,13 @@ namespace SmartShareDMR
             {
                 try
                 {
-                    utils.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
+                    this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                     Control_bottom.control_btn = 1;
 
                     // Resume continues the current item and restarts the position timer, which
                     // feeds PlaySecond to the service.
                     m_Player.DoResume();
-                    m_DMRServiceCtrl.SetChangedStateTransport(4);
+                    m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PLAYING);
 
                     dispatchTimer.Start();
 
@@ -774,7 +774,7 @@ namespace SmartShareDMR
                         image_play_btn.Visibility = Visibility.Hidden;
 
                         List<ToolTip_List_item> tooltip_list = new List<ToolTip_List_item>();
-                        tooltip_list = utils.language_io.ToolTip_list_item_menu(public_language_lan);
+                        tooltip_list = this.language_io.ToolTip_list_item_menu(public_language_lan);
                         DMR_ToolTip(tooltip_list);
                     }));
                 }
@@ -854,15 +854,15 @@ namespace SmartShareDMR
 
                         if (DMC_request_list[i].type.ToString() == "Video")
                         {
-                            Libitem.type = libDragType.LibraryObjectType.MusicVideoClip;
+                            Libitem.type = libDragType.LibraryObjectType.VideoItem;
                         }
                         else if (DMC_request_list[i].type.ToString() == "Photo")
                         {
-                            Libitem.type = libDragType.LibraryObjectType.Photo;
+                            Libitem.type = libDragType.LibraryObjectType.ImageItem;
                         }
                         else if (DMC_request_list[i].type.ToString() == "Music")
                         {
-                            Libitem.type = libDragType.LibraryObjectType.MusicTrack;
+                            Libitem.type = libDragType.LibraryObjectType.AudioItem;
                         }
 
                         queueList.Add(Libitem);
@@ -938,7 +938,7 @@ namespace SmartShareDMR
                 sumres = Math.Truncate(sumres);
 
                 hour = Convert.ToInt32(System.Math.Abs(sumres));
-                result = utils.system_io.duration_info(hour);
+                result = this.system_io.duration_info(hour);
 
                 playlist_listView1.SelectedIndex = 0;
                 playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
@@ -951,7 +951,7 @@ namespace SmartShareDMR
                 try
                 {
                     tooltip_list = new List<ToolTip_List_item>();
-                    tooltip_list = utils.language_io.ToolTip_list_item_menu(public_language_lan);
+                    tooltip_list = this.language_io.ToolTip_list_item_menu(public_language_lan);
                     DMR_ToolTip(tooltip_list);
                 }
                 catch
@@ -960,11 +960,11 @@ namespace SmartShareDMR
 
 
 
-                utils.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
+                this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                 Control_bottom.control_btn = 1;
                 int mein_mediaType = 0;
 
-                if (queueList[0].type == libDragType.LibraryObjectType.MusicVideoClip)
+                if (queueList[0].type == libDragType.LibraryObjectType.VideoItem)
                 {
                    if (queueList[0].SubTitlePath != null)
                     {
@@ -980,13 +980,13 @@ namespace SmartShareDMR
                     }
                     mein_mediaType = Const_VideoValue;
                 }
-                else if (queueList[0].type == libDragType.LibraryObjectType.Photo)
+                else if (queueList[0].type == libDragType.LibraryObjectType.ImageItem)
                 {
                     mein_mediaType = Const_ImageValue;
                     image_type = 1;
 
                 }
-                else if (queueList[0].type == libDragType.LibraryObjectType.MusicTrack)
+                else if (queueList[0].type == libDragType.LibraryObjectType.AudioItem)
                 {
                     mein_mediaType = Const_AudioValue;
                 }
@@ -1016,9 +1016,9 @@ namespace SmartShareDMR
                 
                 // This records in the registry that playback was started from a remote content
                 // list.
-                utils.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "dmc_double_click", 1);
+                this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "dmc_double_click", 1);
 
-                int windowsstate = utils.regedit_io.fctGetReg(@"GALRALIO\SELSALIO Smart Share", "WindowState", 0);
+                int windowsstate = this.regedit_io.fctGetReg(@"GALRALIO\SELSALIO Smart Share", "WindowState", 0);
                 if (windowsstate == 1)
                 {
                     this.WindowState = System.Windows.WindowState.Maximized;
@@ -1030,7 +1030,7 @@ namespace SmartShareDMR
 
                 // A saved flag of 1 means full screen was closed. The normal window layout, size
                 // and position are restored, and the flag is cleared so this happens only once.
-                if (utils.regedit_io.fctGetReg(@"GALRALIO\SELSALIO Smart Share", "fullscreen_close", 0) == 1)
+                if (this.regedit_io.fctGetReg(@"GALRALIO\SELSALIO Smart Share", "fullscreen_close", 0) == 1)
                 {
                     view_top.Visibility = Visibility.Visible;
                     max_btn.Visibility = Visibility.Visible;
@@ -1066,7 +1066,7 @@ namespace SmartShareDMR
                     this.WindowState = System.Windows.WindowState.Normal;
                     fullScreen_check = false;
 
-                    utils.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "fullscreen_close", 0);
+                    this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "fullscreen_close", 0);
                 }
 
                 MyPoint myPoint;

@@ -167,16 +167,16 @@ namespace SmartShareDMR {
                             // video. These are the same values Media_TYPE_value uses for the info
                             // dialog below. Any other object type passes 0.
                             int Type = 0;
-                            if(queueList[0].type == LibraryObjectType.AUDIO) {
+                            if(queueList[0].type == LibraryObjectType.AudioItem) {
                                Type = 1;
                             }
-                            else if (queueList[0].type == LibraryObjectType.PHOTO) {
+                            else if (queueList[0].type == LibraryObjectType.ImageItem) {
                                 Type = 2;
                                 // image_type is set to 1 only for photos, so the photo display
                                 // path is chosen.
                                 image_type = 1;
                             }
-                            else if (queueList[0].type == LibraryObjectType.VIDEO) {
+                            else if (queueList[0].type == LibraryObjectType.VideoItem) {
                                 Type = 3;
                             }
                             // The queue entry is marked as the playing item: it is checked and

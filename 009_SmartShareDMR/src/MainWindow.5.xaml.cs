@@ -375,18 +375,18 @@ namespace SmartShareDMR
                             if (aa.FontColor == "2")
                             {
                                 Currentlib = aa;
-                                if (aa.type == libDragType.LibraryObjectType.IMAGE)
+                                if (aa.type == libDragType.LibraryObjectType.ImageItem)
                                 {
-                                    this.Media_TYPE_value = (int)ListBoxForm.ePlayer.IMAGE;
+                                    this.Media_TYPE_value = (int)Const_ImageValue;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.MUSIC)
+                                else if (aa.type == libDragType.LibraryObjectType.AudioItem)
                                 {
-                                    this.Media_TYPE_value = (int)ListBoxForm.ePlayer.AUDIO;
-                                    this.image_type = (int)ListBoxForm.ePlayer.IMAGE;
+                                    this.Media_TYPE_value = (int)Const_AudioValue;
+                                    this.image_type = 0;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.MOVIE)
+                                else if (aa.type == libDragType.LibraryObjectType.VideoItem)
                                 {
-                                    this.Media_TYPE_value = (int)ListBoxForm.ePlayer.MOVIE;
+                                    this.Media_TYPE_value = (int)Const_VideoValue;
                                 }
                             }
                         }
@@ -411,18 +411,18 @@ namespace SmartShareDMR
                         this.image_type = 0;
                         int aggregation = 0;
 
-                        if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.MUSIC)
+                        if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            aggregation = (int)ListBoxForm.ePlayer.AUDIO;
+                            aggregation = (int)Const_AudioValue;
                         }
-                        else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.IMAGE)
+                        else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            aggregation = (int)ListBoxForm.ePlayer.IMAGE;
-                            this.image_type = (int)ListBoxForm.ePlayer.IMAGE;
+                            aggregation = (int)Const_ImageValue;
+                            this.image_type = 1;
                         }
-                        else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.MOVIE)
+                        else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            aggregation = (int)ListBoxForm.ePlayer.MOVIE;
+                            aggregation = (int)Const_VideoValue;
                             if (queueList[this.next_index + 1].subTitlePath != null)
                             {
                                 // The subtitle path is passed through public_webdownpathURL, so
@@ -443,7 +443,7 @@ namespace SmartShareDMR
                         }
                     }
                         // eStop is reported to the DMR service before the new item starts.
-                        m_DMRServiceCtrl.SetChangedStateTransport((int)DMR_SERVICE_DEV.DMR_SERVICE.eService.eStop);
+                        m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.STOPPED);
                         this.playlist_listView1.SelectedIndex = this.next_index + 1;
                         playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
                         main_title.Text = queueList[this.next_index + 1].Title;
@@ -515,7 +515,7 @@ namespace SmartShareDMR
             dispatchTimer.Stop();
 
             this.m_Player.DoPause();
-            m_DMRServiceCtrl.SetChangedStateTransport((int)DMR_SERVICE_DEV.DMR_SERVICE.eService.ePause);
+            m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.PAUSED_PLAYBACK);
             this.image_pause_btn.Visibility = Visibility.Hidden;
             this.image_play_btn.Visibility = Visibility.Visible;
 
@@ -540,18 +540,18 @@ namespace SmartShareDMR
                         this.image_type = 0;
                         int inner_strcut = 0;
 
-                        if (queueList[0].type == libDragType.LibraryObjectType.MUSIC)
+                        if (queueList[0].type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            inner_strcut = (int)ListBoxForm.ePlayer.AUDIO;
+                            inner_strcut = (int)Const_AudioValue;
                         }
-                        else if (queueList[0].type == libDragType.LibraryObjectType.IMAGE)
+                        else if (queueList[0].type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            inner_strcut = (int)ListBoxForm.ePlayer.IMAGE;
+                            inner_strcut = (int)Const_ImageValue;
                             this.image_type = 1;
                         }
-                        else if (queueList[0].type == libDragType.LibraryObjectType.MOVIE)
+                        else if (queueList[0].type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            inner_strcut = (int)ListBoxForm.ePlayer.MOVIE;
+                            inner_strcut = (int)Const_VideoValue;
                         }
 
                         queueList[0].IsChecked = false;
@@ -580,7 +580,7 @@ namespace SmartShareDMR
                     // service.
                     m_Player.DoResume();
                     dispatchTimer.Start();
-                    m_DMRServiceCtrl.SetChangedStateTransport((int)DMR_SERVICE_DEV.DMR_SERVICE.eService.ePlay);
+                    m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.PLAYING);
                     this.image_pause_btn.Visibility = Visibility.Visible;
                     this.image_play_btn.Visibility = Visibility.Hidden;
                     host_mousermove_load.Visibility = Visibility.Hidden;
@@ -626,22 +626,18 @@ namespace SmartShareDMR
                             if (aa.FontColor == "2")
                             {
                                 Currentlib = aa;
-                                if (aa.type == libDragType.LibraryObjectType.IMAGE)
+                                if (aa.type == libDragType.LibraryObjectType.ImageItem)
                                 {
-                                    this.Media_TYPE_value = (int)ListBoxForm.ePlayer.IMAGE;
+                                    this.Media_TYPE_value = (int)Const_ImageValue;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.MUSIC)
+                                else if (aa.type == libDragType.LibraryObjectType.AudioItem)
                                 {
-                                    this.Media_TYPE_value = (int)ListBoxForm.ePlayer.AUDIO;
-                                    this.image_type = (int)ListBoxForm.ePlayer.IMAGE;
+                                    this.Media_TYPE_value = (int)Const_AudioValue;
+                                    this.image_type = 0;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.MOVIE)
+                                else if (aa.type == libDragType.LibraryObjectType.VideoItem)
                                 {
-                                    this.Media_TYPE_value = (int)ListBoxForm.ePlayer.MOVIE;
-                                }
-                                else if (aa.type == libDragType.LibraryObjectType.TV)
-                                {
-                                    this.Media_TYPE_value = (int)ListBoxForm.ePlayer.TV;
+                                    this.Media_TYPE_value = (int)Const_VideoValue;
                                 }
                             }
                         }
@@ -662,18 +658,18 @@ namespace SmartShareDMR
                         this.image_type = 0;
                         int inner_struct_prev = 0;
 
-                        if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.MUSIC)
+                        if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            inner_struct_prev = (int)ListBoxForm.ePlayer.AUDIO;
+                            inner_struct_prev = (int)Const_AudioValue;
                         }
-                        else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.IMAGE)
+                        else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            inner_struct_prev = (int)ListBoxForm.ePlayer.IMAGE;
-                            this.image_type = (int)ListBoxForm.ePlayer.IMAGE;
+                            inner_struct_prev = (int)Const_ImageValue;
+                            this.image_type = 1;
                         }
-                        else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.MOVIE)
+                        else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            inner_struct_prev = (int)ListBoxForm.ePlayer.MOVIE;
+                            inner_struct_prev = (int)Const_VideoValue;
                             if (queueList[this.next_index - 1].subTitlePath != null)
                             {
                                 public_webdownpathURL = queueList[this.next_index - 1].subTitlePath;
@@ -690,7 +686,7 @@ namespace SmartShareDMR
                             break;
                         }
                     }
-                        m_DMRServiceCtrl.SetChangedStateTransport((int)DMR_SERVICE_DEV.DMR_SERVICE.eService.eStop);
+                        m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.STOPPED);
                         this.playlist_listView1.SelectedIndex = this.next_index - 1;
                         this.playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
                         main_title.Text = queueList[this.next_index - 1].Title;
@@ -753,7 +749,7 @@ namespace SmartShareDMR
             PlayerStateChange_check = false;
             this.dispatchTimer.Stop();
             this.m_Player.DoStop();
-            m_DMRServiceCtrl.SetChangedStateTransport((int)DMR_SERVICE_DEV.DMR_SERVICE.eService.eStop);
+            m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.STOPPED);
             this.image_pause_btn.Visibility = Visibility.Hidden;
             this.image_play_btn.Visibility = Visibility.Visible;
             playstatechange_playing_flag = 0;

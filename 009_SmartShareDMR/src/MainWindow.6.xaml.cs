@@ -101,15 +101,15 @@ namespace SmartShareDMR
                     // 3 for video. DoPlay receives this code, and it is also stored in
                     // Last_mediaType.
                     int libType = 0;
-                    if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.MUSIC)
+                    if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.AudioItem)
                     {
                         libType = 1;
                     }
-                    else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.PHOTO)
+                    else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.ImageItem)
                     {
                         libType = 2;
                     }
-                    else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.VIDEO)
+                    else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.VideoItem)
                     {
                         libType = 3;
        
@@ -204,15 +204,15 @@ namespace SmartShareDMR
 
                     int i = Playlist_right_menu_index;
                     int libType = 0;
-                    if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.MUSIC)
+                    if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.AudioItem)
                     {
                         libType = 1;
                     }
-                    else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.PHOTO)
+                    else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.ImageItem)
                     {
                         libType = 2;
                     }
-                    else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.VIDEO)
+                    else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.VideoItem)
                     {
                         libType = 3;
                         // As in Play, opening info on a video with subtitles also starts the

@@ -19,7 +19,6 @@ using System.Security.Principal;
 using System.Windows.Interop;
 
 using System.Media;
-using Microsoft.WindowsAPICodePack.Dialogs;
 
 using System.Windows.Media;
 using System.Runtime.CompilerServices;
@@ -97,15 +96,15 @@ namespace SmartShareDMR
 
                 if (DMC_request_list[i].type.ToString() == "Video")
                 {
-                    libcontainer.type = LibraryObjectType.Video;
+                    libcontainer.type = LibraryObjectType.VideoItem;
                 }
                 else if (DMC_request_list[i].type.ToString() == "Photo")
                 {
-                    libcontainer.type = LibraryObjectType.Photo;
+                    libcontainer.type = LibraryObjectType.ImageItem;
                 }
                 else if (DMC_request_list[i].type.ToString() == "Music")
                 {
-                    libcontainer.type = LibraryObjectType.Music;
+                    libcontainer.type = LibraryObjectType.AudioItem;
                 }
                 else
                 {
@@ -253,7 +252,7 @@ namespace SmartShareDMR
             // Media type codes passed to DoPlay: 3 is video, 2 is photo and 1 is music. Any other
             // type stays 0.
             int m_finalMediaType = 0;   
-            if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.Video)
+            if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.VideoItem)
             {
 
                 if (this.queueList[this.queueList.Count - 1].SubTitlePath != null)
@@ -274,12 +273,12 @@ namespace SmartShareDMR
                 }
                 m_finalMediaType = 3;
             }
-            else if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.Photo)
+            else if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.ImageItem)
             {
                 m_finalMediaType = 2;
                 this.image_type = 1;
             }
-            else if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.Music)
+            else if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.AudioItem)
             {
                 m_finalMediaType = 1;
             }

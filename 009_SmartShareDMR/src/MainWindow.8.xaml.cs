@@ -80,14 +80,14 @@ namespace SmartShareDMR
                         // above, not the raw player value.
                         metaDataDuration = this.label_duration.Content.ToString();
                         playURL = this.m_Player.GetMediaInfo("SourceUrl").ToString();
-                        item.type = LibraryObjectType.Video;
+                        item.type = LibraryObjectType.VideoItem;
                     }
                     else if (metaDataMediaType.ToLowerInvariant() == "audio")
                     {
                         metaDataTitle = this.m_Player.GetMediaInfo("Title").ToString();
                         metaDataDuration = this.label_duration.Content.ToString();
                         playURL = this.m_Player.GetMediaInfo("SourceUrl").ToString();
-                        item.type = LibraryObjectType.Audio;
+                        item.type = LibraryObjectType.AudioItem;
                     }
                     else if (metaDataMediaType.ToLowerInvariant() == "image")
                     {
@@ -102,7 +102,7 @@ namespace SmartShareDMR
                         catch
                         {
                         }
-                        item.type = LibraryObjectType.Image;
+                        item.type = LibraryObjectType.ImageItem;
                         this.image_type = 1;
                     }
                     item.Title = metaDataTitle;
@@ -191,18 +191,18 @@ namespace SmartShareDMR
                 if (container3.FontColor == "2")
                 {
                     this.Currentlib = container3;
-                    if (container3.type == LibraryObjectType.Video)
+                    if (container3.type == LibraryObjectType.VideoItem)
                     {
                         this.Media_TYPE_value = 3;
                         continue;
                     }
-                    if (container3.type == LibraryObjectType.Image)
+                    if (container3.type == LibraryObjectType.ImageItem)
                     {
                         this.Media_TYPE_value = 2;
                         this.image_type = 1;
                         continue;
                     }
-                    if (container3.type == LibraryObjectType.Audio)
+                    if (container3.type == LibraryObjectType.AudioItem)
                     {
                         this.Media_TYPE_value = 1;
                     }
@@ -244,13 +244,13 @@ namespace SmartShareDMR
             {
                 // Stores whether the current item is an image (1) or not (0) under the registry
                 // key ObjectType.
-                if (this.queueList[this.next_index].type == LibraryObjectType.Image)
+                if (this.queueList[this.next_index].type == LibraryObjectType.ImageItem)
                 {
-                    regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "ObjectType", 1);
+                    regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "ObjectType", 1);
                 }
                 else
                 {
-                    regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "ObjectType", 0);
+                    regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "ObjectType", 0);
                 }
             }
             catch
@@ -364,7 +364,7 @@ namespace SmartShareDMR
                 }
             }
             // Restores the saved volume, defaulting to 50 when nothing is stored.
-            this.slider_volume.Value = regedit_io.fctGetReg(@"GALRALIO\LG Smart Share", "dmr_volume", 50);
+            this.slider_volume.Value = regedit_io.fctGetReg(@"GALRALIO\SELSALIO Smart Share", "dmr_volume", 50);
             if (this.image_type != 1)
             {
                 // Unknown duration: seek is shown with the "silder_unknow" style, disabled, and
@@ -431,7 +431,7 @@ namespace SmartShareDMR
                 this.slider_volume.Style = (Style)base.FindResource("silder_2unknow");
                 int num32 = (int)this.slider_volume.Value;
                 this.slider_volume.Value = 0.0;
-                regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "dmr_volume", num32);
+                regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "dmr_volume", num32);
             }
 		}
 		
@@ -458,18 +458,18 @@ namespace SmartShareDMR
                 if (container2.FontColor == "2")
                 {
                     this.Currentlib = container2;
-                    if (container2.type == LibraryObjectType.Video)
+                    if (container2.type == LibraryObjectType.VideoItem)
                     {
                         this.Media_TYPE_value = 3;
                         continue;
                     }
-                    if (container2.type == LibraryObjectType.Image)
+                    if (container2.type == LibraryObjectType.ImageItem)
                     {
                         this.Media_TYPE_value = 2;
                         this.image_type = 1;
                         continue;
                     }
-                    if (container2.type == LibraryObjectType.Audio)
+                    if (container2.type == LibraryObjectType.AudioItem)
                     {
                         this.Media_TYPE_value = 1;
                     }
@@ -517,16 +517,16 @@ namespace SmartShareDMR
                     num5 = random.Next(list.Count);
                     num5 = list[num5];
                     int num6 = 0;
-                    if (this.queueList[num5].Type == LibraryObjectType.Audio)
+                    if (this.queueList[num5].Type == LibraryObjectType.AudioItem)
                     {
                         num6 = 1;
                     }
-                    else if (this.queueList[num5].Type == LibraryObjectType.Image)
+                    else if (this.queueList[num5].Type == LibraryObjectType.ImageItem)
                     {
                         num6 = 2;
                         this.image_type = 1;
                     }
-                    else if (this.queueList[num5].Type == LibraryObjectType.Video)
+                    else if (this.queueList[num5].Type == LibraryObjectType.VideoItem)
                     {
                         num6 = 3;
                         if (this.queueList[num5].SubTitlePath != null)
@@ -562,7 +562,7 @@ namespace SmartShareDMR
                         this.m_Player.DoPlay(this.queueList[num5].ContentURL, num6);
                     }
                     // Sets set_control_btn to 1 in the registry as well as on Control_bottom.
-                    regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "set_control_btn", 1);
+                    regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                     this.Control_bottom.control_btn = 1;
                     LOG.write("play random url", this.Last_playURL.ToString());
                     return;
@@ -582,16 +582,16 @@ namespace SmartShareDMR
                     try
                     {
                         int num7 = 0;
-                        if (this.queueList[0].Type == LibraryObjectType.Audio)
+                        if (this.queueList[0].Type == LibraryObjectType.AudioItem)
                         {
                             num7 = 1;
                         }
-                        else if (this.queueList[0].Type == LibraryObjectType.Image)
+                        else if (this.queueList[0].Type == LibraryObjectType.ImageItem)
                         {
                             num7 = 2;
                             this.image_type = 1;
                         }
-                        else if (this.queueList[0].Type == LibraryObjectType.Video)
+                        else if (this.queueList[0].Type == LibraryObjectType.VideoItem)
                         {
                             num7 = 3;
                             if (this.queueList[0].SubTitlePath != null)
@@ -613,7 +613,7 @@ namespace SmartShareDMR
                         this.Last_playURL = this.queueList[0].ContentURL;
                         this.Last_mediaType = num7;
                         this.m_Player.DoPlay(this.queueList[0].ContentURL, num7);
-                        regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "set_control_btn", 1);
+                        regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                         this.Control_bottom.control_btn = 1;
                         LOG.write("play repeat url", this.Last_playURL.ToString());
                         return;
@@ -626,16 +626,16 @@ namespace SmartShareDMR
                 try
                 {
                     int num8 = 0;
-                    if (this.queueList[this.next_index + 1].Type == LibraryObjectType.Audio)
+                    if (this.queueList[this.next_index + 1].Type == LibraryObjectType.AudioItem)
                     {
                         num8 = 1;
                     }
-                    else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.Image)
+                    else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.ImageItem)
                     {
                         num8 = 2;
                         this.image_type = 1;
                     }
-                    else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.Video)
+                    else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.VideoItem)
                     {
                         num8 = 3;
                         if (this.queueList[this.next_index + 1].SubTitlePath != null)
@@ -654,7 +654,7 @@ namespace SmartShareDMR
                     this.Last_playURL = this.queueList[this.next_index + 1].ContentURL;
                     this.Last_mediaType = num8;
                     this.m_Player.DoPlay(this.queueList[this.next_index + 1].ContentURL, num8);
-                    regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "set_control_btn", 1);
+                    regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                     this.Control_bottom.control_btn = 1;
                     LOG.write("play repeat url", this.Last_playURL.ToString());
                     return;
@@ -694,16 +694,16 @@ namespace SmartShareDMR
                         // again.
                         num11 = random2.Next(this.queueList.Count);
                         int num12 = 0;
-                        if (this.queueList[num11].Type == LibraryObjectType.Audio)
+                        if (this.queueList[num11].Type == LibraryObjectType.AudioItem)
                         {
                             num12 = 1;
                         }
-                        else if (this.queueList[num11].Type == LibraryObjectType.Image)
+                        else if (this.queueList[num11].Type == LibraryObjectType.ImageItem)
                         {
                             num12 = 2;
                             this.image_type = 1;
                         }
-                        else if (this.queueList[num11].Type == LibraryObjectType.Video)
+                        else if (this.queueList[num11].Type == LibraryObjectType.VideoItem)
                         {
                             num12 = 3;
                             if (this.queueList[num11].SubTitlePath != null)
@@ -734,7 +734,7 @@ namespace SmartShareDMR
                         {
                             this.m_Player.DoPlay(this.queueList[num11].ContentURL, num12);
                         }
-                        regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "set_control_btn", 1);
+                        regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                         this.Control_bottom.control_btn = 1;
                         LOG.write("play repeat and random url", this.Last_playURL.ToString());
                         return;
@@ -752,16 +752,16 @@ namespace SmartShareDMR
                     num13 = 0;
                     num14 = random4.Next(list2.Count);
                     num14 = list2[num14];
-                    if (this.queueList[num14].Type == LibraryObjectType.Audio)
+                    if (this.queueList[num14].Type == LibraryObjectType.AudioItem)
                     {
                         num13 = 1;
                     }
-                    else if (this.queueList[num14].Type == LibraryObjectType.Image)
+                    else if (this.queueList[num14].Type == LibraryObjectType.ImageItem)
                     {
                         num13 = 2;
                         this.image_type = 1;
                     }
-                    else if (this.queueList[num14].Type == LibraryObjectType.Video)
+                    else if (this.queueList[num14].Type == LibraryObjectType.VideoItem)
                     {
                         num13 = 3;
                         if (this.queueList[num14].SubTitlePath != null)
@@ -790,7 +790,7 @@ namespace SmartShareDMR
                     {
                         this.m_Player.DoPlay(this.queueList[num14].ContentURL, num13);
                     }
-                    regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "set_control_btn", 1);
+                    regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                     this.Control_bottom.control_btn = 1;
                     LOG.write("play repeat and random url", this.Last_playURL.ToString());
                     return;
@@ -808,16 +808,16 @@ namespace SmartShareDMR
                 try
                 {
                     int num15 = 0;
-                    if (this.queueList[this.next_index].Type == LibraryObjectType.Audio)
+                    if (this.queueList[this.next_index].Type == LibraryObjectType.AudioItem)
                     {
                         num15 = 1;
                     }
-                    else if (this.queueList[this.next_index].Type == LibraryObjectType.Image)
+                    else if (this.queueList[this.next_index].Type == LibraryObjectType.ImageItem)
                     {
                         num15 = 2;
                         this.image_type = 1;
                     }
-                    else if (this.queueList[this.next_index].Type == LibraryObjectType.Video)
+                    else if (this.queueList[this.next_index].Type == LibraryObjectType.VideoItem)
                     {
                         num15 = 3;
                         if (this.queueList[this.next_index].SubTitlePath != null)
@@ -834,7 +834,7 @@ namespace SmartShareDMR
                     this.Last_playURL = this.queueList[this.next_index].ContentURL;
                     this.Last_mediaType = num15;
                     this.m_Player.DoPlay(this.queueList[this.next_index].ContentURL, num15);
-                    regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "set_control_btn", 1);
+                    regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                     this.Control_bottom.control_btn = 1;
                     LOG.write("play singel repeat url", this.Last_playURL.ToString());
                     return;
@@ -850,16 +850,16 @@ namespace SmartShareDMR
             try
             {
                 int num16 = 0;
-                if (this.queueList[this.next_index + 1].Type == LibraryObjectType.Audio)
+                if (this.queueList[this.next_index + 1].Type == LibraryObjectType.AudioItem)
                 {
                     num16 = 1;
                 }
-                else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.Image)
+                else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.ImageItem)
                 {
                     num16 = 2;
                     this.image_type = 1;
                 }
-                else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.Video)
+                else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.VideoItem)
                 {
                     num16 = 3;
                     if (this.queueList[this.next_index + 1].SubTitlePath != null)
@@ -885,7 +885,7 @@ namespace SmartShareDMR
                 this.Last_playURL = this.queueList[this.next_index + 1].ContentURL;
                 this.Last_mediaType = num16;
                 this.m_Player.DoPlay(this.queueList[this.next_index + 1].ContentURL, num16);
-                regedit_io.fctSetReg(@"GALRALIO\LG Smart Share", "set_control_btn", 1);
+                regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                 this.Control_bottom.control_btn = 1;
                 LOG.write("play end to next", this.Last_playURL.ToString());
                 return;

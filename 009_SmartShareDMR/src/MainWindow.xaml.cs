@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using FullscreenUser;
 using LibMediaRenderer;
 using MediaPlayerCtrl;
@@ -256,12 +255,12 @@ namespace SmartShareDMR
             LOG.write("new device name", m_devicename.ToString());
             LOG.write("new m_guid name", m_guid.ToString());
             UTF8Encoding utF8Encoding = new UTF8Encoding();
-            byte[] bytes1 = utF8Encoding.GetBytes(m_devicename);
-            byte[] bytes2 = utF8Encoding.GetBytes(m_guid);
+            byte[] bytes1 = utF8Encoding.GetBytes(m_devicename + "\0");
+            byte[] bytes2 = utF8Encoding.GetBytes(m_guid + "\0");
             string logwirteApplicationDirectory = this.system_io.logwirteApplicationDirectory;
             // The log folder is published to the registry so that other processes can find where
             // this renderer writes its logs.
-            this.regedit_io.fctSetRegStr("LGE\\SELSALIO Smart Share", "Logpath",
+            this.regedit_io.fctSetRegStr("GALRALIO\\SELSALIO Smart Share", "Logpath",
                 this.system_io.logwirteApplicationDirectory.ToString());
 
             // The UTF-8 bytes of the device name and GUID, and the log directory string, are
@@ -271,9 +270,8 @@ namespace SmartShareDMR
             fixed (byte* numPtr1 = bytes1)
             fixed (byte* numPtr2 = bytes2)
             {
-                // The byte arrays are passed as signed-byte pointers. No terminating zero byte is
-                // appended here, so the constructor receives exactly the encoded bytes of each
-                // string.
+                // The byte arrays are passed as signed-byte pointers, each ending in the zero byte
+                // that ends a C string for the constructor.
                 sbyte* deviceName = (sbyte*)numPtr1;
                 sbyte* guidName = (sbyte*)numPtr2;
                 fixed (char* chPtr = logwirteApplicationDirectory)
@@ -386,8 +384,8 @@ namespace SmartShareDMR
             // block.
             this.public_language_lan = this.language_io.language_xml(new CultureInfo(this.system_io.g_Get_UserSelectedLanguage()).ToString());
             // Volume defaults to 50 and mute to 0 (unmuted) when the registry values are absent.
-            int num1 = this.regedit_io.fctGetReg("LGE\\SELSALIO Smart Share", "dmr_volume", 50);
-            int num2 = this.regedit_io.fctGetReg("LGE\\SELSALIO Smart Share", "dmr_mute", 0);
+            int num1 = this.regedit_io.fctGetReg("GALRALIO\\SELSALIO Smart Share", "dmr_volume", 50);
+            int num2 = this.regedit_io.fctGetReg("GALRALIO\\SELSALIO Smart Share", "dmr_mute", 0);
             this.slider_volume.Value = (double)num1;
             // The mute tooltip is set here from locmuteon and locmuteoff, but those are only
             // loaded in the tooltip block below. Line 395 then replaces this tooltip with locMute
@@ -418,7 +416,7 @@ namespace SmartShareDMR
             else
                 this.pin_btn.Visibility = Visibility.Visible;
             // dmr_media_info is reset to 0 at every start.
-            this.regedit_io.fctSetReg("LGE\\SELSALIO Smart Share", "dmr_media_info", 0);
+            this.regedit_io.fctSetReg("GALRALIO\\SELSALIO Smart Share", "dmr_media_info", 0);
         }
         catch
         {

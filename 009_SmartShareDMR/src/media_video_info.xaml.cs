@@ -34,7 +34,7 @@ namespace SmartShareDMR
         /// </summary>
         private void Button_Click(object sender, RoutedEventArgs e)
         {
-            regedit_io.fctSetReg("LGE\\SELSALIO Smart Share", "dmr_media_info", 0);
+            regedit_io.fctSetReg("GALRALIO\\SELSALIO Smart Share", "dmr_media_info", 0);
             this.Close();
         }
 
