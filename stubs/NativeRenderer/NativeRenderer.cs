@@ -12,7 +12,7 @@ using System.Text;
 
 namespace LibMediaRenderer {
     /// <summary>
-    /// The renderer's state as the host reported it.
+    /// The renderer's state as the host reported it (what the native renderer events to controllers).
     /// </summary>
     public struct MediaRenderer {
         // The numbers are those of the renderer program's MainWindow.TRANSPORT_STATE.
@@ -85,11 +85,12 @@ namespace LibMediaRenderer {
         public int ControlSetMute(int mute) { return OnSetMute(mute); }
 
         /// <summary>
-        /// The transport state the host last reported through SetChangedStateTransport.
+        /// GetTransportInfo: the host's current transport state, whether it was reported
+        /// (SetChangedStateTransport, also evented to controllers) or only set (TransportState).
         /// </summary>
         public int ControlGetTransportInfo() {
             OnGetTransportInfo();
-            return m_pRenderer->Transport;
+            return TransportState;
         }
     }
 }

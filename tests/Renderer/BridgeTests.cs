@@ -61,13 +61,13 @@ namespace Tests.Renderer
             ctrl.ControlSetMute(1);
             Assert.Equal(new[] { "uri http://127.0.0.1:1/v.mp4?x=1", "pause", "stop", "seek 42", "volume 30", "mute 1" }, calls);
 
-            // The state the program reports (PlayerStateChange on PLAYING) is what the controller reads.
+            // The state the program reports (PlayerStateChange on PLAYING, Renderer_Pause) is what the controller reads.
             ctrl.SetChangedStateTransport((int)MediaRenderer.TransportStates.STATE_PLAYING);
             Assert.Equal(2, ctrl.ControlGetTransportInfo());
             Assert.Equal("PLAYING", ctrl.TransportStateString);
-            // A local TransportState is not reported.
             ctrl.TransportState = 4;
-            Assert.Equal(2, ctrl.ControlGetTransportInfo());
+            Assert.Equal(4, ctrl.ControlGetTransportInfo());
+            Assert.Equal("PAUSED_PLAYBACK", ctrl.TransportStateString);
         }
     }
 }
