@@ -8,7 +8,7 @@ using SmartShareDMR.Properties;
 using SmartShareDMR.Utils;
 using Xunit;
 
-namespace Tests.Renderer
+namespace Tests.RendererProgram
 {
     public class ProgramTests
     {

@@ -9,7 +9,7 @@ using SmartShareDMR.subtitledownload;
 using SmartShareDMR.Utils;
 using Xunit;
 
-namespace Tests.Renderer
+namespace Tests.RendererProgram
 {
     public class HelperTests : IDisposable
     {

@@ -5,7 +5,7 @@ using SmartShareDMR.Control;
 using SmartShareDMR.Utils;
 using Xunit;
 
-namespace Tests.Renderer
+namespace Tests.RendererProgram
 {
     public class BridgeTests
     {
