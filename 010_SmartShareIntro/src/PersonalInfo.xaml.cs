@@ -15,8 +15,7 @@ namespace SmartShareIntro
         public bool IsClickOk = false;
 
         /// <summary>
-        /// The marker file is written when the notice dialog is built, not when the user confirms
-        /// it.
+        /// The caller writes the marker file once the user confirmed the notice (IsClickOk).
         /// </summary>
         public PersonalInfo(bool reboot)
         {
@@ -36,9 +35,7 @@ namespace SmartShareIntro
             {
                 this.UserInfoMsg.Visibility = Visibility.Visible;
                 this.RebootMsg.Visibility = Visibility.Collapsed;
-                // 파일 존재여부 체크
-                // 파일 생성
-                infoFile.Interface.CreateIfoFile();
+                tbUserInfo.Text = new StringResource()["resource_str_UserInfoMsg"];
             }
         }
 
