@@ -12,6 +12,7 @@ using System.Xml.Linq;
 using DMCStack.MediaRenderer;
 using DMCStack.Common;
 using DMCStack.Utils;
+using Evravel.Models;
 
 namespace MiniController.Utils
 {
