@@ -95,8 +95,7 @@ namespace Tests.MiniController
                     WaitFor(() => device.CurrentUri == "http://127.0.0.1:9/one.mp3" && device.TransportState == "PLAYING");
 
                     // The first track ends by itself, the second follows, and after the last the list stops.
-                    WaitFor(() => device.CurrentUri == "http://127.0.0.1:9/two.mp3");
-                    Assert.Equal(1, player.Current);
+                    WaitFor(() => player.Current == 1 && device.CurrentUri == "http://127.0.0.1:9/two.mp3");
                     WaitFor(() => device.TransportState == "STOPPED");
                     Thread.Sleep(1500);
                     Assert.Equal("http://127.0.0.1:9/two.mp3", device.CurrentUri);
