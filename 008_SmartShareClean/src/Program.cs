@@ -31,8 +31,12 @@ namespace SmartShareClean
             }
 
             // The data folder as the other parts find it: on XP a ProgramData folder on the drive
-            // of the common data folder, otherwise the common data folder itself.
-            String strPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            // of the common data folder, otherwise the common data folder itself (%ProgramData%).
+            String strPath = Environment.GetEnvironmentVariable("ProgramData");
+            if (String.IsNullOrEmpty(strPath))
+            {
+                strPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            }
             if (strOSVersion.Contains("XP"))
             {
                 strPath = strPath.Substring(0, 3) + "\\ProgramData\\SELSALIO Software\\SELSALIO Smart Share\\";

@@ -10,6 +10,8 @@ namespace Tests.Evravel
     /// The per-user renderer list (DmrItemList.xml in the test data folder) that the main program
     /// and the mini controller keep.
     /// </summary>
+    // Shares the per-user DmrItemList.xml with the mini controller tests.
+    [Collection("Devices")]
     public class RendererListTests
     {
         private static RendererItem NewRenderer(string name, string model)

@@ -6,12 +6,12 @@ using Xunit;
 namespace Tests.Small
 {
     /// <summary>
-    /// 008 on a temporary user folder of the data folder (Mono gives the common data folder a
-    /// fixed place, so the test's own user folder there is its temporary data).
+    /// 008 on a user folder of the tests' temporary data folder (%ProgramData%, which the test run
+    /// points at a temporary folder and the program inherits).
     /// </summary>
     public class SmartShareCleanTests : IDisposable
     {
-        private static readonly string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "SELSALIO Software/SELSALIO Smart Share");
+        private static readonly string dataFolder = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "SELSALIO Software/SELSALIO Smart Share");
         private readonly string userFolder = Path.Combine(dataFolder, "User", "clean" + Guid.NewGuid().ToString("N"));
 
         public void Dispose()

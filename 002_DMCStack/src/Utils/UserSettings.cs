@@ -35,7 +35,7 @@ namespace DMCStack.Utils
         }
 
         /// <summary>
-        /// &lt;CommonAppData&gt;\SELSALIO Software\SELSALIO Smart Share\, with its trailing separator.
+        /// &lt;CommonAppData&gt;\SELSALIO Software\SELSALIO Smart Share\ (XP: &lt;drive&gt;\ProgramData\...), with its trailing separator.
         /// The ProgramData environment variable, which Windows sets to the same folder, is used
         /// when present. The per-user folder under it is created on every read.
         /// </summary>
@@ -46,6 +46,9 @@ namespace DMCStack.Utils
                 string common = Environment.GetEnvironmentVariable("ProgramData");
                 if (string.IsNullOrEmpty(common))
                     common = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+                // XP has no ProgramData folder of its own: the parts use one on the system drive.
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major == 5)
+                    common = Path.GetPathRoot(common) + "ProgramData";
                 string path = common + "\\SELSALIO Software\\SELSALIO Smart Share\\";
                 Directory.CreateDirectory(path + "User\\" + UserInfo.UserName);
                 return path;
