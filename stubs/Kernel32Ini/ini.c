@@ -80,15 +80,13 @@ static int section_name(const char *line, char **name)
 /* 1 when the line is "key=value" for the given key; *value then points into the line. */
 static int key_value(char *line, const char *key, char **value)
 {
-    char *eq = strchr(line, '='), *k, *t = trim(line);
-    int match;
+    char *eq = strchr(line, '='), *t = line, *e;
+    while (isspace((unsigned char)*t)) t++;
     if (!eq || *t == ';' || *t == '[') return 0;
-    *eq = 0;
-    k = trim(t);
-    match = strcasecmp(k, key) == 0;
-    *eq = '=';
-    if (match) *value = trim(eq + 1);
-    return match;
+    for (e = eq; e > t && isspace((unsigned char)e[-1]); e--) ;
+    if ((size_t)(e - t) != strlen(key) || strncasecmp(t, key, e - t) != 0) return 0;
+    *value = trim(eq + 1);
+    return 1;
 }
 
 /* Finds the section's header line and the line after its last entry; -1 when it is missing. */
