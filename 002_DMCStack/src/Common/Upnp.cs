@@ -51,7 +51,7 @@ namespace DMCStack.Common
             IEnumerable<string> locations = string.IsNullOrEmpty(urls)
                 ? SsdpSearch(deviceType)
                 : urls.Split(';').Select(u => u.Trim()).Where(u => u.Length > 0);
-            return locations.Distinct().Select(Describe).Where(d => d != null && d.DeviceType == deviceType).ToList();
+            return locations.Distinct().Select(u => Describe(u, deviceType)).Where(d => d != null && d.DeviceType == deviceType).ToList();
         }
 
         /// <summary>
@@ -93,9 +93,10 @@ namespace DMCStack.Common
         }
 
         /// <summary>
-        /// Fetches and parses a description (root device); null when unreachable or not parseable.
+        /// Fetches and parses a description: the root device, or the device of the type when the
+        /// root device holds it as an embedded device; null when unreachable or not parseable.
         /// </summary>
-        public static UpnpDevice Describe(string descriptionUrl)
+        public static UpnpDevice Describe(string descriptionUrl, string deviceType = null)
         {
             try
             {
@@ -108,7 +109,8 @@ namespace DMCStack.Common
                 {
                     root = XElement.Load(stream);
                 }
-                XElement device = root.Element(DeviceNamespace + "device");
+                XElement device = root.Descendants(DeviceNamespace + "device").FirstOrDefault(d => (string)d.Element(DeviceNamespace + "deviceType") == deviceType)
+                    ?? root.Element(DeviceNamespace + "device");
                 Uri baseUri = new Uri((string)root.Element(DeviceNamespace + "URLBase") ?? descriptionUrl);
                 Func<string, string> text = name => ((string)device.Element(DeviceNamespace + name) ?? "").Trim();
                 UpnpDevice result = new UpnpDevice

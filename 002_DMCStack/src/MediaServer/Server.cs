@@ -32,7 +32,7 @@ namespace DMCStack.MediaServer
         {
             if (Device == null)
                 return false;
-            UpnpDevice now = UpnpDiscovery.Describe(Device.DescriptionUrl);
+            UpnpDevice now = UpnpDiscovery.Describe(Device.DescriptionUrl, Device.DeviceType);
             return now != null && now.UniqueDeviceName == UniqueDeviceName;
         }
     }
