@@ -25,8 +25,8 @@ namespace SmartShareDMR
                 if (running != IntPtr.Zero)
                 {
                     SendMessage(running, 3005, new IntPtr(701), IntPtr.Zero);
-                    Shutdown();
-                    return;
+                    // Ends here: Shutdown would still load the StartupUri window, a second renderer.
+                    Environment.Exit(0);
                 }
                 new regedit().fctSetReg("GALRALIO\\SELSALIO Smart Share", "autoserviceDMC", 1);
             }

@@ -72,6 +72,13 @@ namespace SmartShareDMR
             this.Hide();
         }
 
+        // A closed window (34, a new name) ends the program: the hidden error dialog, a window of
+        // its own, would otherwise keep it running.
+        private void Main_Closed(object sender, EventArgs e)
+        {
+            Application.Current.Shutdown();
+        }
+
         private void smartshare_error(string description)
         {
             error_info.show_error(description);
