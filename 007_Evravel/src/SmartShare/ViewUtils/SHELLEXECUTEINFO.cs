@@ -4,9 +4,10 @@ using System.Runtime.InteropServices;
 namespace SmartShare.ViewUtils
 {
     /// <summary>
-    /// Argument of ShellExecuteEx. cbSize is set here; the callers fill in the rest.
+    /// Argument of ShellExecuteEx. cbSize is set here; the callers fill in the rest. The callers
+    /// declare ShellExecuteEx with the default (ANSI) character set, so the strings are ANSI too.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
     public class SHELLEXECUTEINFO
     {
         public int cbSize = Marshal.SizeOf(typeof(SHELLEXECUTEINFO));
