@@ -3199,6 +3199,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                     xmlDoc.WriteAttributeString("title", item.Title);
                     xmlDoc.WriteAttributeString("size", item.Size);
                     xmlDoc.WriteAttributeString("src", item.Path);
+                    xmlDoc.WriteAttributeString("type", Item.Type.ToString());
                     xmlDoc.WriteString(item.SubtitlePath);
                     xmlDoc.WriteEndElement();
                 }

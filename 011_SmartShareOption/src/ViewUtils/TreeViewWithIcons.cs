@@ -303,7 +303,7 @@ namespace SmartShareOption.ViewUtils
                     textWriter.Formatting = System.Xml.Formatting.Indented; // 계층구조 나타냄
                     
                     // Output is a root element with one path element per item, carrying title,
-                    // size and src attributes and the subtitle path as text.
+                    // size, src and type attributes and the subtitle path as text.
                     textWriter.WriteStartElement("root");
                     textWriter.WriteComment("Encoding : UTF8 인코딩 처리");
 
@@ -313,6 +313,7 @@ namespace SmartShareOption.ViewUtils
                         textWriter.WriteAttributeString("title", item.Title);
                         textWriter.WriteAttributeString("size", item.Size);
                         textWriter.WriteAttributeString("src", item.Path);
+                        textWriter.WriteAttributeString("type", Type.ToString());
                         textWriter.WriteString(item.SubtitlePath);
                         textWriter.WriteEndElement();
                     }

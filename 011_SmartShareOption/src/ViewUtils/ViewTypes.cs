@@ -86,7 +86,7 @@ namespace SmartShareOption.ViewUtils
     /// <summary>
     /// Argument of ShellExecuteEx. cbSize is set here; a caller fills in the rest.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
     public class SHELLEXECUTEINFO
     {
         public int cbSize = Marshal.SizeOf(typeof(SHELLEXECUTEINFO));
