@@ -7,8 +7,10 @@ namespace Tests.Small
 {
     /// <summary>
     /// 008 on a user folder of the tests' temporary data folder (%ProgramData%, which the test run
-    /// points at a temporary folder and the program inherits).
+    /// points at a temporary folder and the program inherits). It removes every user's Cache
+    /// folder there, so it runs apart from the aggregation cache tests.
     /// </summary>
+    [Collection("Devices")]
     public class SmartShareCleanTests : IDisposable
     {
         private static readonly string dataFolder = Path.Combine(Environment.GetEnvironmentVariable("ProgramData"), "SELSALIO Software/SELSALIO Smart Share");
