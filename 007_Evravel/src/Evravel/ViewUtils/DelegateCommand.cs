@@ -6,34 +6,16 @@ namespace Evravel.ViewUtils
     /// <summary>
     /// Command that runs an action; it can always execute.
     /// </summary>
-    public class DelegateCommand : ICommand
+    public class DelegateCommand : DelegateCommand<object>
     {
-        private readonly Action executeMethod;
-
         public DelegateCommand(Action executeMethod)
+            : base(parameter => executeMethod())
         {
-            this.executeMethod = executeMethod;
-        }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            executeMethod();
         }
     }
 
     /// <summary>
-    /// Command that runs an action with the command parameter.
+    /// Command that runs an action with the command parameter; it can always execute.
     /// </summary>
     public class DelegateCommand<T> : ICommand
     {
