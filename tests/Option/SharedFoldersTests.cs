@@ -29,11 +29,13 @@ namespace Tests.Option
                 Directory.Delete(DBFolder, true);
         }
 
+        /// <summary>
+        /// Starts on a data folder where the media server has never run: the first save makes DB\.
+        /// </summary>
         [Fact]
         public void SavedRootFoldersAreListedWithTheirRangeAndParent()
         {
             Clear();
-            Directory.CreateDirectory(DBFolder);
             try
             {
                 DMSSQLControl db = DMSSQLControl.Instance;

@@ -1561,12 +1561,14 @@ namespace DMCStack.MediaServerAggregation
         }
 
         /// <summary>
-        /// Runs the statements on tbl_rootfolder, which is created when missing. Errors are logged.
+        /// Runs the statements on tbl_rootfolder, which is created when missing, as is the
+        /// database's folder. Errors are logged.
         /// </summary>
         private void ExecuteRootFolder(string sql, FolderData folder)
         {
             try
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(DBSSContents));
                 using (SQLiteConnection conn = new SQLiteConnection(string.Format("Data Source={0}; Version=3;", DBSSContents)))
                 {
                     conn.Open();
