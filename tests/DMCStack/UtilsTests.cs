@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Net;
 using System.Text;
 using System.Xml;
@@ -47,6 +48,23 @@ namespace Tests.DMCStack
             finally
             {
                 File.Delete(path);
+            }
+        }
+
+        /// <summary>
+        /// The content view sorts by these names (ContentsViewModel.SortText), which WPF looks up on
+        /// the items: as numbers, so 900 comes before 10000, and 0 where the text is no number.
+        /// </summary>
+        [Fact]
+        public void TheViewsSortKeysAreNumbers()
+        {
+            var small = new LibraryContainer { Size = "900", Resolution = "640x480", TrackNumber = "9" };
+            var large = new LibraryContainer { Size = "10000", Resolution = "1920x1080", TrackNumber = "10" };
+            var none = new LibraryContainer { Size = "", Resolution = "unknown", TrackNumber = "A" };
+            foreach (string key in new[] { "Lsize", "FrameSize", "FrameSize2", "SortTrackNumber" })
+            {
+                PropertyInfo property = typeof(LibraryContainer).GetProperty(key);
+                Assert.Equal(new[] { none, small, large }, new[] { large, none, small }.OrderBy(i => (long)property.GetValue(i)));
             }
         }
 
