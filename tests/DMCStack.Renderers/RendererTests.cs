@@ -23,7 +23,8 @@ namespace Tests.Renderers
         {
             public readonly List<Renderer> Added = new List<Renderer>();
             public readonly ManualResetEventSlim Completed = new ManualResetEventSlim();
-            public void RendererAdded(Renderer renderer) { Added.Add(renderer); }
+            public SynchronizationContext AddedOn;
+            public void RendererAdded(Renderer renderer) { Added.Add(renderer); AddedOn = SynchronizationContext.Current; }
             public void RendererRemoved(Renderer renderer) { }
             public void RendererSearchComplete() { Completed.Set(); }
         }
@@ -90,6 +91,47 @@ namespace Tests.Renderers
 
                 device.Dispose();
                 Assert.False(manager.CheckAccess(device.UniqueDeviceName));
+            }
+        }
+
+        /// <summary>A context, such as a UI thread's, that is current while it runs what is posted to it.</summary>
+        class PostingContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); d(state); });
+            }
+        }
+
+        /// <summary>
+        /// 007 makes the manager on its UI thread and refreshes from a pool thread, which has no context:
+        /// the renderers found are reported on the creating thread's context all the same.
+        /// </summary>
+        [Fact]
+        public void ASearchStartedWithoutAContextReportsOnTheCreatingThreadsContext()
+        {
+            using (StandInRenderer device = StandIn())
+            {
+                SynchronizationContext saved = SynchronizationContext.Current, creating = new PostingContext();
+                SynchronizationContext.SetSynchronizationContext(creating);
+                RendererManager manager = new RendererManager();
+                SynchronizationContext.SetSynchronizationContext(saved);
+                Observer observer = new Observer();
+                manager.Observers.Add(observer);
+                string savedUrls = UserSettings.Instance.DeviceDescriptionUrls;
+                UserSettings.Instance.DeviceDescriptionUrls = device.DescriptionUrl;
+                try
+                {
+                    Thread caller = new Thread(manager.FindRenderers);
+                    caller.Start();
+                    caller.Join();
+                    Assert.True(observer.Completed.Wait(TimeSpan.FromSeconds(20)));
+                }
+                finally
+                {
+                    UserSettings.Instance.DeviceDescriptionUrls = savedUrls;
+                }
+                Assert.Same(creating, observer.AddedOn);
             }
         }
 

@@ -25,11 +25,13 @@ namespace DMCStack.MediaRenderer
     /// <summary>
     /// Finds the MediaRenderer:1 devices (the device URLs of the setting, else SSDP) and keeps them by
     /// UDN. The search runs on a worker thread; the observers are called on the thread that called
-    /// FindRenderers (through its SynchronizationContext, such as the UI thread's), else on the worker.
+    /// FindRenderers (through its SynchronizationContext, such as the UI thread's), else on the one of
+    /// the thread that created the manager, else on the worker.
     /// </summary>
     public class RendererManager : IRendererManager
     {
         private const string DeviceType = "urn:schemas-upnp-org:device:MediaRenderer:1";
+        private readonly SynchronizationContext creatorContext = SynchronizationContext.Current;
 
         public RendererManager()
         {
@@ -47,7 +49,7 @@ namespace DMCStack.MediaRenderer
         /// </summary>
         public void FindRenderers()
         {
-            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext context = SynchronizationContext.Current ?? creatorContext;
             new Thread(() =>
             {
                 List<UpnpDevice> devices = UpnpDiscovery.Search(DeviceType);

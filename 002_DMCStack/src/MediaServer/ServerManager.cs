@@ -15,6 +15,8 @@ namespace DMCStack.MediaServer
         private const string MediaServerType = "urn:schemas-upnp-org:device:MediaServer:1";
         private readonly List<IServerManagerCallback> observers = new List<IServerManagerCallback>();
         private readonly Dictionary<string, Server> servers = new Dictionary<string, Server>();
+        // Reports go here when FindServers is called from a thread without a context.
+        private readonly SynchronizationContext creatorContext = SynchronizationContext.Current;
 
         public ICollection<IServerManagerCallback> Observers
         {
@@ -32,11 +34,12 @@ namespace DMCStack.MediaServer
         /// <summary>
         /// Searches on a worker thread and returns at once. Every server found, known or new, is
         /// reported through ServerAdded, then ServerSearchComplete follows; the observers are called
-        /// on the caller's SynchronizationContext (such as the UI thread's), else on the worker.
+        /// on the caller's SynchronizationContext (such as the UI thread's), else on the one of the
+        /// thread that created the manager, else on the worker.
         /// </summary>
         public void FindServers()
         {
-            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext context = SynchronizationContext.Current ?? creatorContext;
             new Thread(() =>
             {
                 List<UpnpDevice> devices = UpnpDiscovery.Search(MediaServerType);
