@@ -50,6 +50,9 @@ namespace SmartShareDMR
                     List<ToolTip_List_item> tooltip_list = new List<ToolTip_List_item>();
                     tooltip_list = this.language_io.ToolTip_list_item_menu(public_language_lan);
                     DMR_ToolTip(tooltip_list);
+                    // AllChecked runs last: its pause button, duration, seek range, Currentlib
+                    // and position timer are what the playing item shows.
+                    AllChecked();
                 }));
             }
             catch (Exception ex)
@@ -189,8 +192,8 @@ namespace SmartShareDMR
         // Stop
         public int Renderer_Stop()
         {
-            // Clearing play_To_stop_check makes a later ENDED state show the error page instead of
-            // only reporting the end to the service.
+            // Clearing play_To_stop_check makes a later ENDED state go on in the window's play list
+            // and show the error page instead of only reporting the end to the service.
             play_To_stop_check = 0;
             m_Player.DoStop();
 
@@ -277,8 +280,8 @@ namespace SmartShareDMR
                     {
                         // play_To_stop_check is 1 after a remote Play and 0 after Renderer_Stop.
                         // At the end of a remote-started item, the end is only reported through
-                        // TransportState. Otherwise the worker loads the error page into the web
-                        // view.
+                        // TransportState. Otherwise AllStop goes on in the window's play list and
+                        // the worker loads the error page into the web view.
                         if (play_To_stop_check == 1)
                         {
                             play_to_check_start = false;
@@ -287,6 +290,7 @@ namespace SmartShareDMR
                         else
                         {
                             play_to_check_start = false;
+                            AllStop();
                             bworker_play.RunWorkerAsync();
                         }
                     }));
