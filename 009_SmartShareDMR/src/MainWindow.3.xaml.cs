@@ -196,6 +196,7 @@ namespace SmartShareDMR
             // and show the error page instead of only reporting the end to the service.
             play_To_stop_check = 0;
             m_Player.DoStop();
+            m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.STOPPED);
 
             dispatchTimer.Stop();
             timer_image_check = 0;
@@ -344,8 +345,8 @@ namespace SmartShareDMR
         // Pause
         public int Renderer_Pause()
         {
-            // The service transport state is set before the player pauses.
-            m_DMRServiceCtrl.TransportState = 4;
+            // The service transport state is set and reported before the player pauses.
+            m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PAUSED_PLAYBACK);
             m_Player.DoPause();
             this.Dispatcher.Invoke(DispatcherPriority.Normal,
             new ThisDelegate(
