@@ -501,8 +501,10 @@ namespace SmartShareDMR
                     Control_bottom.postion = wpf_slider_value;
                     Control_bottom.duration = 4;
 
-                    // On the fifth tick the photo is done: the timer stops, the controller gets
-                    // state 1 (stop), and bworker_play moves on.
+                    // On the fifth tick the photo is done: the timer stops and the controller gets
+                    // state 1 (stop). In the window's own list (play_To_stop_check 0) AllStop then
+                    // plays the next item; a controller's photo ends there. bworker_play loads the
+                    // error page.
                     if (timer_image_check == 5)
                     {
                         dispatchTimer.Stop();
@@ -519,7 +521,10 @@ namespace SmartShareDMR
 
                         m_DMRServiceCtrl.SetChangedStateTransport(1);//stop
                         play_to_check_start = false;
-
+                        if (play_To_stop_check == 0)
+                        {
+                            AllStop();
+                        }
                         bworker_play.RunWorkerAsync();
 
 

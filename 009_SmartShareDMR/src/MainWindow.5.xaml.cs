@@ -352,9 +352,11 @@ namespace SmartShareDMR
                     {
 
                         m_Player.DoStop();
-                        // In single-repeat or random mode, bworker_play chooses what comes next.
+                        // In single-repeat or random mode, AllStop plays the current item again
+                        // or a random one not yet played; bworker_play loads the error page.
                         // RunWorkerAsync throws if that worker is still busy, and the catch below
                         // only logs it.
+                        AllStop();
                         bworker_play.RunWorkerAsync();
                         
                     }
@@ -362,6 +364,7 @@ namespace SmartShareDMR
                     {
 
                         m_Player.DoStop();
+                        AllStop();
                         bworker_play.RunWorkerAsync();
                     }
 
@@ -609,13 +612,14 @@ namespace SmartShareDMR
                     {
 
                         m_Player.DoStop();
-                        
+                        AllStop();
                         bworker_play.RunWorkerAsync();
                     }
                     else if (btnItemrendom_button_check == true)
                     {
 
                         m_Player.DoStop();
+                        AllStop();
                         bworker_play.RunWorkerAsync();
                     }
 
