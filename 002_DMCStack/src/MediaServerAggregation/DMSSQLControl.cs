@@ -395,8 +395,8 @@ namespace DMCStack.MediaServerAggregation
                         }
 
                         // An address still empty after the second read splits into a single empty
-                        // part. That part is not "0", so it also sets loadedMyIpAddress and ends
-                        // the loop.
+                        // part. It does not set loadedMyIpAddress, so the loop and later accesses
+                        // read Appinfo.ini again.
                         String[] splitedIpAddress = ipAddress.Split(':');
 
                         if (splitedIpAddress[splitedIpAddress.Length - 1] == "0")
@@ -404,7 +404,7 @@ namespace DMCStack.MediaServerAggregation
                             Thread.Sleep(1000);
                             ipAddress = ProcGetIpAddr();
                         }
-                        else
+                        else if (ipAddress != "")
                         {
                             loadedMyIpAddress = true;
                         }
@@ -825,10 +825,11 @@ namespace DMCStack.MediaServerAggregation
 
                             string sRtnXML = row[4].ToString();
 
-                            // Only dc: and upnp: are stripped here. DIDL text still carrying a
-                            // dlna: prefix fails to parse, and that row is skipped.
+                            // The dc:, upnp: and dlna: prefixes are stripped here so that the
+                            // DIDL text parses without namespace declarations.
                             sRtnXML = sRtnXML.Replace("dc:", "");
                             sRtnXML = sRtnXML.Replace("upnp:", "");
+                            sRtnXML = sRtnXML.Replace("dlna:", "");
 
                             if (object_item.Type == libDragType.LibraryObjectType.AudioItem)
                             {
