@@ -137,9 +137,10 @@ namespace Evravel
         {
             // Snapshot of the server list, so servers added or removed during aggregation do not
             // change this pass.
-            Server[] tempServers = new DMCStack.MediaServer.Server[Servers.Count];
+            Server[] tempServers;
             lock (Servers)
             {
+                tempServers = new DMCStack.MediaServer.Server[Servers.Count];
                 for (short idx = 0; idx < Servers.Count; idx++)
                 {
                     tempServers[idx] = Servers[idx];
@@ -203,13 +204,14 @@ namespace Evravel
             Daemon.isBackWindowCloseEvent.Set();
             CreateLibraryXmlRunnerAbort();
             FileLogger.Instance.Log(LogLevel.ERROR, "Aggregaton Winodw Closed");
-            // Called directly, not through the dispatcher, from this worker thread.
-            CloseDelegate();
+            // Called through the dispatcher, since this runs on a worker thread.
+            this.Dispatcher.Invoke(DispatcherPriority.Normal, new WindowClose(CloseDelegate));
         }
 
         private void CreateLibraryXmlRunnerAbort()
         {
-            if (createLibraryXmlRunner != null && createLibraryXmlRunner.IsAlive)
+            if (createLibraryXmlRunner != null && createLibraryXmlRunner.IsAlive
+                && createLibraryXmlRunner != Thread.CurrentThread)
             {
                 createLibraryXmlRunner.Abort();
             }
@@ -285,11 +287,10 @@ namespace Evravel
         /// </summary>
         public void ServerSearchComplete()
         {
-            // Arrays are sized before the lock, so a server added in between would overflow them;
-            // the outer catch swallows that.
-            string[] tt1 = new string[Servers.Count];
-            string[] tt2 = new string[Servers.Count];
-            string[] tt3 = new string[Servers.Count];
+            // Arrays are sized under the lock, so a server added meanwhile cannot overflow them.
+            string[] tt1;
+            string[] tt2;
+            string[] tt3;
             try
             {
                 if (Daemon.Req_MainShowing)
@@ -306,6 +307,9 @@ namespace Evravel
                     serverCount = 0;
                     lock (Servers)
                     {
+                        tt1 = new string[Servers.Count];
+                        tt2 = new string[Servers.Count];
+                        tt3 = new string[Servers.Count];
                         foreach (Server i in Servers)
                         {
                             tt1[serverCount] = i.UniqueDeviceName;
@@ -324,6 +328,7 @@ namespace Evravel
                         Daemon cDaemon = new Evravel.ViewUtils.Daemon();
                         cDaemon.ProcessStart();
                         CloseDelegate();
+                        return;
                     }
                     else
                     {
@@ -333,7 +338,7 @@ namespace Evravel
                         UserSettings.Instance.saveDMSLIST(tt1, tt2, tt3); 
                     }
 
-                    // The runner is started on both branches.
+                    // The runner is started only when the list changed.
                     serverCount = 0;
                     b_createLibraryXmlRunnerAbort = false;
                     ThreadStart createLibraryXmlThreadStart = new ThreadStart(CreateLibraryXML);
