@@ -239,13 +239,14 @@ namespace Evravel
             Daemon.isBackWindowCloseEvent.Set();
             CreateLibraryXmlRunnerAbort();
             FileLogger.Instance.Log(LogLevel.DEBUG, "Aggregaton Winodw Closed");
-            CloseDelegate();
+            this.Dispatcher.Invoke(DispatcherPriority.Normal, new AggregationWindow.WindowClose(CloseDelegate));
 
         }
 
         private void CreateLibraryXmlRunnerAbort()
         {
-            if (createLibraryXmlRunner != null && createLibraryXmlRunner.IsAlive)
+            if (createLibraryXmlRunner != null && createLibraryXmlRunner.IsAlive
+                && createLibraryXmlRunner != Thread.CurrentThread)
             {
                 createLibraryXmlRunner.Abort();
             }
@@ -331,9 +332,9 @@ namespace Evravel
         public void ServerSearchComplete()
         {
             // The three arrays are index-aligned: entry i of each describes the same server.
-            string[] originalUniqueDeviceNameList = new string[Servers.Count];
-            string[] nameList = new string[Servers.Count];
-            string[] ipList = new string[Servers.Count];
+            string[] originalUniqueDeviceNameList;
+            string[] nameList;
+            string[] ipList;
             try
             {
                 if (Daemon.Req_MainShowing)
@@ -350,6 +351,9 @@ namespace Evravel
 
                     lock (Servers)
                     { // 撈出所有DMS
+                        originalUniqueDeviceNameList = new string[Servers.Count];
+                        nameList = new string[Servers.Count];
+                        ipList = new string[Servers.Count];
                         foreach (Server server in Servers)
                         {
                             originalUniqueDeviceNameList[serverCount] = server.UniqueDeviceName;  
@@ -370,6 +374,7 @@ namespace Evravel
                         Daemon daemon = new Daemon();                        
                         daemon.ProcessStart();
                         this.CloseDelegate();
+                        return;
                     }
                     else
                     {
