@@ -79,7 +79,7 @@ namespace Evravel
 					Dispatcher.UnhandledException += Dispatcher_UnhandledException;
                     string cmd = System.Environment.GetCommandLineArgs()[1].ToUpperInvariant();
 
-                    if (cmd == ContentType.Movie.ToString().ToUpper())
+                    if (cmd == ContentType.Movie.ToString().ToUpperInvariant())
                     {
                         Utils.StartType = ContentType.Movie;
                     }
@@ -93,7 +93,7 @@ namespace Evravel
                         // Music mode.
                         Utils.StartType = ContentType.Music;
                     }
-                    if (System.Environment.GetCommandLineArgs()[2].ToUpper().Equals("HIDDEN"))
+                    if (System.Environment.GetCommandLineArgs()[2].ToUpperInvariant().Equals("HIDDEN"))
                     {
                         Utils.isMainWindowHidden = true;
                     }
@@ -128,7 +128,7 @@ namespace Evravel
 						hidden = dmc[1];
 					}
 
-                    if (cmd == ContentType.Movie.ToString().ToUpper())
+                    if (cmd == ContentType.Movie.ToString().ToUpperInvariant())
                     {
                         Utils.StartType = ContentType.Movie;
                     }
