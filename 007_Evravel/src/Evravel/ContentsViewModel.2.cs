@@ -532,7 +532,7 @@ namespace Evravel
                         // Servers already listed, and the server whose device name is this
                         // computer's UUID, are not added. The local server is represented only by
                         // the fixed entry.
-                        if (server.UniqueDeviceName == listBoxItem.Tag || server.UniqueDeviceName == uuid)
+                        if (server.UniqueDeviceName == listBoxItem.Tag as string || server.UniqueDeviceName == uuid)
                         {
                             isExistItem = true;
                             break;
@@ -563,7 +563,7 @@ namespace Evravel
                         isDeviceExist = false;
                         foreach (Server server in mainViewModel.Servers)
                         {
-                            if (server.UniqueDeviceName == listBoxItem.Tag)
+                            if (server.UniqueDeviceName == listBoxItem.Tag as string)
                             {
                                 isDeviceExist = true;
                                 break;
@@ -2368,6 +2368,7 @@ namespace Evravel
             }
             else if (FilterCount.Equals(1))
             {
+                ContentCollectionView.Filter -= new FilterEventHandler(ShowFilter);
                 ContentCollectionView.Filter += new FilterEventHandler(ShowFilter);
             }
         }

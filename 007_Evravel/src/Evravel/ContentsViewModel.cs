@@ -395,7 +395,7 @@ namespace Evravel
                     bool AddItemFlag = false;
                     foreach (ComboBoxItem comboBoxItem in ContentViewWin.cb_serverlists.Items)
                     {
-                        if (server.UniqueDeviceName == comboBoxItem.Tag || server.UniqueDeviceName == UDN )
+                        if (server.UniqueDeviceName == comboBoxItem.Tag as string || server.UniqueDeviceName == UDN )
                             AddItemFlag = true;
                     }
                     if (!AddItemFlag)
@@ -421,7 +421,7 @@ namespace Evravel
                         bool removeFlag = false;
                         foreach (Server server in this._mainViewModel.Servers)
                         {
-                            if (server.UniqueDeviceName == comboBoxItem.Tag)
+                            if (server.UniqueDeviceName == comboBoxItem.Tag as string)
                                 removeFlag = true;
                         }
                         if (!removeFlag && comboBoxItem.Tag != "ALLCONTENT" && !(comboBoxItem.Tag as string).Contains("MYCOMPUTER") && !(comboBoxItem.Tag as string).Contains(UDN))
