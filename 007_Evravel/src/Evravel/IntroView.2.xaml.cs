@@ -61,9 +61,12 @@ namespace Evravel
                     this.Visibility = Visibility.Hidden;
                     AggregationWindow window = new AggregationWindow();
                     window.Show();
-                    // Blocks the UI thread until the aggregation window signals close; the intro
-                    // window stays hidden meanwhile.
-                    Daemon.isBackWindowCloseEvent.WaitOne();           
+                    // Waits, still pumping messages, until the aggregation window signals close; the
+                    // intro window stays hidden meanwhile.
+                    while (!Daemon.isBackWindowCloseEvent.WaitOne(50))
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                    }
                 }  
     
                 Daemon.Instance.SetStringValue0();
