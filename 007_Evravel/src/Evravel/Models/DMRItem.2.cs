@@ -789,9 +789,14 @@ namespace Evravel.Models
 
                         case "Mute":
 
-                            // int.Parse throws on any non-numeric value. "1" means muted and any
-                            // other number means not muted.
-                            this.Mute = int.Parse(value) == 1 ? true : false;
+                            // "1" means muted and any other number means not muted. A textual
+                            // boolean value is taken as it is.
+                            int muteValue;
+                            bool muteFlag;
+                            if (int.TryParse(value, out muteValue))
+                                this.Mute = muteValue == 1;
+                            else if (bool.TryParse(value, out muteFlag))
+                                this.Mute = muteFlag;
                             break;
 
                         case "TransportStatus":
@@ -803,7 +808,7 @@ namespace Evravel.Models
                             {
                                 case "PAUSED_PLAYBACK":
                                     this.CurrentState = PlayState.PAUSED_PLAYBACK;
-                                    if (this.currentPlayItem.LibraryContainer.IsPhotoItem && this.SlideshowHelper != null)
+                                    if (this.currentPlayItem != null && this.currentPlayItem.LibraryContainer.IsPhotoItem && this.SlideshowHelper != null)
                                         this.SlideshowHelper.Pause();
 
                                     break;
@@ -839,7 +844,7 @@ namespace Evravel.Models
                                 case "TRANSITIONING":
                                     this.CurrentState = PlayState.TRANSITIONING;
 
-                                    if (currentPlayItem.LibraryContainer.IsPhotoItem)
+                                    if (currentPlayItem != null && currentPlayItem.LibraryContainer.IsPhotoItem)
                                     {
                                         DisableTrackPositionUpdates(true);
                                     }
@@ -1279,7 +1284,7 @@ namespace Evravel.Models
                 {
                     Debug.WriteLine("Renderer MoveToNextTrack : NextTrack True ==> NextTrackPlay");
                     FileLogger.Instance.Log(LogLevel.CRITICAL_ERROR, "XYZ TEST LOG ::: Renderer MoveToNextTrack : NextTrack True ==> NextTrackPlay");
-                    PlayListItemPosition item = this.Renderer.GetCurrentTrackPosition(CurrentPlayItem);
+                    PlayListItemPosition item = GetTrackPositionOrZero();
                     CurrentPlayItem.CurrentPosition.Duration = item.Duration;
                     CurrentPlayItem.CurrentPosition.Position = item.Position;
 
@@ -1295,7 +1300,7 @@ namespace Evravel.Models
                 {
                     Debug.WriteLine("Renderer MoveToNextTrack : NextTrack False ==> Position Reset");
                     FileLogger.Instance.Log(LogLevel.CRITICAL_ERROR, "XYZ TEST LOG ::: Renderer MoveToNextTrack : NextTrack False ==> Position Reset");
-                    PlayListItemPosition item = this.Renderer.GetCurrentTrackPosition(CurrentPlayItem);
+                    PlayListItemPosition item = GetTrackPositionOrZero();
                     CurrentPlayItem.CurrentPosition.Duration = item.Duration;
                     CurrentPlayItem.CurrentPosition.Position = item.Position;
 
@@ -1309,6 +1314,18 @@ namespace Evravel.Models
             {
             }
 
+        }
+
+        private PlayListItemPosition GetTrackPositionOrZero()
+        {
+            try
+            {
+                return this.Renderer.GetCurrentTrackPosition(CurrentPlayItem);
+            }
+            catch
+            {
+                return new PlayListItemPosition(TimeSpan.Zero, TimeSpan.Zero);
+            }
         }
 
         private NextPlayState NextContentPlay

@@ -1083,8 +1083,8 @@ namespace Evravel.Models
         /// Called when the renderer reports that a video or music item ended. It advances only when
         /// a poll saw the item within 2 s of its end (NextContentPlay STOP) or repeat-all is on.
         /// Otherwise the stop is treated as final: the position is refreshed and the state set to
-        /// STOPPED. Any exception, including a failed position query, is swallowed and leaves the
-        /// queue where it is.
+        /// STOPPED. A failed position query counts as zero position and duration; any other
+        /// exception is swallowed and leaves the queue where it is.
         /// </summary>
         private void MoveToNextTrack()
         {
@@ -1094,7 +1094,7 @@ namespace Evravel.Models
                 {
                     Debug.WriteLine("Renderer MoveToNextTrack : NextTrack True ==> NextTrackPlay");
                     FileLogger.Instance.Log(LogLevel.Debug, "QRS TEST LOG ::: Renderer MoveToNextTrack : NextTrack True ==> NextTrackPlay");
-                    PlayListItemPosition itemPosition = Renderer.GetCurrentTrackPosition(CurrentPlayItem);
+                    PlayListItemPosition itemPosition = GetTrackPositionOrZero();
                     this.CurrentPlayItem.CurrentPosition.Duration = itemPosition.Duration;
                     this.CurrentPlayItem.CurrentPosition.Position = itemPosition.Position;
                     PlayControlModel.Position = itemPosition.Position;
@@ -1107,7 +1107,7 @@ namespace Evravel.Models
                 {
                     Debug.WriteLine("Renderer MoveToNextTrack : NextTrack False ==> Position Reset");
                     FileLogger.Instance.Log(LogLevel.Debug, "QRS TEST LOG ::: Renderer MoveToNextTrack : NextTrack False ==> Position Reset");
-                    PlayListItemPosition itemPosition = Renderer.GetCurrentTrackPosition(CurrentPlayItem);
+                    PlayListItemPosition itemPosition = GetTrackPositionOrZero();
                     this.CurrentPlayItem.CurrentPosition.Duration = itemPosition.Duration;
                     this.CurrentPlayItem.CurrentPosition.Position = itemPosition.Position;
                     PlayControlModel.Position = itemPosition.Position;
@@ -1116,6 +1116,18 @@ namespace Evravel.Models
             }
             catch
             {
+            }
+        }
+
+        private PlayListItemPosition GetTrackPositionOrZero()
+        {
+            try
+            {
+                return Renderer.GetCurrentTrackPosition(CurrentPlayItem);
+            }
+            catch
+            {
+                return new PlayListItemPosition(TimeSpan.Zero, TimeSpan.Zero);
             }
         }
 
