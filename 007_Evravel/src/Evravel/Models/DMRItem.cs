@@ -611,8 +611,9 @@ namespace Evravel.Models
                             OnPropertyChanged("Volume");
                             break;
                         case "Mute":
-                            // "1" means muted; any other integer means unmuted.
-                            Mute = (int.Parse(value) == 1) ? true : false;
+                            // "1" or "true" means muted; any other integer or word means unmuted.
+                            int muteLevel;
+                            Mute = int.TryParse(value, out muteLevel) ? (muteLevel == 1) : string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
                             break;
                         case "TransportStatus":
                             break;
@@ -622,7 +623,7 @@ namespace Evravel.Models
                             {
                                 case "PAUSED_PLAYBACK":
                                     CurrentState = PlayState.PAUSED;
-                                    if (currentPlayItem.LibraryContainer.IsPhotoItem && SlideshowHelper != null)
+                                    if (currentPlayItem != null && currentPlayItem.LibraryContainer.IsPhotoItem && SlideshowHelper != null)
                                     {
                                         SlideshowHelper.Pause();
                                     }
@@ -631,7 +632,7 @@ namespace Evravel.Models
                                 // Resume is checked before CurrentState is changed below, since
                                 // afterwards the state is no longer PAUSED.
                                 case "PLAYING":
-                                    if (CurrentState == PlayState.PAUSED)
+                                    if (CurrentState == PlayState.PAUSED && SlideshowHelper != null)
                                     {
                                         SlideshowHelper.Resume();
                                     }
@@ -663,7 +664,7 @@ namespace Evravel.Models
 
                                     // Photos pause position polling while transitioning; other
                                     // items keep polling.
-                                    if (currentPlayItem.LibraryContainer.IsPhotoItem)
+                                    if (currentPlayItem != null && currentPlayItem.LibraryContainer.IsPhotoItem)
                                     {
                                         this.DisableTrackPositionUpdates(true);
                                     }
