@@ -2130,6 +2130,9 @@ namespace Evravel.ViewModels
                         {
                             FileLogger.Instance.Log(LogLevel.DebugAll3, "ServerAdded Server Ip Check : " + xel.Attribute("IPADDR").Value + " :::: " + xel.Attribute("UUID").Value);
 
+                            if (!server.UniqueDeviceName.Contains(xel.Attribute("UUID").Value))
+                                continue;
+
                             string sIpaddr = server.IPAddress.ToString();
 
                             // A loopback address is replaced by this machine's current address, so
@@ -2988,6 +2991,8 @@ namespace Evravel.ViewModels
 			        }
                     }
 
+			}
+
             // Pumps pending UI messages before the synchronous dispatcher call, so the UI keeps
             // updating during a large aggregation.
             System.Windows.Forms.Application.DoEvents();
@@ -3066,7 +3071,6 @@ namespace Evravel.ViewModels
 
 
 					}), null);
-            }
             }
         }
 

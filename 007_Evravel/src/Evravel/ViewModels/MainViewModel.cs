@@ -2211,9 +2211,9 @@ namespace Evravel.ViewModels
 		{
 			try
 			{
-				// Each cached entry is compared against the current subnet. Any cached entry
-				// outside the subnet clears the cache of the server being added. So does the same
-				// UUID cached under a different address.
+				// The added server's own cached entry is compared against the current subnet. An
+				// entry outside the subnet clears the server's cache. So does the same UUID cached
+				// under a different address.
 				if (File.Exists(Path.Combine(LibraryAggregation.CacheFolder, "CacheList.xml")))
 				{
 					try
@@ -2234,7 +2234,7 @@ namespace Evravel.ViewModels
 							{
 								str = NetUtils.GetCurrentIPAddress().ToString();
 							}
-							if (!NetUtils.IsNetworkAreaEqual(element.Attribute("IPADDR").Value, currentIPAddress, iPAddress))
+							if (element.Attribute("UUID").Value == server.UniqueDeviceName && !NetUtils.IsNetworkAreaEqual(element.Attribute("IPADDR").Value, currentIPAddress, iPAddress))
 							{
 								this.aggregation.ClearServer(server, true);
 							}
