@@ -1233,6 +1233,7 @@ namespace Evravel.ViewModels
 					while (enumerator.MoveNext())
 					{
 						LibraryContainer current = enumerator.Current;
+						libraryContainer = null;
 						try
 						{
 							foreach (LibraryContainer item in 
@@ -2682,6 +2683,7 @@ namespace Evravel.ViewModels
 										this.aggregation.ClearServer(item, true);
 										this.logger.LogMessage("ZPN==", "[ServerAggregationName]==", new object[] { item.Name });
 										this.logger.LogMessage("ZPN==", "[ServerAggregationCnt]==", new object[] { this.serverCount.ToString() });
+										this.isAggregationCompletedEvent.Reset();
 										this.aggregation.StartAggregation(item);
 										// Blocks until AggregationCompleted_Callback sets the
 										// AutoResetEvent for this server. Each Set lets exactly
