@@ -284,6 +284,7 @@ namespace Evravel.ViewModels
             catch (Exception ex)
             {
                 FileLogger.Instance.Log(LogLevel.Infomation, ex.ToString());
+                optionView.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new DelegateShareFolderItemAddCompleat(ShareFolderItemAddCompleat));
             }
         }
 
@@ -786,6 +787,7 @@ namespace Evravel.ViewModels
                 }
             }
             
+            OptionStateChanged = true;
             modifyOptionItem.ShareFolder.PhotoShaerFolder.Add(item);
             ListFoldersLibrary();
         }
@@ -810,6 +812,7 @@ namespace Evravel.ViewModels
                 }
             }
 
+            OptionStateChanged = true;
             modifyOptionItem.ShareFolder.MovicShaerFolder.Add(item);
             ListFoldersLibrary();
         }
@@ -848,6 +851,7 @@ namespace Evravel.ViewModels
                 }
             }
 
+            OptionStateChanged = true;
             modifyOptionItem.ShareFolder.MusicShaerFolder.Add(item);
             ListFoldersLibrary();
         }
@@ -1388,9 +1392,10 @@ namespace Evravel.ViewModels
                 XmlDocument XmlDoc = new XmlDocument();
                 XmlNode dmrItemListXmlNode = null;
 
-                // Unlike the sources above, a missing or malformed XML file throws out of this
-                // method.
-                XmlDoc.Load(dmrFilePath);
+                // Unlike the sources above, a malformed XML file throws out of this method. A
+                // missing file leaves the result empty.
+                if (File.Exists(dmrFilePath))
+                    XmlDoc.Load(dmrFilePath);
 
                 dmrItemListXmlNode = XmlDoc.SelectSingleNode("//DMRList/DMR[@MacAddress='" + sMac + "']");
 
