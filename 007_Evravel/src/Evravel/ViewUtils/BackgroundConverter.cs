@@ -24,7 +24,7 @@ namespace Evravel.ViewUtils
                     int index = lstView.ItemContainerGenerator.IndexFromContainer(item);
 					if (index % 2 == 1)
 						return Brushes.White;
-					return "#FFeCeCeC";
+					return new BrushConverter().ConvertFromString("#FFeCeCeC");
                 }
             }
             catch (Exception ex)
