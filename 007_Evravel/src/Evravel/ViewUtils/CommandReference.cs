@@ -36,8 +36,17 @@ namespace Evravel.ViewUtils
 
         public event EventHandler CanExecuteChanged;
 
+        private void OnInnerCanExecuteChanged(object sender, EventArgs e)
+        {
+            EventHandler handler = CanExecuteChanged;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
+        }
+
         /// <summary>
-        /// Moves the CanExecuteChanged handlers from the replaced command to the new one.
+        /// Moves the forwarding of CanExecuteChanged from the replaced command to the new one.
         /// </summary>
         private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -48,11 +57,11 @@ namespace Evravel.ViewUtils
 
             if (oldCommand != null)
             {
-                oldCommand.CanExecuteChanged -= commandReference.CanExecuteChanged;
+                oldCommand.CanExecuteChanged -= commandReference.OnInnerCanExecuteChanged;
             }
             if (newCommand != null)
             {
-                newCommand.CanExecuteChanged += commandReference.CanExecuteChanged;
+                newCommand.CanExecuteChanged += commandReference.OnInnerCanExecuteChanged;
             }
         }
 
