@@ -117,7 +117,7 @@ namespace Evravel.ViewUtils
             {
                 flag = true;
             }
-            if (dmsStart != DmsStart)
+            if (CreateInfosFile() && dmsStart != DmsStart)
             {
                 flag = true;
             }
