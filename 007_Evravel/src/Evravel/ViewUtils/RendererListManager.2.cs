@@ -79,6 +79,7 @@ namespace Evravel.ViewUtils
         public string DMRListXmlFileName = UserSettings.Instance.UserApplicationDirectory + string.Format(@"User\{0}\DmrItemList.xml", UserInfo.UserName);
         public string DeviceListXmlFileName = UserSettings.Instance.UserApplicationDirectory + string.Format(@"User\{0}\DeviceList.xml", UserInfo.UserName);
         public List<IconData> iconList;
+        private List<IconData> addedIconList = new List<IconData>();
 
         /// <summary>
         /// Built eagerly, so the list file is created or checked when the type is first touched.
@@ -750,7 +751,8 @@ namespace Evravel.ViewUtils
 
         /// <summary>
         /// Rebuilds the list on every access: built-in icons from the resource, then image files in
-        /// the user icon folder. Changes made to a returned list are lost on the next get.
+        /// the user icon folder, then icons added through AddIconData. Changes made to a returned
+        /// list are lost on the next get.
         /// </summary>
         public List<IconData> IconList
         {
@@ -778,6 +780,7 @@ namespace Evravel.ViewUtils
                     }
                 }
 
+                iconList.AddRange(addedIconList);
                 return iconList;
             }
         }
@@ -831,8 +834,8 @@ namespace Evravel.ViewUtils
         }
 
         /// <summary>
-        /// The Add goes into a list that the next IconList access rebuilds, so the added icon does
-        /// not persist there.
+        /// The icon is kept in a separate list that every IconList access appends, so the added
+        /// icon stays in IconList for the lifetime of this instance.
         /// </summary>
         public void AddIconData(string name,string path)
         {
@@ -843,7 +846,7 @@ namespace Evravel.ViewUtils
                     return;
                 }
             }
-            IconList.Add(new IconData { IconName =name, IconFullPath = path, OverIconFullPath = path});
+            addedIconList.Add(new IconData { IconName =name, IconFullPath = path, OverIconFullPath = path});
         }
 
         public bool DefaultIconList(string name)
