@@ -533,6 +533,7 @@ namespace MiniController.Utils
         }
 
         public List<IconData> iconList;
+        private List<IconData> addedIconList = new List<IconData>();
 
         /// <summary>
         /// Substring checks on the lowered name. "icon11" is the no-match result that the fallback
@@ -684,8 +685,8 @@ namespace MiniController.Utils
             get
             {
                 // Rebuilt on every read, reloading the embedded resource and rescanning the
-                // folder. The field is replaced each time, so changes made to a list returned
-                // earlier are not carried over.
+                // folder, then adding the icons added through AddIconData. The field is replaced
+                // each time, so other changes made to a list returned earlier are not carried over.
                 iconList = LoadIconData();
 
                 DirectoryInfo dirInfo = new DirectoryInfo(IconFolder);
@@ -704,6 +705,7 @@ namespace MiniController.Utils
                     }
                 }
 
+                iconList.AddRange(addedIconList);
                 return iconList;
             }
         }
@@ -771,7 +773,7 @@ namespace MiniController.Utils
                     return;
             }
 
-            IconList.Add(new IconData {IconName=name, IconFullPath = path, OverIconFullPath = path });
+            addedIconList.Add(new IconData {IconName=name, IconFullPath = path, OverIconFullPath = path });
         }
 
         /// <summary>

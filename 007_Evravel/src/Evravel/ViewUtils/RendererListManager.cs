@@ -671,6 +671,7 @@ namespace Evravel.ViewUtils
         /// </summary>
         private static RendererListManager instance = new RendererListManager();
         public List<IconData> iconList;
+        private List<IconData> addedIconList = new List<IconData>();
 
         public List<IconData> IconList
         {
@@ -695,6 +696,8 @@ namespace Evravel.ViewUtils
                         iconList.Add( new IconData() { IconFullPath = fileInfo.FullName, OverIconFullPath = fileInfo.FullName, IconName = fileInfo.Name } );
                     }
                 }
+
+                iconList.AddRange( addedIconList );
 
                 return iconList;
             }
@@ -755,7 +758,7 @@ namespace Evravel.ViewUtils
                     return;
                 }
             }
-            IconList.Add( new IconData() { IconName = name, IconFullPath = path, OverIconFullPath = path } );
+            addedIconList.Add( new IconData() { IconName = name, IconFullPath = path, OverIconFullPath = path } );
         }
 
         public class IconData
