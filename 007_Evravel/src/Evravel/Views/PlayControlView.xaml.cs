@@ -47,7 +47,7 @@ namespace Evravel.Views
             {
                 // Photo items cannot be seeked, so the flag stays clear and position updates keep
                 // running.
-                if (ViewModel.Dmr.CurrentPlayItem.LibraryContainer.IsPhotoItem)
+                if (ViewModel.Dmr.CurrentPlayItem == null || ViewModel.Dmr.CurrentPlayItem.LibraryContainer.IsPhotoItem)
                     return;
 
                 // Paused until SeekPosition resumes them after the release.
