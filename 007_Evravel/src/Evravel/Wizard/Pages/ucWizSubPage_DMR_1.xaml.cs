@@ -22,7 +22,7 @@ namespace Evravel.Wizard.Pages
 
         /// <summary>
         /// The player is launched from the 32-bit Program Files folder with a fixed argument. Start
-        /// throws if the file is not there, and nothing here catches that.
+        /// throws if the file is not there; that is logged and the click does nothing more.
         /// </summary>
         private void btnNetworkAndSherePop_Click(object sender, RoutedEventArgs e)
         {
@@ -37,7 +37,15 @@ namespace Evravel.Wizard.Pages
                 }
             };
 
-            pro.Start();
+            try
+            {
+                pro.Start();
+            }
+            catch (System.ComponentModel.Win32Exception ex)
+            {
+                Logger.Log(LogLevel.Information, "Wizard: WMP Start failed(ucWizSubPage_DMR_1): " + ex.Message);
+                return;
+            }
 
             Logger.Log(LogLevel.Information, "Wizard: WMP Shown(ucWizSubPage_DMR_1)");
             // After the player starts, the network-center window is brought to the front so the
