@@ -52,14 +52,16 @@ namespace Evravel.Wizard.Pages
             var key = root.OpenSubKey(p);
             if(key != null)
             {
-                var values = key.OpenSubKey("Home").GetValueNames();
+                var sub = key.OpenSubKey("Home");
+                var values = sub != null ? sub.GetValueNames() : new string[0];
                 if(values.Length > 0)
                 {
                     RunNetworkPop(values[0]);
                 }
                 else
                 {
-                    values = key.OpenSubKey("Work").GetValueNames();
+                    sub = key.OpenSubKey("Work");
+                    values = sub != null ? sub.GetValueNames() : new string[0];
                     if (values.Length > 0)
                     {
                         RunNetworkPop(values[0]);
@@ -76,7 +78,7 @@ namespace Evravel.Wizard.Pages
         {
             Process pc = new Process();
             pc.StartInfo.FileName = "cmd.exe";
-            pc.StartInfo.Arguments = "/c rundll32 pnidui.dll,NwCategoryWiz {C62F009D-91CE-46FA-964C-AA4326EACA87} 0";
+            pc.StartInfo.Arguments = "/c rundll32 pnidui.dll,NwCategoryWiz " + sKey + " 0";
             pc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             pc.Start();
         }
