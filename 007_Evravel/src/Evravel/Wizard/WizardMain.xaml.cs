@@ -621,10 +621,6 @@ namespace Evravel.Wizard
                             {
                                 (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString();
                             }
-                            else if (WIZARD_SUBPAGE_ST.Length == SubPage)
-                            {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString();
-                            }
                             else
                             {
                                 (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
@@ -1048,7 +1044,7 @@ namespace Evravel.Wizard
             {
                 btnNext_Click(btnNext, new RoutedEventArgs());
             }
-            if (e.Key == Key.PageDown || e.Key == Key.Left)
+            if ((e.Key == Key.PageDown || e.Key == Key.Left) && (DataContext as WizardViewModel).PrevButtonVisible == Visibility.Visible)
             {
                 btnPrev_Click(btnNext, new RoutedEventArgs());
             }
