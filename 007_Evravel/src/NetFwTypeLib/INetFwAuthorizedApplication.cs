@@ -22,6 +22,8 @@ namespace NetFwTypeLib
 
         NET_FW_SCOPE_ Scope { [DispId(4)] get; [param: In] [DispId(4)] set; }
 
+        void _VtblGap1_2();
+
         bool Enabled { [DispId(6)] get; [param: In] [DispId(6)] set; }
     }
 }
