@@ -12,6 +12,8 @@ namespace NetFwTypeLib
     [Guid("644EFD52-CCF9-486C-97A2-39F352570B30")]
     public interface INetFwAuthorizedApplications : IEnumerable
     {
+        void _VtblGap1_1();
+
         /// <summary>
         /// The application is passed in as a COM interface pointer under dispatch ID 2.
         /// </summary>

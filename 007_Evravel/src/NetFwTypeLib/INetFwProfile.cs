@@ -11,6 +11,8 @@ namespace NetFwTypeLib
     [TypeIdentifier]
     public interface INetFwProfile
     {
+        void _VtblGap1_13();
+
         INetFwAuthorizedApplications AuthorizedApplications  {
             [return: MarshalAs(UnmanagedType.Interface)]
             [DispId(10)]
