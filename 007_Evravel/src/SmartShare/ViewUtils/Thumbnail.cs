@@ -97,7 +97,7 @@ namespace SmartShare.ViewUtils
                 {
                     using (Stream readStream = response.GetResponseStream())
                     {
-                        using (Stream writeStream = File.OpenWrite(thumbPath))
+                        using (Stream writeStream = File.Create(thumbPath))
                         {
                             //버퍼단위로 Copy..
                             int bufferSize = 4096;
