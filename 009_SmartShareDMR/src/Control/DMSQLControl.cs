@@ -225,6 +225,7 @@ namespace SmartShareDMR.Control
                             string didlxml = dataRow[4].ToString();
                             didlxml = didlxml.Replace("dc:", "");
                             didlxml = didlxml.Replace("upnp:", "");
+                            didlxml = didlxml.Replace("dlna:", "");
 
 
                             // Types other than music, video and image keep only the copied fields.
@@ -611,7 +612,7 @@ namespace SmartShareDMR.Control
                             System.Threading.Thread.Sleep(1000);
                             ipAddress = ProcGetIpAddr();
                         }
-                        else
+                        else if (ipAddress != "")
                             loadedMyIpAddress = true;
 
                         trycount++;
