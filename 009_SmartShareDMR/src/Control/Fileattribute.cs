@@ -22,7 +22,7 @@ namespace SmartShareDMR.Control
             UInt32 cbSize,
             [MarshalAs(UnmanagedType.LPStr)] String pwzMimeProposed,
             UInt32 dwMimeFlags,
-            out UInt32 ppwzMimeOut,
+            out IntPtr ppwzMimeOut,
             UInt32 dwReserverd
         );
         /// <summary>
@@ -118,9 +118,9 @@ namespace SmartShareDMR.Control
             //try to detect filetype
             try
             {
-                UInt32 mimetype;
+                IntPtr mimetype;
                 FindMimeFromData(0, null, buffer, 256, null, 0, out mimetype, 0);
-                System.IntPtr mimeTypePtr = new IntPtr(mimetype);
+                System.IntPtr mimeTypePtr = mimetype;
                 string mime = Marshal.PtrToStringUni(mimeTypePtr);
                 // The returned string is allocated by the API and must be freed here once it has
                 // been copied.
