@@ -44,8 +44,8 @@ namespace SmartShareDMR
                 {
                     Check_State = false;
 
-                    image_pause_btn.Visibility = Visibility.Hidden;
-                    image_play_btn.Visibility = Visibility.Visible;
+                    image_pause_btn.Visibility = Visibility.Visible;
+                    image_play_btn.Visibility = Visibility.Hidden;
 
                     List<ToolTip_List_item> tooltip_list = new List<ToolTip_List_item>();
                     tooltip_list = this.language_io.ToolTip_list_item_menu(public_language_lan);
@@ -388,10 +388,10 @@ namespace SmartShareDMR
 
             bool play_check = false;
 
-            // UTF8Encoding(true, true) makes invalid bytes in the metadata throw instead of being
-            // replaced. The metadata is decoded with an explicit length, while the URI relies on a
+            // UTF8Encoding(true, false) replaces invalid bytes in the metadata instead of
+            // throwing. The metadata is decoded with an explicit length, while the URI relies on a
             // terminating zero byte.
-            System.Text.UTF8Encoding convert_utf8 = new System.Text.UTF8Encoding(true, true);
+            System.Text.UTF8Encoding convert_utf8 = new System.Text.UTF8Encoding(true, false);
             string str_uri = new string(uri);
             string str_meatadata = new string(metadata, 0, data_size, convert_utf8);
 
@@ -606,9 +606,9 @@ namespace SmartShareDMR
                                     queueList.Add(item);
 
                                     // A subtitle path starts the subtitle download worker. If the
-                                    // worker is still busy from an earlier item, RunWorkerAsync
-                                    // throws, and the outer catch of Renderer_Play logs it.
-                                    if (item.SubTitlePath != null)
+                                    // worker is still busy from an earlier item, the download is
+                                    // not started for this item.
+                                    if (item.SubTitlePath != null && !bworker.IsBusy)
                                     {
                                         public_webdownpathURL = item.SubTitlePath;
 
@@ -686,8 +686,11 @@ namespace SmartShareDMR
                                 // The newest entry is the last one in the queue. It alone gets
                                 // FontColor "2" and is selected and scrolled into view, while the
                                 // loop above reset all other entries to "0".
-                                queueList[queueList.Count - 1].IsChecked = false;
-                                queueList[queueList.Count - 1].FontColor = "2";
+                                if (queueList.Count > 0)
+                                {
+                                    queueList[queueList.Count - 1].IsChecked = false;
+                                    queueList[queueList.Count - 1].FontColor = "2";
+                                }
                                 allCheck_count(Pl_allSelect_item, playlist_listView1.Items.Count, locItems, result);
                                 playlist_listView1.SelectedIndex = (playlist_listView1.Items.Count - 1);
                                 playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
@@ -886,6 +889,7 @@ namespace SmartShareDMR
                 int my_index = 0;
                 double duration;
                 double sumres_V = 0;
+                sumres = 0;
                 foreach (LibraryContainer item1 in playlist_listView1.Items)
                 {
                     item1.IsChecked = false;
@@ -919,8 +923,8 @@ namespace SmartShareDMR
                             double hours = time.TimeOfDay.TotalHours;
 
                             sumres_V = duration;
-                            // sumres is not reset in this method. The total starts from whatever
-                            // the last Renderer_Play left in it.
+                            // sumres is reset before this loop, so the total covers only the
+                            // new list.
                             sumres += sumres_V;
                         }
                     }
