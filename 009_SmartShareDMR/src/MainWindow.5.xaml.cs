@@ -26,6 +26,7 @@ namespace SmartShareDMR
 {
     public partial class MainWindow : System.Windows.Window
     {
+        private System.Windows.ResizeMode? resizeMode_before_max;
 
         #region listbox main-view button cotrol
 
@@ -92,6 +93,11 @@ namespace SmartShareDMR
 
                 // Cleared so a later double-click on view_top can enter full screen again.
                 fullScreen_check = false;
+                if (resizeMode_before_max.HasValue)
+                {
+                    this.ResizeMode = resizeMode_before_max.Value;
+                    resizeMode_before_max = null;
+                }
 
                 // The pin button is re-synced from the registry Topmost value, where 1 is pinned
                 // and 0 is not.
@@ -161,9 +167,9 @@ namespace SmartShareDMR
                 y /= (96d);
 
                 //work area..
-                System.Windows.Forms.Screen[] allScreens = System.Windows.Forms.Screen.AllScreens;
+                System.Windows.Forms.Screen[] allScreens = new System.Windows.Forms.Screen[] { screen };
 
-                // AllScreens is walked in its own order and the first matching screen wins. The
+                // Only the screen that holds the window is walked. The
                 // window's Left, in DIPs, is compared with each screen's left edge scaled to DIPs.
                 foreach (System.Windows.Forms.Screen obj in allScreens)
                 {
@@ -191,6 +197,7 @@ namespace SmartShareDMR
 
                                     this.Width = (int)obj.WorkingArea.Width / dip + 20;
                                     this.Height = (int)obj.WorkingArea.Height / y;
+                                    resizeMode_before_max = this.ResizeMode;
 
                                     this.ResizeMode = System.Windows.ResizeMode.NoResize;                               
                                     break;
@@ -649,7 +656,7 @@ namespace SmartShareDMR
                         // Same rule as Next: -1 when Currentlib is not in queueList.
                         this.next_index = queueList.IndexOf(Currentlib);
                         if(
-                            this.next_index<0)
+                            this.next_index<1)
                         {
                             return;
                         }
