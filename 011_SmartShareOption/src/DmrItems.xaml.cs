@@ -63,7 +63,7 @@ namespace SmartShareOption
             this.Resources.MergedDictionaries.Add(resourceDir);
 
             //현재 상태에 따른 색상 변경
-            StateChange(item.SharingStatus, false);
+            StateChange(Device.SharingStatus, false);
             // Any property change on Device redraws this row, including changes made through the
             // shared list object. Until then the row is drawn as offline.
             Device.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(renderer_PropertyChanged);
