@@ -199,9 +199,9 @@ namespace SmartShareOption.ViewUtils
                         #region Content 비교l
                         if (xe.GetAttribute("MacAddress") == item.MacAddress && xe.GetAttribute("UID") == item.UID)
                         {
-                            if (xe.GetAttribute("URL") != item.URL)
+                            if (xe.GetAttribute("IPAddress") != item.IPAddress)
                             {
-                                xe.SetAttribute("URL", item.URL);
+                                xe.SetAttribute("IPAddress", item.IPAddress);
                             }
                         }
                 #endregion
