@@ -86,12 +86,12 @@ namespace SmartShareRestart
                                 {
                                     if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.ToString().Contains("1900") || fwRule.LocalPorts.ToString().Contains("1900")))
                                     {
-                                        // The rule counts when its profiles are ALL or lie within
-                                        // the active mask. Example: rule 1 with current 3 counts,
-                                        // but rule 5 with current 1 does not.
+                                        // The rule counts when its profiles are ALL or share a
+                                        // profile with the active mask. Example: rule 5 with
+                                        // current 1 counts, but rule 4 with current 3 does not.
                                         int CurrentProfilesBitMask = fwRule.Profiles & _fwPolicy2.CurrentProfileTypes;
                                         // Match for at least one profile.
-                                        if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (fwRule.Profiles == CurrentProfilesBitMask))
+                                        if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (CurrentProfilesBitMask != 0))
                                         {
                                             if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                             {

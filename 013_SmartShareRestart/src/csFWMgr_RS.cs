@@ -98,13 +98,12 @@ namespace SmartShareRestart
                                     if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.ToString().Contains("1900") || fwRule.LocalPorts.ToString().Contains("1900")))
                                     {
                                         // This keeps only the current-profile bits of the rule.
-                                        // The test below passes when the rule's profiles fit
-                                        // within the active set. Example: rule 2 with current 2
-                                        // gives 2, which matches. Rule 6 with current 2 gives 2,
-                                        // which is not 6, so the rule is not counted.
+                                        // The test below passes when any of them is left.
+                                        // Example: rule 6 with current 2 gives 2, so the rule
+                                        // is counted. Rule 4 with current 2 gives 0.
                                         int CurrentProfilesBitMask = fwRule.Profiles & _fwPolicy2.CurrentProfileTypes;
                                         // Match for at least one profile.
-                                        if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (fwRule.Profiles == CurrentProfilesBitMask))
+                                        if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (CurrentProfilesBitMask != 0))
                                         {
                                             if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                             {
@@ -132,7 +131,7 @@ namespace SmartShareRestart
                                     {
                                         int CurrentProfilesBitMask = fwRule.Profiles & _fwPolicy2.CurrentProfileTypes;
                                         // Match for at least one profile.
-                                        if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (fwRule.Profiles == CurrentProfilesBitMask))
+                                        if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (CurrentProfilesBitMask != 0))
                                         {
                                             if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                             {
@@ -226,7 +225,7 @@ namespace SmartShareRestart
                             {
                                 int CurrentProfilesBitMask = fwRule.Profiles & _fwPolicy2.CurrentProfileTypes;
                                 // Match for at least one profile.
-                                if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (fwRule.Profiles == CurrentProfilesBitMask))
+                                if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (CurrentProfilesBitMask != 0))
                                 {
                                     if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                     {
@@ -252,7 +251,7 @@ namespace SmartShareRestart
                             {
                                 int CurrentProfilesBitMask = fwRule.Profiles & _fwPolicy2.CurrentProfileTypes;
                                 // Match for at least one profile.
-                                if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (fwRule.Profiles == CurrentProfilesBitMask))
+                                if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (CurrentProfilesBitMask != 0))
                                 {
                                     if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                     {
@@ -326,7 +325,7 @@ namespace SmartShareRestart
                             // covered.
                             int CurrentProfilesBitMask = fwRule.Profiles & _fwPolicy2.CurrentProfileTypes;
                             // Match for at least one profile.
-                            if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (fwRule.Profiles == CurrentProfilesBitMask))
+                            if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (CurrentProfilesBitMask != 0))
                             {
                                 fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                                 fwRule.Enabled = true;
@@ -358,7 +357,7 @@ namespace SmartShareRestart
                         {
                             int CurrentProfilesBitMask = fwRule.Profiles & _fwPolicy2.CurrentProfileTypes;
                             // Match for at least one profile.
-                            if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (fwRule.Profiles == CurrentProfilesBitMask))  
+                            if ((fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL) || (CurrentProfilesBitMask != 0))  
                             {
                                 fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                                 fwRule.Enabled = true;

@@ -117,12 +117,11 @@ namespace SmartShareStart
                                         // active profiles.
                                         int matched = fwRule.Profiles & fwPolicy2.CurrentProfileTypes;
 
-                                        // A rule counts only if it covers all profiles or uses no
-                                        // profile outside the active ones. Example: rule 2, active
-                                        // 6 gives matched 2, which counts. Rule 6, active 2 gives
-                                        // matched 2, not 6, so it is skipped. A Profiles value of
-                                        // 0 also passes, because 0 & x is 0.
-                                        if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || fwRule.Profiles == matched)
+                                        // A rule counts if it covers all profiles or at least one
+                                        // active profile. Example: rule 6, active 2 gives matched
+                                        // 2, which counts. Rule 4, active 2 gives matched 0, so it
+                                        // is skipped.
+                                        if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || matched != 0)
                                         {
                                             // A matching rule that blocks or is disabled sets no
                                             // flag here, but it does not stop another rule from
@@ -154,7 +153,7 @@ namespace SmartShareStart
                                     {
                                         int matched = fwRule.Profiles & fwPolicy2.CurrentProfileTypes;
 
-                                        if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || fwRule.Profiles == matched)
+                                        if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || matched != 0)
                                         {
                                             if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                             {
@@ -271,7 +270,7 @@ namespace SmartShareStart
                             {
                                 matched = fwRule.Profiles & fwPolicy2.CurrentProfileTypes;
 
-                                if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || fwRule.Profiles == matched)
+                                if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || matched != 0)
                                 {
                                     if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                     {
@@ -305,7 +304,7 @@ namespace SmartShareStart
                             {
                                 matched = fwRule.Profiles & fwPolicy2.CurrentProfileTypes;
 
-                                if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || fwRule.Profiles == matched)
+                                if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || matched != 0)
                                 {
                                     if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                     {
@@ -408,8 +407,8 @@ namespace SmartShareStart
                             matched = fwRule.Profiles & fwPolicy2.CurrentProfileTypes;
 
                             // Same scope test as in the check methods: the rule must cover all
-                            // profiles or no profile outside the active ones.
-                            if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || fwRule.Profiles == matched)
+                            // profiles or at least one active profile.
+                            if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || matched != 0)
                             {
                                 // Forces an in-scope rule to allow traffic and be enabled, so that
                                 // a later CheckRule_DMSDMR can pass.
@@ -453,7 +452,7 @@ namespace SmartShareStart
                         {
                             matched = fwRule.Profiles & fwPolicy2.CurrentProfileTypes;
                             
-                            if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || fwRule.Profiles == matched)
+                            if (fwRule.Profiles == (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_ALL || matched != 0)
                             {
                                 fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                                 fwRule.Enabled = true;

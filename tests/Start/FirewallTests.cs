@@ -63,6 +63,17 @@ namespace Tests.Start
         }
 
         [Fact]
+        public void ARuleForTheActiveAndAnotherProfileCounts()
+        {
+            SetRulesAndCheck();
+            // The active profile is private; each rule also covers public.
+            foreach (INetFwRule rule in policy.Rules)
+                rule.Profiles = (int)(NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE | NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC);
+
+            SetRulesAndCheck();
+        }
+
+        [Fact]
         public void FirewallOffForTheCurrentProfilePasses()
         {
             policy[(NET_FW_PROFILE_TYPE2_)policy.CurrentProfileTypes] = false;
