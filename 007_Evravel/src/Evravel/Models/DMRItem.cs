@@ -611,8 +611,9 @@ namespace Evravel.Models
                             OnPropertyChanged("Volume");
                             break;
                         case "Mute":
-                            // "1" means muted; any other integer means unmuted.
-                            Mute = (int.Parse(value) == 1) ? true : false;
+                            // "1" or "true" means muted; any other integer or word means unmuted.
+                            int muteLevel;
+                            Mute = int.TryParse(value, out muteLevel) ? (muteLevel == 1) : string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
                             break;
                         case "TransportStatus":
                             break;
@@ -622,7 +623,7 @@ namespace Evravel.Models
                             {
                                 case "PAUSED_PLAYBACK":
                                     CurrentState = PlayState.PAUSED;
-                                    if (currentPlayItem.LibraryContainer.IsPhotoItem && SlideshowHelper != null)
+                                    if (currentPlayItem != null && currentPlayItem.LibraryContainer.IsPhotoItem && SlideshowHelper != null)
                                     {
                                         SlideshowHelper.Pause();
                                     }
@@ -631,7 +632,7 @@ namespace Evravel.Models
                                 // Resume is checked before CurrentState is changed below, since
                                 // afterwards the state is no longer PAUSED.
                                 case "PLAYING":
-                                    if (CurrentState == PlayState.PAUSED)
+                                    if (CurrentState == PlayState.PAUSED && SlideshowHelper != null)
                                     {
                                         SlideshowHelper.Resume();
                                     }
@@ -663,7 +664,7 @@ namespace Evravel.Models
 
                                     // Photos pause position polling while transitioning; other
                                     // items keep polling.
-                                    if (currentPlayItem.LibraryContainer.IsPhotoItem)
+                                    if (currentPlayItem != null && currentPlayItem.LibraryContainer.IsPhotoItem)
                                     {
                                         this.DisableTrackPositionUpdates(true);
                                     }
@@ -1083,8 +1084,8 @@ namespace Evravel.Models
         /// Called when the renderer reports that a video or music item ended. It advances only when
         /// a poll saw the item within 2 s of its end (NextContentPlay STOP) or repeat-all is on.
         /// Otherwise the stop is treated as final: the position is refreshed and the state set to
-        /// STOPPED. Any exception, including a failed position query, is swallowed and leaves the
-        /// queue where it is.
+        /// STOPPED. A failed position query counts as zero position and duration; any other
+        /// exception is swallowed and leaves the queue where it is.
         /// </summary>
         private void MoveToNextTrack()
         {
@@ -1094,7 +1095,7 @@ namespace Evravel.Models
                 {
                     Debug.WriteLine("Renderer MoveToNextTrack : NextTrack True ==> NextTrackPlay");
                     FileLogger.Instance.Log(LogLevel.Debug, "QRS TEST LOG ::: Renderer MoveToNextTrack : NextTrack True ==> NextTrackPlay");
-                    PlayListItemPosition itemPosition = Renderer.GetCurrentTrackPosition(CurrentPlayItem);
+                    PlayListItemPosition itemPosition = GetTrackPositionOrZero();
                     this.CurrentPlayItem.CurrentPosition.Duration = itemPosition.Duration;
                     this.CurrentPlayItem.CurrentPosition.Position = itemPosition.Position;
                     PlayControlModel.Position = itemPosition.Position;
@@ -1107,7 +1108,7 @@ namespace Evravel.Models
                 {
                     Debug.WriteLine("Renderer MoveToNextTrack : NextTrack False ==> Position Reset");
                     FileLogger.Instance.Log(LogLevel.Debug, "QRS TEST LOG ::: Renderer MoveToNextTrack : NextTrack False ==> Position Reset");
-                    PlayListItemPosition itemPosition = Renderer.GetCurrentTrackPosition(CurrentPlayItem);
+                    PlayListItemPosition itemPosition = GetTrackPositionOrZero();
                     this.CurrentPlayItem.CurrentPosition.Duration = itemPosition.Duration;
                     this.CurrentPlayItem.CurrentPosition.Position = itemPosition.Position;
                     PlayControlModel.Position = itemPosition.Position;
@@ -1116,6 +1117,18 @@ namespace Evravel.Models
             }
             catch
             {
+            }
+        }
+
+        private PlayListItemPosition GetTrackPositionOrZero()
+        {
+            try
+            {
+                return Renderer.GetCurrentTrackPosition(CurrentPlayItem);
+            }
+            catch
+            {
+                return new PlayListItemPosition(TimeSpan.Zero, TimeSpan.Zero);
             }
         }
 

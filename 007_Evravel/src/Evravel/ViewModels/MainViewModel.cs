@@ -1233,6 +1233,7 @@ namespace Evravel.ViewModels
 					while (enumerator.MoveNext())
 					{
 						LibraryContainer current = enumerator.Current;
+						libraryContainer = null;
 						try
 						{
 							foreach (LibraryContainer item in 
@@ -2211,9 +2212,9 @@ namespace Evravel.ViewModels
 		{
 			try
 			{
-				// Each cached entry is compared against the current subnet. Any cached entry
-				// outside the subnet clears the cache of the server being added. So does the same
-				// UUID cached under a different address.
+				// The added server's own cached entry is compared against the current subnet. An
+				// entry outside the subnet clears the server's cache. So does the same UUID cached
+				// under a different address.
 				if (File.Exists(Path.Combine(LibraryAggregation.CacheFolder, "CacheList.xml")))
 				{
 					try
@@ -2234,7 +2235,7 @@ namespace Evravel.ViewModels
 							{
 								str = NetUtils.GetCurrentIPAddress().ToString();
 							}
-							if (!NetUtils.IsNetworkAreaEqual(element.Attribute("IPADDR").Value, currentIPAddress, iPAddress))
+							if (element.Attribute("UUID").Value == server.UniqueDeviceName && !NetUtils.IsNetworkAreaEqual(element.Attribute("IPADDR").Value, currentIPAddress, iPAddress))
 							{
 								this.aggregation.ClearServer(server, true);
 							}
@@ -2682,6 +2683,7 @@ namespace Evravel.ViewModels
 										this.aggregation.ClearServer(item, true);
 										this.logger.LogMessage("ZPN==", "[ServerAggregationName]==", new object[] { item.Name });
 										this.logger.LogMessage("ZPN==", "[ServerAggregationCnt]==", new object[] { this.serverCount.ToString() });
+										this.isAggregationCompletedEvent.Reset();
 										this.aggregation.StartAggregation(item);
 										// Blocks until AggregationCompleted_Callback sets the
 										// AutoResetEvent for this server. Each Set lets exactly
