@@ -1,354 +1,342 @@
 using System;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.ComponentModel;
 using System.Windows.Media.Animation;
-using Evravel.ViewModels;
-using System.Windows.Threading;
-using Evravel.ViewUtils;
+using System.Runtime.InteropServices;
+using System.Drawing.Printing;
+using System.Windows.Media;
+using Microsoft.Win32;
+using DMCStack.Common;
 using DMCStack.Utils;
-using DMCStack.MediaServer;
+using Evravel.Models;
+using Evravel.ViewModels;
 using Evravel.Views;
-using DMCStack.MediaServerAggregation;
-using System.Net.NetworkInformation;
-using System.Management;
-
-using CoverFlowLib;
+using Evravel.ViewUtils;
+using Evravel.Subtitle;
 using SmartShare;
-using System.Media;
-using System.IO;
-using System.Windows.Media.Effects;
-using System.Resources;
-
 
 namespace Evravel
 {
-    /// <summary>
-    /// View model of the start screen. Each view command does nothing while IsOnline is false, so
-    /// offline the only way on is the confirm button of the network message, which ends the
-    /// process.
-    /// </summary>
-    public class IntroViewModel : ViewModelBase
+    public partial class IntroView : Window
     {
 
-        private DelegateCommand _viewMovie;
-        private DelegateCommand _viewPhoto;
-        private DelegateCommand _viewMusic;
-        private DelegateCommand _viewExplorer;
-
-        public StackPanel ShowMessageBox;
-        public IntroView IntroWindow;
-        
-        private bool _isOnline;
-        private MainViewModel mainViewModel;
-
-        public bool IsOnline
-        {
-            get { return _isOnline; }
-            set 
-            { 
-                _isOnline = value;
-                OnPropertyChanged("IsOnline");
-            }
-        }
+        [DllImport("user32.dll", CharSet = CharSet.Auto)]
+        public static extern IntPtr FindWindow(string strClassName, string strWindowName);
 
         /// <summary>
-        /// "Media" is shown unless the user has turned on a custom title.
+        /// Startup order matters: network check, title, view model, optional background handover,
+        /// then window placement and event hooks.
         /// </summary>
-        public string TitleName
+        public IntroView()
         {
-            get
-            {
-                if(OptionProperties.Instance.UserTitleStatus) 
-                    return OptionProperties.Instance.Title;
-                else
-                    return "Media";
-            }
-            // The value is discarded. Assigning anything only raises the change notification, so
-            // bindings read the getter again and take the title from OptionProperties.
-            set
-            {
-                OnPropertyChanged("TitleName");
-            }
-        }
+            InitializeComponent();
 
-        private double _opacityValue = 1;
-        /**
-         * 將頁面設定為透明或是不透明
-         * 1: 1為不透明
-         * 0.5: 半透明
-         * 0: 透明
-         */ 
-        public double OpacityValue
-        {
-            get { return _opacityValue; }
-            set 
-            { 
-                _opacityValue = value;
-                OnPropertyChanged("OpacityValue");
-            }
-        }
-
-        MainView mainView = new MainView();
-
-        /// <summary>
-        /// Network availability is checked once here. sp must be the panel that hosts the network
-        /// message, since OnNetworkMessage adds to it.
-        /// </summary>
-        public IntroViewModel(IntroView win, StackPanel sp)
-        {
-            FileLogger.Instance.Log(LogLevel.INFO, "CREATE INTROVIEWMODEL");
-
-            if (OptionProperties.Instance.SoundStatus && OptionProperties.Instance.SoundStatus)
-                PlaySound(SmartShare.Properties.Resources.Windows_Feed_Discovered);
-
-
-            ShowMessageBox = sp;
-            IntroWindow = win;
-            
-            // 網路
+            // Offers one retry through the error dialog; if the network is still down after it
+            // closes, the process ends with code 0 before any view model exists.
             if (!NetworkInterface.GetIsNetworkAvailable())
             {
-                IsOnline = false;
-                OnNetworkMessage();
-                    
+                var message = new NetworkErrorMessage();
+                message.ShowDialog();
+                message = null;
+                if (!NetworkInterface.GetIsNetworkAvailable())
+                {
+                    System.Environment.Exit(0);
+                }
             }
-            else
+            
+            // The title carries the user name, so each user session gets a distinct window title.
+            Title = "SmartShare_" + DMCStack.Utils.UserInfo.UserName;
+
+            // The view model gets the message panel that sits inside IntroErrorGrid, so its
+            // messages show only while that grid is visible.
+            DataContext = new IntroViewModel(this, stackpanel_ShowMessageBox);
+
+            if (Daemon.BackAggregation)
             {
-                IsOnline = true;
-                OnNetworkMessage();
-                    
+                if ((DataContext as IntroViewModel).IsOnline == true)
+                {
+                    this.Visibility = Visibility.Hidden;
+                    AggregationWindow window = new AggregationWindow();
+                    window.Show();
+                    // Waits, still pumping messages, until the aggregation window signals close; the
+                    // intro window stays hidden meanwhile.
+                    while (!Daemon.isBackWindowCloseEvent.WaitOne(50))
+                    {
+                        System.Windows.Forms.Application.DoEvents();
+                    }
+                }  
+    
+                Daemon.Instance.SetStringValue0();
+
+                // Shutdown is only requested here, so the constructor still goes on and starts the
+                // daemon below.
+                if (!Daemon.Req_MainShowing)
+                {
+                    System.Windows.Application.Current.Shutdown();                   
+                }
+
+                Daemon daemonProcess = new Daemon();
+                daemonProcess.ProcessStart();
             }
+
+            WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += new EventHandler(SystemEvents_DisplaySettingsChanged);
+
+            // Maximizing is undone at once, so the borderless window keeps its fixed size.
+            StateChanged += (s, e) =>
+                {
+                    if (this.WindowState == System.Windows.WindowState.Maximized)
+                        this.WindowState = System.Windows.WindowState.Normal;
+                };
+
+            NetworkChange.NetworkAvailabilityChanged += new NetworkAvailabilityChangedEventHandler(NetworkChange_NetworkAvailabilityChanged);
+        }
+
+        // 네트워크 체크
+        private void NetworkChange_NetworkAvailabilityChanged(object sender, NetworkAvailabilityEventArgs e)
+        {
+            // The availability event arrives off the UI thread, so control changes are marshalled
+            // through the Dispatcher.
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                if (NetworkInterface.GetIsNetworkAvailable())
+                {
+                    this.IntroMainGrid.IsEnabled = true;
+                    this.btnMusic.IsEnabled = true;
+                    this.btnPhoto.IsEnabled = true;
+                    this.btnMovie.IsEnabled = true;
+                    this.IntroErrorGrid.Visibility = Visibility.Collapsed;
+                }
+                else
+                {
+                    IntroMainGrid.IsEnabled = false;
+                    this.IntroErrorGrid.Visibility = Visibility.Visible;
+                    return;
+                }
+            }));
         }
 
         /// <summary>
-        /// Each call while offline adds a fresh message control, so calling it twice shows two.
+        /// Returns true only when OnceWizardRun reads exactly "1"; a missing key, missing value or
+        /// any exception gives false.
         /// </summary>
-        public void OnNetworkMessage()
-        {
-            if (!IsOnline)
-            {
-                CannotNetworkUserControl naotvc = new CannotNetworkUserControl();
-                naotvc.networkFailConfirmButton.Click += new RoutedEventHandler(networkFailConfirmButton_Click);
-                ShowMessageBox.Children.Add(naotvc);
-            }
-        }
-
-        /// <summary>
-        /// Environment.Exit ends the whole process, including other windows and background threads,
-        /// not just this window.
-        /// </summary>
-        private void networkFailConfirmButton_Click(object sender, RoutedEventArgs e)
-        {
-            IntroWindow.Close();
-            Environment.Exit(0);
-        }
-
-        /**
-         * 觀看影片
-         */
-        public void OnViewMovie()
-        {
-            if (IsOnline)
-            {
-                this.SharingServiceStart();
-
-                if (OptionProperties.Instance.SoundStatus ) 
-                    PlaySound(SmartShare.Properties.Resources.Windows_Startup);
-                
-                this.InitializeMainWindow(ContentType.Movie);
-            }
-        }
-
-        /**
-         * 看照片
-         */
-        public void OnViewPhoto()
-        {
-            if (IsOnline)
-            {
-                this.SharingServiceStart();
-                if (OptionProperties.Instance.SoundStatus)
-                    PlaySound(SmartShare.Properties.Resources.Windows_Startup);
-                
-                this.InitializeMainWindow(ContentType.Photo);
-            }
-        }
-
-        /**
-         * 聽音樂
-         */
-        public void OnViewMusic()
-        {
-            if (IsOnline)
-            {
-                this.SharingServiceStart();
-                if (OptionProperties.Instance.SoundStatus )
-                    PlaySound(SmartShare.Properties.Resources.Windows_Startup);
-                
-                this.InitializeMainWindow(ContentType.Music);
-            }
-        }
-
-        /// <summary>
-        /// 開啟"管理窗格"
-        /// </summary>
-        public void InitializeMainWindow(ContentType type)
-        {
-            // The worker thread only marshals back through the Dispatcher, so the main view is
-            // still created and shown on the UI thread. The worker blocks in Invoke until that
-            // finishes.
-            BackgroundWorker bw = new BackgroundWorker();
-            bw.DoWork += (s, e) =>
-            {
-                this.IntroWindow.Dispatcher.Invoke(DispatcherPriority.Normal,
-                    new DmrView.ThisDelegate(() => {
-                        this.InitializeMainWindow(Application.Current.MainWindow,type);
-                    }));                    
-            };
-            bw.RunWorkerAsync();
-
-        }
-
-        protected void OnViewExplorer()
-        {
-            if (IsOnline)
-            {
-                this.SharingServiceStart();
-                if (OptionProperties.Instance.SoundStatus)
-                    PlaySound(SmartShare.Properties.Resources.Windows_Startup);
-
-                // Unlike the other views, this opens the main view directly on the calling thread.
-                this.InitializeMainWindow(Application.Current.MainWindow, ContentType.Explorer);
-            }
-        }
-
-        private void SharingServiceStart()
-        {
-        }
-
-        /**
-         * 在 introView 開起 MainWin
-         */ 
-        private void InitializeMainWindow(Window win, ContentType ctype)
-        {
-            // The main view is shown before win is closed. If anything throws, the error is
-            // swallowed and win stays open.
-            try
-            {
-                new MainView();
-                MainViewModel model = new MainViewModel(mainView, ctype);   // 正確
-                mainView.DataContext = model;
-                mainView.Show();
-                win.Close();
-            }
-            catch (Exception ) { }
-        }
-
-        #region Commands
-
-        /*
-         * 看電影
-         */
-        public ICommand ViewMovie
-        {
-            get
-            {
-                if (_viewMovie == null)
-                {
-                    _viewMovie = new DelegateCommand(OnViewMovie);
-                }
-                return _viewMovie;
-            }
-        }
-
-        /*
-         * 看照片
-         */
-        public ICommand ViewPhoto
-        {
-            get
-            {
-                if (_viewPhoto == null)
-                {
-                    _viewPhoto = new DelegateCommand(OnViewPhoto);
-                }
-                return _viewPhoto;
-            }
-        }
-
-        /*
-         * 聽音樂
-         */
-        public ICommand ViewMusic
-        {
-            get
-            {
-                if (_viewMusic == null)
-                {
-                    _viewMusic = new DelegateCommand(OnViewMusic);
-                }
-                return _viewMusic;
-            }
-        }
-
-
-        /*
-         * "開啟第二螢幕"
-         */
-        public ICommand ViewExplorer
-        {
-            get
-            {
-                if (_viewExplorer == null)
-                {
-                    _viewExplorer = new DelegateCommand(OnViewExplorer);
-                }
-                return _viewExplorer;
-            }
-        }
-
-        #endregion
-
-
-        #region Other Methods
-        /// <summary>
-        /// Sound errors are swallowed so a missing or bad sound never stops the caller.
-        /// SoundPlayer.Play returns at once and plays on another thread.
-        /// </summary>
-        public void PlaySound(String path)
+        public bool isWizardViewed()
         {
             try
             {
-                System.Media.SoundPlayer player = new System.Media.SoundPlayer(path);
-                player.Play();
+                string TestValue = string.Empty;
+                RegistryKey Regkey = Registry.CurrentUser;
+                Regkey = Regkey.OpenSubKey(@"Software\GALRALIO\SELSALIO Media EvraVel\Parameters", false);
+
+                if (Regkey == null)
+                {
+                    return false;
+                }
+
+                if (Regkey.GetValue("OnceWizardRun") != null)
+                {
+                    TestValue = Regkey.GetValue("OnceWizardRun").ToString();
+                }
+
+                if (TestValue == "1")
+                {
+                    return true;
+                }
+                else
+                {
+                    return false;
+                }
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+                return false;
             }
         }
 
-        public void PlaySound(Stream path)
+        /// <summary>
+        /// Writes "0", which isWizardViewed reads as not viewed. If the key is absent, OpenSubKey
+        /// returns null and the exception is swallowed.
+        /// </summary>
+        public void SetWizardViewed()
         {
             try
             {
-                System.Media.SoundPlayer player = new System.Media.SoundPlayer(path);
-                // Load reads the whole stream synchronously, and Play runs only when the load is
-                // reported complete.
-                player.Load();
-                if (player.IsLoadCompleted)
-                {
-                    player.Play();
-                }
+                RegistryKey RegKey = Registry.CurrentUser;
+                RegistryKey Regkey = RegKey.OpenSubKey(@"Software\GALRALIO\SELSALIO Media EvraVel\Parameters", true);
+                Regkey.SetValue("OnceWizardRun", "0", RegistryValueKind.String);
+
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+
             }
         }
 
-        #endregion
+        // The three checks stand in csCommon, which the wizard shares.
+        public bool isSetDMSSetting()
+        {
+            return csCommon.isSetDMSSetting();
+        }
+
+        public bool isSetDMRSetting()
+        {
+            return csCommon.isSetDMRSetting();
+        }
+
+        public bool isSetSTSetting()
+        {
+            return csCommon.isSetSTSetting();
+        }
+        private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
+        {
+
+            // Pumps pending messages so WorkArea reflects the new display layout before
+            // re-centering.
+            System.Windows.Forms.Application.DoEvents();
+            SetPosition();
+        }
+
+        private void SetPosition()
+        {
+            // Centers inside the work area size only; the work area's own Left and Top offsets are
+            // not added.
+            System.Windows.Rect rect = System.Windows.SystemParameters.WorkArea;
+
+            this.Left = (rect.Width - this.Width) / 2;
+            this.Top = (rect.Height - this.Height) / 2;
+
+        }
 
 
+        /// <summary>
+        /// The daemon session scan runs first, yet the process exits regardless of its result, so
+        /// Close is never reached.
+        /// </summary>
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+
+            try
+            {
+                bool isExitApplication = false;
+                System.Diagnostics.Process[] Daemonpro = System.Diagnostics.Process.GetProcessesByName("EvravelDaemon");
+                foreach (System.Diagnostics.Process Daemon in Daemonpro)
+                {
+                    if (System.Diagnostics.Process.GetCurrentProcess().SessionId == Daemon.SessionId)
+                    {
+                        isExitApplication = true;
+                        break;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+            System.Environment.Exit(0);
+
+            this.Close();
+        }
+
+
+
+
+        /// <summary>
+        /// Marking the event handled stops the mouse press from reaching underlying controls after
+        /// the drag.
+        /// </summary>
+        private void Rectangle_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            DragMove();
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// Tab is swallowed so keyboard focus never moves between the buttons, which also have no
+        /// focus visuals.
+        /// </summary>
+        private void Window_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Tab)
+            {
+                e.Handled = true;
+            }
+        }
+
+        /// <summary>
+        /// In the description, "@@@" becomes a line break and the text is split at "SmartShare".
+        /// For "A SmartShare B", Forward gets "A " and Back gets " B"; with no match only Forward
+        /// is set.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            btnMusic.FocusVisualStyle = null;
+            btnPhoto.FocusVisualStyle = null;
+            btnMovie.FocusVisualStyle = null;
+            btnClose.FocusVisualStyle = null;
+
+            string[] IntroDescArr = null;
+            string IntroDesc = SmartShare.Properties.Resources.resource_str_IntroEvravelDesc.ToString();
+            IntroDesc = IntroDesc.Replace("SmartShare", "#");
+            IntroDesc = IntroDesc.Replace("@@@", Environment.NewLine);
+            IntroDescArr = IntroDesc.Split('#');
+            this.Desc_Forward.Text = IntroDescArr[0];
+
+            if (IntroDescArr.Length > 1)
+            {
+                this.Desc_Back.Text = IntroDescArr[1];
+            }
+        }
+
+        private void btnWindowMinimize_Click_1(object sender, RoutedEventArgs e)
+        {
+            this.WindowState = System.Windows.WindowState.Minimized;
+        }
+
+        /// <summary>
+        /// The process stays alive only when a MainView exists and Activate returns true; otherwise
+        /// it exits so hidden windows don't keep it running.
+        /// </summary>
+        protected override void OnClosed(EventArgs e)
+        {
+            base.OnClosed(e);
+            bool exit = true;
+            foreach (System.Windows.Window win in System.Windows.Application.Current.Windows)
+            {
+                if (win is MainView)
+                {
+                    if ((win as MainView).Activate() == true)
+                    {
+                        exit = false;
+                    }
+                }
+            }
+            if (exit == true)
+            { System.Environment.Exit(0); }
+        }
+
+        private void Label_MouseMove(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+            if (System.Windows.Input.MouseButtonState.Pressed == e.LeftButton)
+            {
+                this.DragMove();
+            }
+        }
+
+        /// <summary>
+        /// Dismissing the error leaves the grid enabled but keeps the three media buttons disabled
+        /// until the network returns.
+        /// </summary>
+        private void networkFailConfirmButton_Click(System.Object sender, System.Windows.RoutedEventArgs e)
+        {
+            this.IntroErrorGrid.Visibility = Visibility.Collapsed;
+
+            btnMusic.IsEnabled = false;
+            btnPhoto.IsEnabled = false;
+            btnMovie.IsEnabled = false;
+            IntroMainGrid.IsEnabled = true;
+            return;
+        }
     }
 }
