@@ -633,14 +633,14 @@ namespace DMCStack.MediaServerAggregation
                 PhotoAriUri.Clear();
                 MusicAriUri.Clear();
                 SQLiteCommand sqlcmd = new SQLiteCommand(conn);
-                DataTable ab = new DataTable();
+                DataTable table = new DataTable();
                 sqlcmd.CommandText = "SELECT id, albumarturi FROM tbl_movie_mt";
                 using (SQLiteDataReader reader = sqlcmd.ExecuteReader())
                 {
                     // DataTable 형식의 table 변수에 데이터 셋 테이블 형태로  Load
-                    ab.Load(reader);
+                    table.Load(reader);
                     // DataRow 형식의 Row 변수에 DataRowCollection(데이터 테이블 행들) 형태로 Row 데이터 저장
-                    foreach (DataRow row in ab.Rows)
+                    foreach (DataRow row in table.Rows)
                     {
                         VideoAriUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
                     }
@@ -649,10 +649,10 @@ namespace DMCStack.MediaServerAggregation
                 sqlcmd.CommandText = "SELECT id, albumarturi FROM tbl_photo_mt";
                 using (SQLiteDataReader reader = sqlcmd.ExecuteReader())
                 {
-                    ab = new DataTable();
-                    ab.Load(reader);
+                    table = new DataTable();
+                    table.Load(reader);
 
-                    foreach (DataRow row in ab.Rows)
+                    foreach (DataRow row in table.Rows)
                     {
                         PhotoAriUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
                     }
@@ -661,10 +661,10 @@ namespace DMCStack.MediaServerAggregation
                 sqlcmd.CommandText = "SELECT id, albumarturi FROM tbl_music_mt";
                 using (SQLiteDataReader reader = sqlcmd.ExecuteReader())
                 {
-                    ab = new DataTable();
-                    ab.Load(reader);
+                    table = new DataTable();
+                    table.Load(reader);
 
-                    foreach (DataRow row in ab.Rows)
+                    foreach (DataRow row in table.Rows)
                     {
                         MusicAriUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
                     }
