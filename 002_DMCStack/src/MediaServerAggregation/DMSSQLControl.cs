@@ -574,7 +574,7 @@ namespace DMCStack.MediaServerAggregation
 
                 if (type == libDragType.LibraryObjectType.VideoItem)
                 {
-                    foreach (StringArtUri litem in VideoAriUri)
+                    foreach (StringArtUri litem in VideoArtUri)
                     {
                         if (id == litem.ID)
                         {
@@ -584,7 +584,7 @@ namespace DMCStack.MediaServerAggregation
                 }
                 else if (type == libDragType.LibraryObjectType.ImageItem)
                 {
-                    foreach (StringArtUri litem in PhotoAriUri)
+                    foreach (StringArtUri litem in PhotoArtUri)
                     {
                         if (id == litem.ID)
                         {
@@ -594,7 +594,7 @@ namespace DMCStack.MediaServerAggregation
                 }
                 else if (type == libDragType.LibraryObjectType.AudioItem)
                 {
-                    foreach (StringArtUri litem in MusicAriUri)
+                    foreach (StringArtUri litem in MusicArtUri)
                     {
                         if (id == litem.ID)
                         {
@@ -612,9 +612,9 @@ namespace DMCStack.MediaServerAggregation
             }
 
         }
-        private List<StringArtUri> MusicAriUri = new List<StringArtUri>();       
-        private List<StringArtUri> PhotoAriUri = new List<StringArtUri>();
-        private List<StringArtUri> VideoAriUri = new List<StringArtUri>();
+        private List<StringArtUri> MusicArtUri = new List<StringArtUri>();       
+        private List<StringArtUri> PhotoArtUri = new List<StringArtUri>();
+        private List<StringArtUri> VideoArtUri = new List<StringArtUri>();
 
         /// <summary>
         /// Clears all three lists before reloading them. If a query fails midway, the lists keep
@@ -629,9 +629,9 @@ namespace DMCStack.MediaServerAggregation
 
             try
             {
-                VideoAriUri.Clear();
-                PhotoAriUri.Clear();
-                MusicAriUri.Clear();
+                VideoArtUri.Clear();
+                PhotoArtUri.Clear();
+                MusicArtUri.Clear();
                 SQLiteCommand sqlcmd = new SQLiteCommand(conn);
                 DataTable table = new DataTable();
                 sqlcmd.CommandText = "SELECT id, albumarturi FROM tbl_movie_mt";
@@ -642,7 +642,7 @@ namespace DMCStack.MediaServerAggregation
                     // DataRow 형식의 Row 변수에 DataRowCollection(데이터 테이블 행들) 형태로 Row 데이터 저장
                     foreach (DataRow row in table.Rows)
                     {
-                        VideoAriUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
+                        VideoArtUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
                     }
                 }
 
@@ -654,7 +654,7 @@ namespace DMCStack.MediaServerAggregation
 
                     foreach (DataRow row in table.Rows)
                     {
-                        PhotoAriUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
+                        PhotoArtUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
                     }
                 }
 
@@ -666,7 +666,7 @@ namespace DMCStack.MediaServerAggregation
 
                     foreach (DataRow row in table.Rows)
                     {
-                        MusicAriUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
+                        MusicArtUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
                     }
                 }
 
