@@ -36,9 +36,9 @@ namespace DMCStack.MediaServerAggregation
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileInt")]
         public static extern uint GetPrivateProfileInt(string lpAppName, string lpKeyName, int nDefault, string lpFileName);
         [DllImport("kernel32.dll")]
-        public static extern uint GetPrivateProfileSection(string IpAppName, byte[] IpPairValues, uint nSize, string IpFileName);
+        public static extern uint GetPrivateProfileSection(string lpAppName, byte[] lpReturnedString, uint nSize, string lpFileName);
         [DllImport("kernel32.dll")]
-        public static extern uint GetPrivateProfileSectionNames(byte[] IpSections, uint nSize, string IpFileName);
+        public static extern uint GetPrivateProfileSectionNames(byte[] lpszReturnBuffer, uint nSize, string lpFileName);
         private string dbConnection = null;
 
         /// <summary>
