@@ -84,12 +84,12 @@ namespace libSSMessage
             try
             {
                 string sRes = string.Empty;
-                RegistryKey keyDrug;
+                RegistryKey key;
                 // The doubled backslashes stay in the path as passed; the registry lookup must
                 // accept them, or the catch branch is taken.
-                string _keyAddrDrug = ".DEFAULT\\\\Software\\\\LGE\\\\SELSALIO Smart Share\\\\Parameters";
-                keyDrug = Registry.Users.OpenSubKey(_keyAddrDrug, false);
-                object _ssVal = keyDrug.GetValue("Version", null);
+                string keyPath = ".DEFAULT\\\\Software\\\\LGE\\\\SELSALIO Smart Share\\\\Parameters";
+                key = Registry.Users.OpenSubKey(keyPath, false);
+                object _ssVal = key.GetValue("Version", null);
 
                 if (_ssVal == null)
                     sRes = "2.01.1109.0101";
