@@ -193,7 +193,7 @@ namespace libSSMessage
 
                     // Any SmartShare process in any session counts as already running and ends the
                     // handler here. The loop returns on its first element.
-                    foreach (var handle3 in procs)
+                    foreach (var proc in procs)
                     {
                         this.Close();
                         return;
