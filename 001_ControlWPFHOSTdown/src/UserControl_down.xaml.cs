@@ -44,7 +44,7 @@ namespace Control_WPF_HOST_down
         public int play_pause_stop_check;
         public int slider_volume_value;
 
-        public int next_prev_check;
+        public int playlist_index;
         public int playlist_count;
 
         public string Pl_allSelect_item;
@@ -200,7 +200,7 @@ namespace Control_WPF_HOST_down
             }
             else
             {
-                if (next_prev_check + 1 >= playlist_count)                    
+                if (playlist_index + 1 >= playlist_count)                    
                 {
                     image_next_btn.IsEnabled = false;
                 }
@@ -209,7 +209,7 @@ namespace Control_WPF_HOST_down
                     image_next_btn.IsEnabled = true;
                 }
 
-                if (next_prev_check > 1)
+                if (playlist_index > 1)
                 {
                     image_prev_btn.IsEnabled = true;
                       
@@ -282,7 +282,7 @@ namespace Control_WPF_HOST_down
         public void user_next_prev_check(int count, int index)
         {
             playlist_count = count;
-            next_prev_check = index;
+            playlist_index = index;
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace Control_WPF_HOST_down
                  }
                  else
                  {
-                     if (next_prev_check + 1 < playlist_count)
+                     if (playlist_index + 1 < playlist_count)
                      {
                          image_next_btn.IsEnabled = true;
                          image_next_btn_Click(null, null);
@@ -353,7 +353,7 @@ namespace Control_WPF_HOST_down
                          return;
                      }
 
-                     if (next_prev_check > 1)
+                     if (playlist_index > 1)
                      {
                          image_prev_btn.IsEnabled = true;
 
@@ -426,7 +426,7 @@ namespace Control_WPF_HOST_down
             // With an empty playlist, the button state is left unchanged.
             if (playlist_count != 0)
             {
-                if (next_prev_check - 1 >= 0)
+                if (playlist_index - 1 >= 0)
                 {
                     image_prev_btn.IsEnabled = true;
                 }
@@ -452,7 +452,7 @@ namespace Control_WPF_HOST_down
             
             if (playlist_count != 0)
             {
-                if (playlist_count - 1 == next_prev_check + 1)
+                if (playlist_count - 1 == playlist_index + 1)
                 {
                     image_next_btn.IsEnabled = true;
                 }
