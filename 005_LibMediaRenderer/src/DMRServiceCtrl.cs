@@ -210,7 +210,7 @@ namespace LibMediaRenderer {
             // TransportStates leaves TransportStateString at its previous text.
             set {
                 m_nTransportState = value;
-                switch ((int)value) {
+                switch (value) {
                     case (int)MediaRenderer.TransportStates.STATE_STOPPED:
                         m_strTransportState = "STOPPED";
                         break;
@@ -278,7 +278,7 @@ namespace LibMediaRenderer {
 
             // Keep this mapping in step with the TransportState setter. The strings are the UPnP
             // AVTransport state names, e.g. STATE_NOMEDIAPRESENT maps to NO_MEDIA_PRESENT.
-            switch ((int)nState) {
+            switch (nState) {
                 case (int)MediaRenderer.TransportStates.STATE_STOPPED:
                     m_strTransportState = "STOPPED";
                     break;
