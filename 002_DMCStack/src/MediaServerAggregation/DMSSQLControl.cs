@@ -530,7 +530,7 @@ namespace DMCStack.MediaServerAggregation
                     FileLogger.Instance.Log(LogLevel.OFF, "ProcGetIpAddr = 5");
 
                     portNumber = tempPort.ToString();
-                    FileLogger.Instance.Log(LogLevel.OFF, "ProcGetIpAddr = 6" + portNumber.ToString());
+                    FileLogger.Instance.Log(LogLevel.OFF, "ProcGetIpAddr = 6" + portNumber);
                 }
 
 
@@ -1341,7 +1341,7 @@ namespace DMCStack.MediaServerAggregation
         {
             try
             {
-                return item.Element(attName).Value.ToString();
+                return item.Element(attName).Value;
             }
             catch { return ""; }
         }
@@ -1353,7 +1353,7 @@ namespace DMCStack.MediaServerAggregation
         {
             try
             {
-                return item.Attribute(attName).Value.ToString();
+                return item.Attribute(attName).Value;
             }
             catch { return ""; }
         }
