@@ -405,7 +405,7 @@ namespace libSSMessage
         {
             // DragMove throws unless the left button is down, hence the check. Sources whose type
             // name is Button are excluded so their clicks still go through.
-            if (e.LeftButton == MouseButtonState.Pressed && e.Source.GetType().Name.ToLowerInvariant().ToString() != "button")
+            if (e.LeftButton == MouseButtonState.Pressed && e.Source.GetType().Name.ToLowerInvariant() != "button")
             {
                 this.DragMove();
             }
