@@ -172,8 +172,6 @@ namespace DMCStack.MediaServerAggregation
                 sqlcmd.CommandText = "DELETE FROM tbl_delfolder";
 
 
-                List<string> retlist = new List<string>();
-
                 sqlcmd.ExecuteNonQuery();
 
                 conn.Close();
@@ -934,8 +932,6 @@ namespace DMCStack.MediaServerAggregation
                     FileLogger.Instance.Log(LogLevel.INFO, "ProcGetContentList SQLiteDataAdapter Fill Completed");
 
                     DataTable myTable = ds.Tables[0];
-
-                    LibraryCollection ncollection = new LibraryCollection();
 
                     FileLogger.Instance.Log(LogLevel.INFO, "ProcGetContentList  dt.Rows : " + myTable.Rows.Count.ToString());
                     foreach (DataRow myRow in myTable.Rows)

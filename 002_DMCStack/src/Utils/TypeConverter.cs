@@ -11,8 +11,7 @@ namespace DMCStack.Utils
         /// </summary>
         public static DMCStack.Common.LibraryContainer DataConverter(libDragType.ContentDragData data)
         {
-            var lc = new DMCStack.Common.LibraryContainer() { UniqueDeviceName = data.UniqueDeviceName, Id = data.ID, ParentID = data.ParentID, Title = data.Title, Size = data.Size, Duration = data.Duration, Date = data.Date, Genre = data.Genre, Artist = data.Artist, TrackNumber = data.TrackNumber, BitRate = data.BitRate, Author = data.Author, Publisher = data.Publisher, Type = data.Type, LibraryPath = data.LibraryPath, ArtUri = data.ArtUri, Rating = data.Rating, Resolution = data.Resolution, SubTitle = data.SubTitle, SubTitlePath = data.SubTitlePath, StoragePath = data.StoragePath, ResourceItems = data.ResourceItems, Tag = data.Tag };
-            return lc;
+            return new DMCStack.Common.LibraryContainer() { UniqueDeviceName = data.UniqueDeviceName, Id = data.ID, ParentID = data.ParentID, Title = data.Title, Size = data.Size, Duration = data.Duration, Date = data.Date, Genre = data.Genre, Artist = data.Artist, TrackNumber = data.TrackNumber, BitRate = data.BitRate, Author = data.Author, Publisher = data.Publisher, Type = data.Type, LibraryPath = data.LibraryPath, ArtUri = data.ArtUri, Rating = data.Rating, Resolution = data.Resolution, SubTitle = data.SubTitle, SubTitlePath = data.SubTitlePath, StoragePath = data.StoragePath, ResourceItems = data.ResourceItems, Tag = data.Tag };
         }
 
          /// <summary>
