@@ -568,7 +568,7 @@ namespace DMCStack.MediaServerAggregation
 
             try
             {
-                string uri = ""; ;
+                string uri = "";
 
                 if (type == libDragType.LibraryObjectType.VideoItem)
                 {
