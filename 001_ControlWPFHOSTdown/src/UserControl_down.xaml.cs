@@ -185,7 +185,6 @@ namespace Control_WPF_HOST_down
             int screenWidth;
 
             screenWidth = (int)System.Windows.SystemParameters.WorkArea.Width;
-            int screenHeight = (int)System.Windows.SystemParameters.VirtualScreenHeight;
 
             this.Margin = new Thickness(0, 0, 0, 0);
             this.Width = screenWidth;
@@ -224,9 +223,7 @@ namespace Control_WPF_HOST_down
         /////////////////position
         public void user_postion_value(int postion)
        {
-            string result;
-            result = duration_info(postion);
-            position_str = result;
+            position_str = duration_info(postion);
 
             // Only stores the position; the slider and label pick it up on the next tick.
             pos_timer_value = postion;
@@ -240,9 +237,7 @@ namespace Control_WPF_HOST_down
            if (duration > 0)
             {
                 slider_seek_video.IsEnabled = true;
-                string dur;
-                dur = duration_info(duration);
-                duration_str = dur;
+                duration_str = duration_info(duration);
 
                 // The maximum is kept so that UserControl_Loaded can apply it when the duration
                 // arrives before the control has loaded.
@@ -259,9 +254,7 @@ namespace Control_WPF_HOST_down
                 slider_seek_video.IsEnabled = false;
                 dispatchTimer.Stop();
 
-                string dur;
-                dur = duration_info(duration);
-                duration_str = dur;
+                duration_str = duration_info(duration);
 
                 bottom_label_duration.Content = duration_str + "  /  ";
 
@@ -313,10 +306,8 @@ namespace Control_WPF_HOST_down
             }
             else
             {
-                int value;
-                value = pos_timer_value;
-                slider_seek_video.Value = value;
-                bottom_label_position.Content = duration_info(value);
+                slider_seek_video.Value = pos_timer_value;
+                bottom_label_position.Content = duration_info(pos_timer_value);
 
             }
            
@@ -472,9 +463,7 @@ namespace Control_WPF_HOST_down
             // The h specifier shows only the hours component, so the result is meaningful for
             // durations under one day. For example, 3725 seconds gives "1:02:05".
             TimeSpan time = TimeSpan.FromSeconds(duration);
-            string str = time.ToString(@"h\:mm\:ss");
-
-            return str;
+            return time.ToString(@"h\:mm\:ss");
         }
 
        
@@ -543,8 +532,6 @@ namespace Control_WPF_HOST_down
             {
                 System.Windows.MessageBox.Show("up)';);");
             }
-
-            Key input = e.Key;
         }           
     }
 }
