@@ -52,7 +52,7 @@ namespace RendererStandIn
             listener.Start();
             DescriptionUrl = prefix + "description.xml";
             new Thread(Serve) { IsBackground = true }.Start();
-            lifetimeTimer = new Timer(delegate { Dispose(); }, null, lifetime, TimeSpan.FromMilliseconds(-1));
+            lifetimeTimer = new Timer(delegate { Dispose(); }, null, lifetime, Timeout.InfiniteTimeSpan);
         }
 
         public TimeSpan Position
