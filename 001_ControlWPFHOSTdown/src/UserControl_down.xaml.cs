@@ -44,7 +44,7 @@ namespace Control_WPF_HOST_down
         public int play_pause_stop_check;
         public int slider_volume_value;
 
-        public int next_prev_check;
+        public int playlist_index;
         public int playlist_count;
 
         public string Pl_allSelect_item;
@@ -185,7 +185,6 @@ namespace Control_WPF_HOST_down
             int screenWidth;
 
             screenWidth = (int)System.Windows.SystemParameters.WorkArea.Width;
-            int screenHeight = (int)System.Windows.SystemParameters.VirtualScreenHeight;
 
             this.Margin = new Thickness(0, 0, 0, 0);
             this.Width = screenWidth;
@@ -200,7 +199,7 @@ namespace Control_WPF_HOST_down
             }
             else
             {
-                if (next_prev_check + 1 >= playlist_count)                    
+                if (playlist_index + 1 >= playlist_count)                    
                 {
                     image_next_btn.IsEnabled = false;
                 }
@@ -209,7 +208,7 @@ namespace Control_WPF_HOST_down
                     image_next_btn.IsEnabled = true;
                 }
 
-                if (next_prev_check > 1)
+                if (playlist_index > 1)
                 {
                     image_prev_btn.IsEnabled = true;
                       
@@ -224,9 +223,7 @@ namespace Control_WPF_HOST_down
         /////////////////position
         public void user_postion_value(int postion)
        {
-            string result;
-            result = duration_info(postion);
-            position_str = result;
+            position_str = duration_info(postion);
 
             // Only stores the position; the slider and label pick it up on the next tick.
             pos_timer_value = postion;
@@ -240,9 +237,7 @@ namespace Control_WPF_HOST_down
            if (duration > 0)
             {
                 slider_seek_video.IsEnabled = true;
-                string dur;
-                dur = duration_info(duration);
-                duration_str = dur;
+                duration_str = duration_info(duration);
 
                 // The maximum is kept so that UserControl_Loaded can apply it when the duration
                 // arrives before the control has loaded.
@@ -259,9 +254,7 @@ namespace Control_WPF_HOST_down
                 slider_seek_video.IsEnabled = false;
                 dispatchTimer.Stop();
 
-                string dur;
-                dur = duration_info(duration);
-                duration_str = dur;
+                duration_str = duration_info(duration);
 
                 bottom_label_duration.Content = duration_str + "  /  ";
 
@@ -282,7 +275,7 @@ namespace Control_WPF_HOST_down
         public void user_next_prev_check(int count, int index)
         {
             playlist_count = count;
-            next_prev_check = index;
+            playlist_index = index;
         }
 
         /// <summary>
@@ -313,10 +306,8 @@ namespace Control_WPF_HOST_down
             }
             else
             {
-                int value;
-                value = pos_timer_value;
-                slider_seek_video.Value = value;
-                bottom_label_position.Content = duration_info(value);
+                slider_seek_video.Value = pos_timer_value;
+                bottom_label_position.Content = duration_info(pos_timer_value);
 
             }
            
@@ -340,7 +331,7 @@ namespace Control_WPF_HOST_down
                  }
                  else
                  {
-                     if (next_prev_check + 1 < playlist_count)
+                     if (playlist_index + 1 < playlist_count)
                      {
                          image_next_btn.IsEnabled = true;
                          image_next_btn_Click(null, null);
@@ -353,7 +344,7 @@ namespace Control_WPF_HOST_down
                          return;
                      }
 
-                     if (next_prev_check > 1)
+                     if (playlist_index > 1)
                      {
                          image_prev_btn.IsEnabled = true;
 
@@ -426,7 +417,7 @@ namespace Control_WPF_HOST_down
             // With an empty playlist, the button state is left unchanged.
             if (playlist_count != 0)
             {
-                if (next_prev_check - 1 >= 0)
+                if (playlist_index - 1 >= 0)
                 {
                     image_prev_btn.IsEnabled = true;
                 }
@@ -452,7 +443,7 @@ namespace Control_WPF_HOST_down
             
             if (playlist_count != 0)
             {
-                if (playlist_count - 1 == next_prev_check + 1)
+                if (playlist_count - 1 == playlist_index + 1)
                 {
                     image_next_btn.IsEnabled = true;
                 }
@@ -472,9 +463,7 @@ namespace Control_WPF_HOST_down
             // The h specifier shows only the hours component, so the result is meaningful for
             // durations under one day. For example, 3725 seconds gives "1:02:05".
             TimeSpan time = TimeSpan.FromSeconds(duration);
-            string str = time.ToString(@"h\:mm\:ss");
-
-            return str;
+            return time.ToString(@"h\:mm\:ss");
         }
 
        
@@ -543,8 +532,6 @@ namespace Control_WPF_HOST_down
             {
                 System.Windows.MessageBox.Show("up)';);");
             }
-
-            Key input = e.Key;
         }           
     }
 }

@@ -36,9 +36,9 @@ namespace DMCStack.MediaServerAggregation
         [DllImport("kernel32", EntryPoint = "GetPrivateProfileInt")]
         public static extern uint GetPrivateProfileInt(string lpAppName, string lpKeyName, int nDefault, string lpFileName);
         [DllImport("kernel32.dll")]
-        public static extern uint GetPrivateProfileSection(string IpAppName, byte[] IpPairValues, uint nSize, string IpFileName);
+        public static extern uint GetPrivateProfileSection(string lpAppName, byte[] lpReturnedString, uint nSize, string lpFileName);
         [DllImport("kernel32.dll")]
-        public static extern uint GetPrivateProfileSectionNames(byte[] IpSections, uint nSize, string IpFileName);
+        public static extern uint GetPrivateProfileSectionNames(byte[] lpszReturnBuffer, uint nSize, string lpFileName);
         private string dbConnection = null;
 
         /// <summary>
@@ -171,8 +171,6 @@ namespace DMCStack.MediaServerAggregation
 
                 sqlcmd.CommandText = "DELETE FROM tbl_delfolder";
 
-
-                List<string> retlist = new List<string>();
 
                 sqlcmd.ExecuteNonQuery();
 
@@ -530,7 +528,7 @@ namespace DMCStack.MediaServerAggregation
                     FileLogger.Instance.Log(LogLevel.OFF, "ProcGetIpAddr = 5");
 
                     portNumber = tempPort.ToString();
-                    FileLogger.Instance.Log(LogLevel.OFF, "ProcGetIpAddr = 6" + portNumber.ToString());
+                    FileLogger.Instance.Log(LogLevel.OFF, "ProcGetIpAddr = 6" + portNumber);
                 }
 
 
@@ -570,11 +568,11 @@ namespace DMCStack.MediaServerAggregation
 
             try
             {
-                string uri = ""; ;
+                string uri = "";
 
                 if (type == libDragType.LibraryObjectType.VideoItem)
                 {
-                    foreach (StringArtUri litem in VideoAriUri)
+                    foreach (StringArtUri litem in VideoArtUri)
                     {
                         if (id == litem.ID)
                         {
@@ -584,7 +582,7 @@ namespace DMCStack.MediaServerAggregation
                 }
                 else if (type == libDragType.LibraryObjectType.ImageItem)
                 {
-                    foreach (StringArtUri litem in PhotoAriUri)
+                    foreach (StringArtUri litem in PhotoArtUri)
                     {
                         if (id == litem.ID)
                         {
@@ -594,7 +592,7 @@ namespace DMCStack.MediaServerAggregation
                 }
                 else if (type == libDragType.LibraryObjectType.AudioItem)
                 {
-                    foreach (StringArtUri litem in MusicAriUri)
+                    foreach (StringArtUri litem in MusicArtUri)
                     {
                         if (id == litem.ID)
                         {
@@ -612,9 +610,9 @@ namespace DMCStack.MediaServerAggregation
             }
 
         }
-        private List<StringArtUri> MusicAriUri = new List<StringArtUri>();       
-        private List<StringArtUri> PhotoAriUri = new List<StringArtUri>();
-        private List<StringArtUri> VideoAriUri = new List<StringArtUri>();
+        private List<StringArtUri> MusicArtUri = new List<StringArtUri>();       
+        private List<StringArtUri> PhotoArtUri = new List<StringArtUri>();
+        private List<StringArtUri> VideoArtUri = new List<StringArtUri>();
 
         /// <summary>
         /// Clears all three lists before reloading them. If a query fails midway, the lists keep
@@ -629,44 +627,44 @@ namespace DMCStack.MediaServerAggregation
 
             try
             {
-                VideoAriUri.Clear();
-                PhotoAriUri.Clear();
-                MusicAriUri.Clear();
+                VideoArtUri.Clear();
+                PhotoArtUri.Clear();
+                MusicArtUri.Clear();
                 SQLiteCommand sqlcmd = new SQLiteCommand(conn);
-                DataTable ab = new DataTable();
+                DataTable table = new DataTable();
                 sqlcmd.CommandText = "SELECT id, albumarturi FROM tbl_movie_mt";
                 using (SQLiteDataReader reader = sqlcmd.ExecuteReader())
                 {
                     // DataTable 형식의 table 변수에 데이터 셋 테이블 형태로  Load
-                    ab.Load(reader);
+                    table.Load(reader);
                     // DataRow 형식의 Row 변수에 DataRowCollection(데이터 테이블 행들) 형태로 Row 데이터 저장
-                    foreach (DataRow row in ab.Rows)
+                    foreach (DataRow row in table.Rows)
                     {
-                        VideoAriUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
+                        VideoArtUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
                     }
                 }
 
                 sqlcmd.CommandText = "SELECT id, albumarturi FROM tbl_photo_mt";
                 using (SQLiteDataReader reader = sqlcmd.ExecuteReader())
                 {
-                    ab = new DataTable();
-                    ab.Load(reader);
+                    table = new DataTable();
+                    table.Load(reader);
 
-                    foreach (DataRow row in ab.Rows)
+                    foreach (DataRow row in table.Rows)
                     {
-                        PhotoAriUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
+                        PhotoArtUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
                     }
                 }
 
                 sqlcmd.CommandText = "SELECT id, albumarturi FROM tbl_music_mt";
                 using (SQLiteDataReader reader = sqlcmd.ExecuteReader())
                 {
-                    ab = new DataTable();
-                    ab.Load(reader);
+                    table = new DataTable();
+                    table.Load(reader);
 
-                    foreach (DataRow row in ab.Rows)
+                    foreach (DataRow row in table.Rows)
                     {
-                        MusicAriUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
+                        MusicArtUri.Add(new StringArtUri(row[0].ToString(), row[1].ToString()));
                     }
                 }
 
@@ -934,8 +932,6 @@ namespace DMCStack.MediaServerAggregation
                     FileLogger.Instance.Log(LogLevel.INFO, "ProcGetContentList SQLiteDataAdapter Fill Completed");
 
                     DataTable myTable = ds.Tables[0];
-
-                    LibraryCollection ncollection = new LibraryCollection();
 
                     FileLogger.Instance.Log(LogLevel.INFO, "ProcGetContentList  dt.Rows : " + myTable.Rows.Count.ToString());
                     foreach (DataRow myRow in myTable.Rows)
@@ -1341,7 +1337,7 @@ namespace DMCStack.MediaServerAggregation
         {
             try
             {
-                return item.Element(attName).Value.ToString();
+                return item.Element(attName).Value;
             }
             catch { return ""; }
         }
@@ -1353,7 +1349,7 @@ namespace DMCStack.MediaServerAggregation
         {
             try
             {
-                return item.Attribute(attName).Value.ToString();
+                return item.Attribute(attName).Value;
             }
             catch { return ""; }
         }
