@@ -647,53 +647,53 @@ namespace SmartShareStart
 
                 // The rule objects are always created, but each one is added only if its named
                 // rule was not found.
-                INetFwRule firewallRuleId = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
+                INetFwRule firewallRuleIn = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
 
                 if (!inFlag) // receive SSDP
                 {
-                    firewallRuleId.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
+                    firewallRuleIn.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     // Bound to svchost with serviceName SSDPSRV, so that CheckRule, which requires
                     // both, recognises this rule.
-                    firewallRuleId.ApplicationName = System.Environment.SystemDirectory + "\\svchost.exe";
-                    firewallRuleId.Description = "Open Port(SSDP) for SELSALIO Smart Share DMC.";
-                    firewallRuleId.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN;
-                    firewallRuleId.Enabled = true;
-                    // CheckRule uses this group name to identify the 2869 rule. The SSDP rules
-                    // share the group so that they can be handled together.
-                    firewallRuleId.Grouping = "LGSS(SSDP)"; //add to group
-                    firewallRuleId.InterfaceTypes = "All";
-                    firewallRuleId.LocalAddresses = "*";
-                    firewallRuleId.Name = "LGSS(SSDP-In)";
-                    firewallRuleId.Protocol = (int)NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_UDP;
-                    firewallRuleId.RemoteAddresses = "*";
-                    // Inbound SSDP is matched on the local port, and outbound SSDP on the remote
-                    // port (below). CheckRule accepts either.
-                    firewallRuleId.LocalPorts = "1900";
-                    firewallRuleId.serviceName = "SSDPSRV";
-
-                    fwPolicy2.Rules.Add(firewallRuleId);
-                }
-
-
-                INetFwRule firewallRuleIn = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
-
-                if (!outFlag) // send SSDP
-                {
-                    firewallRuleIn.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     firewallRuleIn.ApplicationName = System.Environment.SystemDirectory + "\\svchost.exe";
                     firewallRuleIn.Description = "Open Port(SSDP) for SELSALIO Smart Share DMC.";
-                    firewallRuleIn.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_OUT;
+                    firewallRuleIn.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN;
                     firewallRuleIn.Enabled = true;
+                    // CheckRule uses this group name to identify the 2869 rule. The SSDP rules
+                    // share the group so that they can be handled together.
                     firewallRuleIn.Grouping = "LGSS(SSDP)"; //add to group
                     firewallRuleIn.InterfaceTypes = "All";
                     firewallRuleIn.LocalAddresses = "*";
-                    firewallRuleIn.Name = "LGSS(SSDP-Out)";
+                    firewallRuleIn.Name = "LGSS(SSDP-In)";
                     firewallRuleIn.Protocol = (int)NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_UDP;
                     firewallRuleIn.RemoteAddresses = "*";
-                    firewallRuleIn.RemotePorts = "1900";
+                    // Inbound SSDP is matched on the local port, and outbound SSDP on the remote
+                    // port (below). CheckRule accepts either.
+                    firewallRuleIn.LocalPorts = "1900";
                     firewallRuleIn.serviceName = "SSDPSRV";
 
                     fwPolicy2.Rules.Add(firewallRuleIn);
+                }
+
+
+                INetFwRule firewallRuleOut = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
+
+                if (!outFlag) // send SSDP
+                {
+                    firewallRuleOut.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
+                    firewallRuleOut.ApplicationName = System.Environment.SystemDirectory + "\\svchost.exe";
+                    firewallRuleOut.Description = "Open Port(SSDP) for SELSALIO Smart Share DMC.";
+                    firewallRuleOut.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_OUT;
+                    firewallRuleOut.Enabled = true;
+                    firewallRuleOut.Grouping = "LGSS(SSDP)"; //add to group
+                    firewallRuleOut.InterfaceTypes = "All";
+                    firewallRuleOut.LocalAddresses = "*";
+                    firewallRuleOut.Name = "LGSS(SSDP-Out)";
+                    firewallRuleOut.Protocol = (int)NET_FW_IP_PROTOCOL_.NET_FW_IP_PROTOCOL_UDP;
+                    firewallRuleOut.RemoteAddresses = "*";
+                    firewallRuleOut.RemotePorts = "1900";
+                    firewallRuleOut.serviceName = "SSDPSRV";
+
+                    fwPolicy2.Rules.Add(firewallRuleOut);
                 }
 
 
