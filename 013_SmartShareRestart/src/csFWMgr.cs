@@ -70,8 +70,8 @@ namespace SmartShareRestart
                     System.Collections.IEnumerator ie = _fwPolicy2.Rules.GetEnumerator();
                     INetFwRule fwRule;
 
-                    bool bFind1 = false;
-                    bool bFind2 = false;
+                    bool bFindSsdpIn = false;
+                    bool bFindSsdpOut = false;
                     while (ie.MoveNext())
                     {
                         fwRule = (INetFwRule)ie.Current;
@@ -96,9 +96,9 @@ namespace SmartShareRestart
                                             if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                             {
                                                 if (fwRule.Direction == NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN)
-                                                    bFind1 = true;
+                                                    bFindSsdpIn = true;
                                                 else if (fwRule.Direction == NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_OUT)
-                                                    bFind2 = true;
+                                                    bFindSsdpOut = true;
                                             }
                                         }
                                     }
@@ -106,11 +106,11 @@ namespace SmartShareRestart
                             }
                         }
 
-                        if (bFind1 && bFind2)
+                        if (bFindSsdpIn && bFindSsdpOut)
                             break;
                     }
 
-                    if (bFind1 && bFind2)
+                    if (bFindSsdpIn && bFindSsdpOut)
                         result = true;
                 }
                 else
@@ -144,8 +144,8 @@ namespace SmartShareRestart
 
                 INetFwRule fwRule;
 
-                bool bFind1 = false;
-                bool bFind2 = false;
+                bool bFindSsdpIn = false;
+                bool bFindSsdpOut = false;
                 while (ie.MoveNext())
                 {
                     fwRule = (INetFwRule)ie.Current;
@@ -155,19 +155,19 @@ namespace SmartShareRestart
                         fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                         fwRule.Enabled = true;
 
-                        bFind1 = true;
+                        bFindSsdpIn = true;
                     }
                     if (fwRule.Name.ToUpper() == "LGSS(SSDP-OUT)")
                     {
                         fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                         fwRule.Enabled = true;
 
-                        bFind2 = true;
+                        bFindSsdpOut = true;
                     }
                 }
 
                 INetFwRule rule = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
-                if (!bFind1)
+                if (!bFindSsdpIn)
                 {
                     rule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     rule.ApplicationName = System.Environment.SystemDirectory + "\\svchost.exe";
@@ -189,7 +189,7 @@ namespace SmartShareRestart
                 }
 
                 INetFwRule rule2 = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
-                if (!bFind2)
+                if (!bFindSsdpOut)
                 {
                     rule2.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     rule2.ApplicationName = System.Environment.SystemDirectory + "\\svchost.exe";

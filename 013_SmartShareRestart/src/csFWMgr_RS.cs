@@ -76,9 +76,9 @@ namespace SmartShareRestart
                     System.Collections.IEnumerator ie = _fwPolicy2.Rules.GetEnumerator();
                     INetFwRule fwRule;
 
-                    bool bFind1 = false;
-                    bool bFind2 = false;
-                    bool bFind3 = false;
+                    bool bFindSsdpIn = false;
+                    bool bFindSsdpOut = false;
+                    bool bFindUpnpIn = false;
                     while (ie.MoveNext())
                     {
                         fwRule = (INetFwRule)ie.Current;
@@ -110,9 +110,9 @@ namespace SmartShareRestart
                                                 // Inbound and outbound SSDP are tracked separately.
                                                 // Both must be present for the check to pass.
                                                 if (fwRule.Direction == NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN)
-                                                    bFind1 = true;
+                                                    bFindSsdpIn = true;
                                                 else if (fwRule.Direction == NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_OUT)
-                                                    bFind2 = true;
+                                                    bFindSsdpOut = true;
                                             }
                                         }
                                     }
@@ -136,7 +136,7 @@ namespace SmartShareRestart
                                             if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                             {
                                                 if (fwRule.Direction == NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN)
-                                                    bFind3 = true;
+                                                    bFindUpnpIn = true;
                                             }
                                         }
                                     }
@@ -145,11 +145,11 @@ namespace SmartShareRestart
                         }
 
                         // The scan stops early once all three rules have been seen.
-                        if (bFind1 && bFind2 && bFind3)
+                        if (bFindSsdpIn && bFindSsdpOut && bFindUpnpIn)
                             break;
                     }
 
-                    if (bFind1 && bFind2 && bFind3)
+                    if (bFindSsdpIn && bFindSsdpOut && bFindUpnpIn)
                         result = true;
                 }
                 else
@@ -483,9 +483,9 @@ namespace SmartShareRestart
 
                 INetFwRule fwRule;
 
-                bool bFind1 = false;
-                bool bFind2 = false;
-                bool bFind3 = false;
+                bool bFindSsdpIn = false;
+                bool bFindSsdpOut = false;
+                bool bFindUpnpIn = false;
                 while (ie.MoveNext())
                 {
                     fwRule = (INetFwRule)ie.Current;
@@ -497,28 +497,28 @@ namespace SmartShareRestart
                         fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                         fwRule.Enabled = true;
 
-                        bFind1 = true;
+                        bFindSsdpIn = true;
                     }
                     if (fwRule.Name.ToUpper() == "LGSS(SSDP-OUT)")
                     {
                         fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                         fwRule.Enabled = true;
 
-                        bFind2 = true;
+                        bFindSsdpOut = true;
                     }
                     if (fwRule.Name.ToUpper() == "LGSS(UPNP-IN)")
                     {
                         fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                         fwRule.Enabled = true;
 
-                        bFind3 = true;
+                        bFindUpnpIn = true;
                     }
                 }
 
                 // A rule object is created even when it is not added. Only the Add call changes
                 // the firewall.
                 INetFwRule rule = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
-                if (!bFind1)
+                if (!bFindSsdpIn)
                 {
                     rule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     rule.ApplicationName = System.Environment.SystemDirectory + "\\svchost.exe";
@@ -540,7 +540,7 @@ namespace SmartShareRestart
                 }
 
                 INetFwRule rule2 = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
-                if (!bFind2)
+                if (!bFindSsdpOut)
                 {
                     rule2.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     rule2.ApplicationName = System.Environment.SystemDirectory + "\\svchost.exe";
@@ -561,7 +561,7 @@ namespace SmartShareRestart
                 }
 
                 INetFwRule rule3 = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
-                if (!bFind3)
+                if (!bFindUpnpIn)
                 {
                     rule3.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     // Port 2869 is served by the kernel, so the rule targets "System" rather than
