@@ -198,7 +198,7 @@ namespace SmartShareClean
             }
 
             String verStr = "Unknow Windows";
-            uint opint;
+            uint productType;
             switch (osInfo.dwPlatformId)
             {
                 case VER_PLATFORM_WIN32_NT:   // Vista or Win7
@@ -217,7 +217,7 @@ namespace SmartShareClean
                         }
                         // When GetProductInfo returns false, no edition text is appended and the
                         // label stays as the version name alone.
-                        opint = 0x00;
+                        productType = 0x00;
                         // The service pack numbers are passed as the values read by GetVersionEx,
                         // so a failed first call passes 0 for both.
                         if (GetProductInfo(
@@ -225,10 +225,10 @@ namespace SmartShareClean
                            osInfo.dwMinorVersion,
                            osInfo.wServicePackMajor,
                            osInfo.wServicePackMinor,
-                           out opint
+                           out productType
                         ))
                         {
-                            switch (opint)
+                            switch (productType)
                             {
                                 case PRODUCT_STARTER:
                                     verStr += "Starter ";
@@ -323,7 +323,7 @@ namespace SmartShareClean
             }
 
             String verStr = "Unknow Windows";
-            uint opint;
+            uint productType;
             switch (osInfo.dwPlatformId)
             {
                 case VER_PLATFORM_WIN32_NT:
@@ -366,18 +366,18 @@ namespace SmartShareClean
                                     verStr = "W8";
                                     break;
                             }
-                            opint = 0x00;
+                            productType = 0x00;
                             if (GetProductInfo(
                                osInfo.dwMajorVersion,
                                osInfo.dwMinorVersion,
                                osInfo.wServicePackMajor,
                                osInfo.wServicePackMinor,
-                               out opint
+                               out productType
                             ))
                             {
                                 // The E and N variants of each edition collapse to one short code,
                                 // so the label is, for example, "W7-HOMP-SP1".
-                                switch (opint)
+                                switch (productType)
                                 {
                                     case PRODUCT_STARTER:
                                         verStr += "-STA";
