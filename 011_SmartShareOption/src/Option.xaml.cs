@@ -2511,13 +2511,13 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 OptionInfo.OrgDeviceName = OptionInfo.DeviceName;
                 this.ServiceName = OptionInfo.DMSName;
 
-                bool check1 = false;
-                bool check2 = false;
+                bool nameChanged = false;
+                bool playRequestChanged = false;
                 bool check3 = false;
-                bool check5 = false;
+                bool transcodingChanged = false;
                 bool rsp = false;
 
-                // DMSName holds the name last applied. check1 marks a new name to push to the
+                // DMSName holds the name last applied. nameChanged marks a new name to push to the
                 // renderer and server. A blank name is refused and the stored one restored.
                 if (OptionInfo.DMSName != OptionInfo.DeviceName)
                 {
@@ -2534,18 +2534,18 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                     {
                         OptionInfo.DMSName = OptionInfo.DeviceName;
                         this.ServiceName = OptionInfo.DMSName;
-                        check1 = true;
+                        nameChanged = true;
                     }
                 }
 
                 if (!(OptionInfo.OrgPlayRequestMessage == OptionInfo.PlayRequestMessage))
                 {
-                    check2 = true;
+                    playRequestChanged = true;
                 }
 
                 if (!(OptionInfo.OrgTranscodingState == OptionInfo.TranscodingState))
                 {
-                    check5 = true;
+                    transcodingChanged = true;
                 }
 
                 if (!(OptionInfo.OrgFastRefresh == OptionInfo.FastRefresh))
@@ -2564,7 +2564,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 // Renderer requests are posted without waiting for a reply.
                 if (DMRProtocol.Instance.IsDMRStart)
                 {
-                    if (check2)
+                    if (playRequestChanged)
                     {
                         if (applyStopState) return true;
                         this.SaveStateChanged(ApplyState.PlayReqMessageChange);
@@ -2579,7 +2579,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         }
                     }
 
-                    if (check1)
+                    if (nameChanged)
                     {
                         if (applyStopState) return true;
                         DMRProtocol.Instance.ThreadSendMessage(RequestType.DMRREQ_FRIENDNAME);
@@ -2590,7 +2590,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
 
                 if (this.DMSServiceStatus && this.IsOnline)
                 {
-                    if (check5)
+                    if (transcodingChanged)
                     {
                         if (applyStopState) return true;
                         this.SaveStateChanged(ApplyState.TranscodeingChnage);
@@ -2606,7 +2606,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
 
                     this.FullLoadingValue += 10;
 
-                    if (check1)
+                    if (nameChanged)
                     {
                         if (applyStopState) return true;
                         this.SaveStateChanged(ApplyState.NameChange);

@@ -23,7 +23,7 @@ namespace SmartShareOption.ViewUtils
         private static string foldersFilePath = "";
         private static string backUpFoldersFilePath = "";
         private static string subFoldersFilePath = "";
-        private static string settIngFoldersFilePath = "";
+        private static string settingFoldersFilePath = "";
         private static string metadataFilePath = "";
         private static string changedFilePath = "";
         private static string optionsFilePath = "";
@@ -114,12 +114,12 @@ namespace SmartShareOption.ViewUtils
         {
             get
             {
-                if (settIngFoldersFilePath == "")
+                if (settingFoldersFilePath == "")
                 {
-                    settIngFoldersFilePath = UserApplicationDirectory + string.Format("User\\{0}\\SettingFolders.xml", UserName);
+                    settingFoldersFilePath = UserApplicationDirectory + string.Format("User\\{0}\\SettingFolders.xml", UserName);
                 }
 
-                return settIngFoldersFilePath;
+                return settingFoldersFilePath;
             }
         }
 
