@@ -217,7 +217,7 @@ namespace SmartShareClean
                         }
                         // When GetProductInfo returns false, no edition text is appended and the
                         // label stays as the version name alone.
-                        productType = 0x00;
+                        productType = PRODUCT_UNDEFINED;
                         // The service pack numbers are passed as the values read by GetVersionEx,
                         // so a failed first call passes 0 for both.
                         if (GetProductInfo(
@@ -366,7 +366,7 @@ namespace SmartShareClean
                                     verStr = "W8";
                                     break;
                             }
-                            productType = 0x00;
+                            productType = PRODUCT_UNDEFINED;
                             if (GetProductInfo(
                                osInfo.dwMajorVersion,
                                osInfo.dwMinorVersion,
