@@ -55,13 +55,13 @@ namespace SmartShareRestart
                 // to the default and is treated as public.
                 switch (_fwPolicy2.CurrentProfileTypes)
                 {
-                    case 1:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN;
                         break;
-                    case 2:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE;
                         break;
-                    case 4:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC;
                         break;
                     default:
@@ -193,13 +193,13 @@ namespace SmartShareRestart
 
                 switch (_fwPolicy2.CurrentProfileTypes)
                 {
-                    case 1:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN;
                         break;
-                    case 2:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE;
                         break;
-                    case 4:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC;
                         break;
                     default:
