@@ -700,7 +700,7 @@ namespace SmartShareOption
                     {
                         Flag = AddFlag.Normal,
                         Path = item.FullPath,
-                        Range = (int)item.State == 0 ? RangeState.ALL : RangeState.SINGLE
+                        Range = item.State == CheckBoxStateEnum.Checked ? RangeState.ALL : RangeState.SINGLE
                     };
                     if (item.IsChecked)
                     {
@@ -722,7 +722,7 @@ namespace SmartShareOption
                     {
                         Flag = AddFlag.Normal,
                         Path = item.FullPath,
-                        Range = (int)item.State == 0 ? RangeState.ALL : RangeState.SINGLE
+                        Range = item.State == CheckBoxStateEnum.Checked ? RangeState.ALL : RangeState.SINGLE
                     };
 
                     if (item.IsChecked)
@@ -981,9 +981,9 @@ namespace SmartShareOption
             item.Focus();
             if (!CtrlPressed)
             {
-                if (!((int)item.State == 0 ||
+                if (!(item.State == CheckBoxStateEnum.Checked ||
                     item.State == CheckBoxStateEnum.SingleChecked) ||
-                    ((int)item.State == 0 && item.IsChecked == false))
+                    (item.State == CheckBoxStateEnum.Checked && item.IsChecked == false))
                 {
                     if (item.IsChecked || item.IsSingleSelected)
                     {

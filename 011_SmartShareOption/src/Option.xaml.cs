@@ -87,12 +87,12 @@ namespace SmartShareOption
             // no such filter and no such function.
             if (!SmartShareInfo.OsVersion.Equals("XP"))
             {
-                ChangeWindowMessageFilter(3004u, ChangeWindowMessageFilterFlags.Add);
-                ChangeWindowMessageFilter(3005u, ChangeWindowMessageFilterFlags.Add);
+                ChangeWindowMessageFilter(DMSProtocol.WM_USER, ChangeWindowMessageFilterFlags.Add);
+                ChangeWindowMessageFilter(DMRProtocol.WM_USER, ChangeWindowMessageFilterFlags.Add);
                 this.Closing += (s, ev) =>
                     {
-                        ChangeWindowMessageFilter(3005u, ChangeWindowMessageFilterFlags.Remove);
-                        ChangeWindowMessageFilter(3004u, ChangeWindowMessageFilterFlags.Remove);
+                        ChangeWindowMessageFilter(DMRProtocol.WM_USER, ChangeWindowMessageFilterFlags.Remove);
+                        ChangeWindowMessageFilter(DMSProtocol.WM_USER, ChangeWindowMessageFilterFlags.Remove);
                     };
             }
             this.RendererManager.Observers.Add(this);
@@ -2114,7 +2114,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 return IntPtr.Zero;
 
             // Replies from the server process, logged as DMSProtocol.
-            if (nMsg == 3004)
+            if (nMsg == DMSProtocol.WM_USER)
             {
                 FileLogger.Instance.Log(LogLevel.OFF, string.Format("Get DMSProtocol : {0}", (RespondType)(int)wParam));
 
@@ -2217,7 +2217,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         break;
                 }
             }
-            else if (nMsg == 3005)
+            else if (nMsg == DMRProtocol.WM_USER)
             {
                 FileLogger.Instance.Log(LogLevel.OFF, string.Format("Get DMRProtocol : {0}", (RespondType)(int)wParam));
             }
