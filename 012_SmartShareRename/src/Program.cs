@@ -123,7 +123,7 @@ namespace SmartShareRename
                         // Matches ".new" case-insensitively. A name shorter than four characters
                         // would make Substring throw, which the outer catch swallows and so skips
                         // every remaining image.
-                        if(sRePaht.Substring(sRePaht.Length - 4, 4).ToString().ToLowerInvariant() == ".new")
+                        if(sRePaht.Substring(sRePaht.Length - 4, 4).ToLowerInvariant() == ".new")
                         {
                             // Lowercases the whole path, directory included, before adding ".png".
                             // For example "Images\Logo.NEW" is moved to "images\logo.png".

@@ -84,7 +84,7 @@ namespace SmartShareRestart
                                 // counted.
                                 if (fwRule.Description != null && fwRule.serviceName != null && fwRule.RemotePorts != null)
                                 {
-                                    if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.ToString().Contains("1900") || fwRule.LocalPorts.ToString().Contains("1900")))
+                                    if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.Contains("1900") || fwRule.LocalPorts.Contains("1900")))
                                     {
                                         // The rule counts when its profiles are ALL or share a
                                         // profile with the active mask. Example: rule 5 with

@@ -95,7 +95,7 @@ namespace SmartShareRestart
                                 {
                                     // The port test is a substring match, so "1900" also matches
                                     // lists such as "1900,1901" or "11900".
-                                    if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.ToString().Contains("1900") || fwRule.LocalPorts.ToString().Contains("1900")))
+                                    if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.Contains("1900") || fwRule.LocalPorts.Contains("1900")))
                                     {
                                         // This keeps only the current-profile bits of the rule.
                                         // The test below passes when any of them is left.
@@ -127,7 +127,7 @@ namespace SmartShareRestart
                                     // Grouping is compared case-insensitively against the group
                                     // name SetRule assigns. A 2869 rule from another group does
                                     // not count.
-                                    if (fwRule.LocalPorts.ToString().Contains("2869") && fwRule.Grouping.ToUpperInvariant() == "LGSS(SSDP)" )
+                                    if (fwRule.LocalPorts.Contains("2869") && fwRule.Grouping.ToUpperInvariant() == "LGSS(SSDP)" )
                                     {
                                         int CurrentProfilesBitMask = fwRule.Profiles & _fwPolicy2.CurrentProfileTypes;
                                         // Match for at least one profile.

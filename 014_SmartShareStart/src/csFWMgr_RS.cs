@@ -111,7 +111,7 @@ namespace SmartShareStart
                                     // Port 1900 can sit in RemotePorts (outbound rule) or
                                     // LocalPorts (inbound rule), so both are searched as text. A
                                     // port list like "11900" would also match.
-                                    if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.ToString().Contains("1900") || fwRule.LocalPorts.ToString().Contains("1900")))
+                                    if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.Contains("1900") || fwRule.LocalPorts.Contains("1900")))
                                     {
                                         // Keeps only the profile bits the rule shares with the
                                         // active profiles.
@@ -149,7 +149,7 @@ namespace SmartShareStart
                                 {
                                     // The group is compared in upper case, so "LGSS(SSDP)" matches
                                     // whatever case the rule was stored with.
-                                    if (fwRule.LocalPorts.ToString().Contains("2869") && fwRule.Grouping.ToUpperInvariant() == "LGSS(SSDP)")
+                                    if (fwRule.LocalPorts.Contains("2869") && fwRule.Grouping.ToUpperInvariant() == "LGSS(SSDP)")
                                     {
                                         int matched = fwRule.Profiles & fwPolicy2.CurrentProfileTypes;
 

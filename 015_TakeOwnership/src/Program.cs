@@ -20,7 +20,7 @@ namespace TakeOwnership
             if (Environment.OSVersion.Version >= new Version(6, 1))
             {
                 if (args.Length > 0) {
-                    Application.Run(new Form1(args[0].ToString()));
+                    Application.Run(new Form1(args[0]));
                 } else {
                     // With no argument, Form1 receives null rather than an empty string.
                     Application.Run(new Form1(null));
