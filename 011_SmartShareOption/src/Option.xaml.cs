@@ -3026,7 +3026,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
         private void tvShareFolder_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             this.hitResult = null;
-            Point pt1 = Mouse.GetPosition((UIElement)this.tvShareFolder);
+            Point pt1 = Mouse.GetPosition(this.tvShareFolder);
             VisualTreeHelper.HitTest(
                        this.tvShareFolder, 
                        new HitTestFilterCallback(ListViewHitTestFilter1),
@@ -3108,7 +3108,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 }
                 else
                 {
-                    if (DMSProtocol.Instance.IsDMSStart && !((TreeViewWithIcons)hitResult).IsDelete)
+                    if (DMSProtocol.Instance.IsDMSStart && !hitResult.IsDelete)
                     {
                         this.ContextMenu = null;
                         this.ContextMenu = new System.Windows.Controls.ContextMenu();   
@@ -3845,7 +3845,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
         private void tvShareFolder_PreviewMouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
         {
             this.hitResult = null;
-            Point pt1 = Mouse.GetPosition((UIElement)this.tvShareFolder);
+            Point pt1 = Mouse.GetPosition(this.tvShareFolder);
             VisualTreeHelper.HitTest(
                        this.tvShareFolder,
                        new HitTestFilterCallback(ListViewHitTestFilter1),
