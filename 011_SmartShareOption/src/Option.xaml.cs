@@ -1120,8 +1120,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                                     }
                                 }
 
-                                List<TreeViewWithCheckedBox> removeFolders = new List<TreeViewWithCheckedBox>();
-
                                 //+++ Item Check & New Add +++
                                 foreach (TreeViewWithIcons item in this.tvShareFolder.Items)
                                 {
@@ -1218,8 +1216,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
             {
                 this.ShareFolderList = DMSSQLControl.Instance.ProcGetRootFoldreList();
             }
-
-            List<TreeViewWithIcons> singleFolders = new List<TreeViewWithIcons>();
 
             //Folder Add
             foreach (var item in this.ShareFolderList)
@@ -2513,7 +2509,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
 
                 bool nameChanged = false;
                 bool playRequestChanged = false;
-                bool check3 = false;
                 bool transcodingChanged = false;
                 bool rsp = false;
 
@@ -2598,7 +2593,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         // Transcoding waits for its reply right here, before the name request
                         // below is sent.
                         DMSProtocol.Instance.ThreadSendMessage(RequestType.DMSREQ_TRANSCODING);
-                        check3 = true;
                         this.respondWaittingStatus = true;
                         if (this.respondWaittingStatus) RespondWaitting();
                         rsp = false;
@@ -2611,7 +2605,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         if (applyStopState) return true;
                         this.SaveStateChanged(ApplyState.NameChange);
                         DMSProtocol.Instance.ThreadSendMessage(RequestType.DMSREQ_FRIENDNAME);
-                        check3 = true;
                         rsp = true;
                     }
 
@@ -3153,9 +3146,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
             // Writes the selected file as a one-entry playlist to DMRPlayList.xml in the user's
             // folder, replacing any older file. Folder and NULL items are skipped.
             List<WPLPLAYItem> retval = new List<WPLPLAYItem>();
-            XDocument document = new XDocument(new XElement("smil"));
-            XElement body = new XElement("body");
-            XElement media = new XElement("seq");
           
             TreeViewWithIcons Item = this.tvShareFolder.SelectedItem as TreeViewWithIcons;
             if (Item.Type == libDragType.TreeViewType.Folder || Item.Type == libDragType.TreeViewType.VirtualFolder)

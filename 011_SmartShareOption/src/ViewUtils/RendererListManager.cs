@@ -113,7 +113,6 @@ namespace SmartShareOption.ViewUtils
         {
             try
             {
-                List<Content> list = new List<Content>();
                 XmlDocument xd = new XmlDocument();
                 xd.Load(DMRListXmlFileName);
                 XmlNodeList nodeList = xd.SelectNodes("DMRList")[0].SelectNodes("DMR");
@@ -138,7 +137,6 @@ namespace SmartShareOption.ViewUtils
         {
             try
             {
-                List<Content> list = new List<Content>();
                 XmlDocument xd = new XmlDocument();
                 xd.Load(DMRListXmlFileName);
                 XmlNodeList nodeList = xd.SelectNodes("DMRList")[0].SelectNodes("DMR");
@@ -164,7 +162,6 @@ namespace SmartShareOption.ViewUtils
         {
             try
             {
-                List<Content> list = new List<Content>();
                 XmlDocument xd = new XmlDocument();
                 xd.Load(DMRListXmlFileName);
                 XmlNodeList nodeList = xd.SelectNodes("DMRList")[0].SelectNodes("DMR");
@@ -189,7 +186,6 @@ namespace SmartShareOption.ViewUtils
         {
             try
             {
-                List<Content> list = new List<Content>();
                 XmlDocument xd = new XmlDocument();
                 xd.Load(DMRListXmlFileName);
                 XmlNodeList nodeList = xd.SelectNodes("DMRList")[0].SelectNodes("DMR");
@@ -230,7 +226,6 @@ namespace SmartShareOption.ViewUtils
                 return new List<DeviceItem>();
             List<DeviceItem> l_aryResult = new List<DeviceItem>();
 
-            List<Content> list = new List<Content>();
             XmlDocument xd = new XmlDocument();
             xd.Load(path);
             XmlNodeList nodeList = xd.SelectNodes("DMRList")[0].SelectNodes("DMR");

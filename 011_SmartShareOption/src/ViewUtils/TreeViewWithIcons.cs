@@ -262,11 +262,6 @@ namespace SmartShareOption.ViewUtils
         {
             List<WPLPLAYItem> playList = new List<WPLPLAYItem>(); //재생에 필요한
 
-            // WPL 파일 생성에 필요한 부분
-            XDocument wplDoc = new XDocument(new System.Xml.Linq.XElement("smil"));
-            XElement body = new XElement("body");
-            XElement seq = new XElement("seq");
-
             // Folder and file entries return here, before the old playlist is deleted, so the
             // previous file stays on disk.
             if ((Type == TreeViewType.Folder) || (Type == TreeViewType.VirtualFolder))//파일 아닌것만 들어옴.
