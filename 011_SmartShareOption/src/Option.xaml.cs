@@ -87,12 +87,12 @@ namespace SmartShareOption
             // no such filter and no such function.
             if (!SmartShareInfo.OsVersion.Equals("XP"))
             {
-                ChangeWindowMessageFilter(3004u, ChangeWindowMessageFilterFlags.Add);
-                ChangeWindowMessageFilter(3005u, ChangeWindowMessageFilterFlags.Add);
+                ChangeWindowMessageFilter(DMSProtocol.WM_USER, ChangeWindowMessageFilterFlags.Add);
+                ChangeWindowMessageFilter(DMRProtocol.WM_USER, ChangeWindowMessageFilterFlags.Add);
                 this.Closing += (s, ev) =>
                     {
-                        ChangeWindowMessageFilter(3005u, ChangeWindowMessageFilterFlags.Remove);
-                        ChangeWindowMessageFilter(3004u, ChangeWindowMessageFilterFlags.Remove);
+                        ChangeWindowMessageFilter(DMRProtocol.WM_USER, ChangeWindowMessageFilterFlags.Remove);
+                        ChangeWindowMessageFilter(DMSProtocol.WM_USER, ChangeWindowMessageFilterFlags.Remove);
                     };
             }
             this.RendererManager.Observers.Add(this);
@@ -1120,8 +1120,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                                     }
                                 }
 
-                                List<TreeViewWithCheckedBox> removeFolders = new List<TreeViewWithCheckedBox>();
-
                                 //+++ Item Check & New Add +++
                                 foreach (TreeViewWithIcons item in this.tvShareFolder.Items)
                                 {
@@ -1218,8 +1216,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
             {
                 this.ShareFolderList = DMSSQLControl.Instance.ProcGetRootFoldreList();
             }
-
-            List<TreeViewWithIcons> singleFolders = new List<TreeViewWithIcons>();
 
             //Folder Add
             foreach (var item in this.ShareFolderList)
@@ -2114,7 +2110,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 return IntPtr.Zero;
 
             // Replies from the server process, logged as DMSProtocol.
-            if (nMsg == 3004)
+            if (nMsg == DMSProtocol.WM_USER)
             {
                 FileLogger.Instance.Log(LogLevel.OFF, string.Format("Get DMSProtocol : {0}", (RespondType)(int)wParam));
 
@@ -2217,7 +2213,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         break;
                 }
             }
-            else if (nMsg == 3005)
+            else if (nMsg == DMRProtocol.WM_USER)
             {
                 FileLogger.Instance.Log(LogLevel.OFF, string.Format("Get DMRProtocol : {0}", (RespondType)(int)wParam));
             }
@@ -2511,13 +2507,12 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 OptionInfo.OrgDeviceName = OptionInfo.DeviceName;
                 this.ServiceName = OptionInfo.DMSName;
 
-                bool check1 = false;
-                bool check2 = false;
-                bool check3 = false;
-                bool check5 = false;
+                bool nameChanged = false;
+                bool playRequestChanged = false;
+                bool transcodingChanged = false;
                 bool rsp = false;
 
-                // DMSName holds the name last applied. check1 marks a new name to push to the
+                // DMSName holds the name last applied. nameChanged marks a new name to push to the
                 // renderer and server. A blank name is refused and the stored one restored.
                 if (OptionInfo.DMSName != OptionInfo.DeviceName)
                 {
@@ -2534,18 +2529,18 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                     {
                         OptionInfo.DMSName = OptionInfo.DeviceName;
                         this.ServiceName = OptionInfo.DMSName;
-                        check1 = true;
+                        nameChanged = true;
                     }
                 }
 
                 if (!(OptionInfo.OrgPlayRequestMessage == OptionInfo.PlayRequestMessage))
                 {
-                    check2 = true;
+                    playRequestChanged = true;
                 }
 
                 if (!(OptionInfo.OrgTranscodingState == OptionInfo.TranscodingState))
                 {
-                    check5 = true;
+                    transcodingChanged = true;
                 }
 
                 if (!(OptionInfo.OrgFastRefresh == OptionInfo.FastRefresh))
@@ -2564,7 +2559,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 // Renderer requests are posted without waiting for a reply.
                 if (DMRProtocol.Instance.IsDMRStart)
                 {
-                    if (check2)
+                    if (playRequestChanged)
                     {
                         if (applyStopState) return true;
                         this.SaveStateChanged(ApplyState.PlayReqMessageChange);
@@ -2579,7 +2574,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         }
                     }
 
-                    if (check1)
+                    if (nameChanged)
                     {
                         if (applyStopState) return true;
                         DMRProtocol.Instance.ThreadSendMessage(RequestType.DMRREQ_FRIENDNAME);
@@ -2590,7 +2585,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
 
                 if (this.DMSServiceStatus && this.IsOnline)
                 {
-                    if (check5)
+                    if (transcodingChanged)
                     {
                         if (applyStopState) return true;
                         this.SaveStateChanged(ApplyState.TranscodeingChnage);
@@ -2598,7 +2593,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                         // Transcoding waits for its reply right here, before the name request
                         // below is sent.
                         DMSProtocol.Instance.ThreadSendMessage(RequestType.DMSREQ_TRANSCODING);
-                        check3 = true;
                         this.respondWaittingStatus = true;
                         if (this.respondWaittingStatus) RespondWaitting();
                         rsp = false;
@@ -2606,12 +2600,11 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
 
                     this.FullLoadingValue += 10;
 
-                    if (check1)
+                    if (nameChanged)
                     {
                         if (applyStopState) return true;
                         this.SaveStateChanged(ApplyState.NameChange);
                         DMSProtocol.Instance.ThreadSendMessage(RequestType.DMSREQ_FRIENDNAME);
-                        check3 = true;
                         rsp = true;
                     }
 
@@ -3026,7 +3019,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
         private void tvShareFolder_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             this.hitResult = null;
-            Point pt1 = Mouse.GetPosition((UIElement)this.tvShareFolder);
+            Point pt1 = Mouse.GetPosition(this.tvShareFolder);
             VisualTreeHelper.HitTest(
                        this.tvShareFolder, 
                        new HitTestFilterCallback(ListViewHitTestFilter1),
@@ -3108,7 +3101,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
                 }
                 else
                 {
-                    if (DMSProtocol.Instance.IsDMSStart && !((TreeViewWithIcons)hitResult).IsDelete)
+                    if (DMSProtocol.Instance.IsDMSStart && !hitResult.IsDelete)
                     {
                         this.ContextMenu = null;
                         this.ContextMenu = new System.Windows.Controls.ContextMenu();   
@@ -3153,9 +3146,6 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
             // Writes the selected file as a one-entry playlist to DMRPlayList.xml in the user's
             // folder, replacing any older file. Folder and NULL items are skipped.
             List<WPLPLAYItem> retval = new List<WPLPLAYItem>();
-            XDocument document = new XDocument(new XElement("smil"));
-            XElement body = new XElement("body");
-            XElement media = new XElement("seq");
           
             TreeViewWithIcons Item = this.tvShareFolder.SelectedItem as TreeViewWithIcons;
             if (Item.Type == libDragType.TreeViewType.Folder || Item.Type == libDragType.TreeViewType.VirtualFolder)
@@ -3845,7 +3835,7 @@ new SortDescription("HeaderText", ListSortDirection.Ascending));
         private void tvShareFolder_PreviewMouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
         {
             this.hitResult = null;
-            Point pt1 = Mouse.GetPosition((UIElement)this.tvShareFolder);
+            Point pt1 = Mouse.GetPosition(this.tvShareFolder);
             VisualTreeHelper.HitTest(
                        this.tvShareFolder,
                        new HitTestFilterCallback(ListViewHitTestFilter1),

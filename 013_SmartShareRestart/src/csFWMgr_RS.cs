@@ -55,13 +55,13 @@ namespace SmartShareRestart
                 // to the default and is treated as public.
                 switch (_fwPolicy2.CurrentProfileTypes)
                 {
-                    case 1:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN;
                         break;
-                    case 2:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE;
                         break;
-                    case 4:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC;
                         break;
                     default:
@@ -76,9 +76,9 @@ namespace SmartShareRestart
                     System.Collections.IEnumerator ie = _fwPolicy2.Rules.GetEnumerator();
                     INetFwRule fwRule;
 
-                    bool bFind1 = false;
-                    bool bFind2 = false;
-                    bool bFind3 = false;
+                    bool bFindSsdpIn = false;
+                    bool bFindSsdpOut = false;
+                    bool bFindUpnpIn = false;
                     while (ie.MoveNext())
                     {
                         fwRule = (INetFwRule)ie.Current;
@@ -95,7 +95,7 @@ namespace SmartShareRestart
                                 {
                                     // The port test is a substring match, so "1900" also matches
                                     // lists such as "1900,1901" or "11900".
-                                    if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.ToString().Contains("1900") || fwRule.LocalPorts.ToString().Contains("1900")))
+                                    if (fwRule.serviceName.ToUpper() == "SSDPSRV" && (fwRule.RemotePorts.Contains("1900") || fwRule.LocalPorts.Contains("1900")))
                                     {
                                         // This keeps only the current-profile bits of the rule.
                                         // The test below passes when any of them is left.
@@ -110,9 +110,9 @@ namespace SmartShareRestart
                                                 // Inbound and outbound SSDP are tracked separately.
                                                 // Both must be present for the check to pass.
                                                 if (fwRule.Direction == NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN)
-                                                    bFind1 = true;
+                                                    bFindSsdpIn = true;
                                                 else if (fwRule.Direction == NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_OUT)
-                                                    bFind2 = true;
+                                                    bFindSsdpOut = true;
                                             }
                                         }
                                     }
@@ -127,7 +127,7 @@ namespace SmartShareRestart
                                     // Grouping is compared case-insensitively against the group
                                     // name SetRule assigns. A 2869 rule from another group does
                                     // not count.
-                                    if (fwRule.LocalPorts.ToString().Contains("2869") && fwRule.Grouping.ToUpperInvariant() == "LGSS(SSDP)" )
+                                    if (fwRule.LocalPorts.Contains("2869") && fwRule.Grouping.ToUpperInvariant() == "LGSS(SSDP)" )
                                     {
                                         int CurrentProfilesBitMask = fwRule.Profiles & _fwPolicy2.CurrentProfileTypes;
                                         // Match for at least one profile.
@@ -136,7 +136,7 @@ namespace SmartShareRestart
                                             if (fwRule.Action == NET_FW_ACTION_.NET_FW_ACTION_ALLOW && fwRule.Enabled == true)
                                             {
                                                 if (fwRule.Direction == NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN)
-                                                    bFind3 = true;
+                                                    bFindUpnpIn = true;
                                             }
                                         }
                                     }
@@ -145,11 +145,11 @@ namespace SmartShareRestart
                         }
 
                         // The scan stops early once all three rules have been seen.
-                        if (bFind1 && bFind2 && bFind3)
+                        if (bFindSsdpIn && bFindSsdpOut && bFindUpnpIn)
                             break;
                     }
 
-                    if (bFind1 && bFind2 && bFind3)
+                    if (bFindSsdpIn && bFindSsdpOut && bFindUpnpIn)
                         result = true;
                 }
                 else
@@ -193,13 +193,13 @@ namespace SmartShareRestart
 
                 switch (_fwPolicy2.CurrentProfileTypes)
                 {
-                    case 1:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_DOMAIN;
                         break;
-                    case 2:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PRIVATE;
                         break;
-                    case 4:
+                    case (int)NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC:
                         fwCurrentProfiles = NET_FW_PROFILE_TYPE2_.NET_FW_PROFILE2_PUBLIC;
                         break;
                     default:
@@ -483,9 +483,9 @@ namespace SmartShareRestart
 
                 INetFwRule fwRule;
 
-                bool bFind1 = false;
-                bool bFind2 = false;
-                bool bFind3 = false;
+                bool bFindSsdpIn = false;
+                bool bFindSsdpOut = false;
+                bool bFindUpnpIn = false;
                 while (ie.MoveNext())
                 {
                     fwRule = (INetFwRule)ie.Current;
@@ -497,28 +497,28 @@ namespace SmartShareRestart
                         fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                         fwRule.Enabled = true;
 
-                        bFind1 = true;
+                        bFindSsdpIn = true;
                     }
                     if (fwRule.Name.ToUpper() == "LGSS(SSDP-OUT)")
                     {
                         fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                         fwRule.Enabled = true;
 
-                        bFind2 = true;
+                        bFindSsdpOut = true;
                     }
                     if (fwRule.Name.ToUpper() == "LGSS(UPNP-IN)")
                     {
                         fwRule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                         fwRule.Enabled = true;
 
-                        bFind3 = true;
+                        bFindUpnpIn = true;
                     }
                 }
 
                 // A rule object is created even when it is not added. Only the Add call changes
                 // the firewall.
                 INetFwRule rule = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
-                if (!bFind1)
+                if (!bFindSsdpIn)
                 {
                     rule.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     rule.ApplicationName = System.Environment.SystemDirectory + "\\svchost.exe";
@@ -540,7 +540,7 @@ namespace SmartShareRestart
                 }
 
                 INetFwRule rule2 = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
-                if (!bFind2)
+                if (!bFindSsdpOut)
                 {
                     rule2.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     rule2.ApplicationName = System.Environment.SystemDirectory + "\\svchost.exe";
@@ -561,7 +561,7 @@ namespace SmartShareRestart
                 }
 
                 INetFwRule rule3 = (INetFwRule)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FWRule"));
-                if (!bFind3)
+                if (!bFindUpnpIn)
                 {
                     rule3.Action = NET_FW_ACTION_.NET_FW_ACTION_ALLOW;
                     // Port 2869 is served by the kernel, so the rule targets "System" rather than
