@@ -32,7 +32,7 @@ namespace DMRController
             btnRepeat.Click += (sender, e) => player.Repeat = btnRepeat.State;
             btnRandom.Click += (sender, e) => player.Shuffle = btnRandom.IsShuffle;
             btnMute.MuteChangeEvent += player.SetMute;
-            btnPin.MuteChangeEvent += pin => this.Topmost = pin;
+            btnPin.PinChangeEvent += pin => this.Topmost = pin;
 
             LoadPlayList();
         }

@@ -9,8 +9,8 @@ namespace MiniController.Controls
     public partial class PinButton : UserControl
     {
         private bool pin=false;
-        public delegate void MuteChangeArgs(bool state);
-        public event MuteChangeArgs MuteChangeEvent;
+        public delegate void PinChangeArgs(bool state);
+        public event PinChangeArgs PinChangeEvent;
         public PinButton()
         {
 
@@ -33,9 +33,9 @@ namespace MiniController.Controls
                 {
                     pin = value;
                     // Fires only on a real change, with the new state, before the buttons swap.
-                    if (MuteChangeEvent != null)
+                    if (PinChangeEvent != null)
                     {
-                        MuteChangeEvent(pin);
+                        PinChangeEvent(pin);
                     }
             
                     // true shows only the mute button, false only the volume button.
