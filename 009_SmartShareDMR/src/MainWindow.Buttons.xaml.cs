@@ -380,21 +380,21 @@ namespace SmartShareDMR
                         // FontColor "2" marks the item now playing, "1" a highlighted row and "0"
                         // a plain one. The last "2" in the list becomes Currentlib. If no row has
                         // it, Currentlib keeps its earlier value.
-                        foreach (LibraryContainer aa in playlist_listView1.Items)
+                        foreach (LibraryContainer item in playlist_listView1.Items)
                         {
-                            if (aa.FontColor == "2")
+                            if (item.FontColor == "2")
                             {
-                                Currentlib = aa;
-                                if (aa.type == libDragType.LibraryObjectType.ImageItem)
+                                Currentlib = item;
+                                if (item.type == libDragType.LibraryObjectType.ImageItem)
                                 {
                                     this.Media_TYPE_value = (int)Const_ImageValue;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.AudioItem)
+                                else if (item.type == libDragType.LibraryObjectType.AudioItem)
                                 {
                                     this.Media_TYPE_value = (int)Const_AudioValue;
                                     this.image_type = 0;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.VideoItem)
+                                else if (item.type == libDragType.LibraryObjectType.VideoItem)
                                 {
                                     this.Media_TYPE_value = (int)Const_VideoValue;
                                 }
@@ -632,21 +632,21 @@ namespace SmartShareDMR
 
                     else
                     {
-                        foreach (LibraryContainer aa in playlist_listView1.Items)
+                        foreach (LibraryContainer item in playlist_listView1.Items)
                         {
-                            if (aa.FontColor == "2")
+                            if (item.FontColor == "2")
                             {
-                                Currentlib = aa;
-                                if (aa.type == libDragType.LibraryObjectType.ImageItem)
+                                Currentlib = item;
+                                if (item.type == libDragType.LibraryObjectType.ImageItem)
                                 {
                                     this.Media_TYPE_value = (int)Const_ImageValue;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.AudioItem)
+                                else if (item.type == libDragType.LibraryObjectType.AudioItem)
                                 {
                                     this.Media_TYPE_value = (int)Const_AudioValue;
                                     this.image_type = 0;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.VideoItem)
+                                else if (item.type == libDragType.LibraryObjectType.VideoItem)
                                 {
                                     this.Media_TYPE_value = (int)Const_VideoValue;
                                 }

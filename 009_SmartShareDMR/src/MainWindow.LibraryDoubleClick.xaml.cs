@@ -123,29 +123,29 @@ namespace SmartShareDMR
             this.Control_bottom.set_next_prev_btn(this.playlist_listView1.Items.Count, -1); // next, prev button focus event
 
 
-            foreach (LibraryContainer tmpitem in this.playlist_listView1.Items)
+            foreach (LibraryContainer item in this.playlist_listView1.Items)
             {
-                tmpitem.IsChecked = false;
+                item.IsChecked = false;
                 AllCheck.IsChecked = false;
-                tmpitem.FontColor = "0";
+                item.FontColor = "0";
 
                 this.queueList[item_cnt].insertIndex = item_cnt;
                 item_cnt++;
                 // Items whose Type text contains "Image" get an empty duration and add nothing to
                 // sumres.
-                if ((tmpitem.Type).ToString().Contains("Image"))
+                if ((item.Type).ToString().Contains("Image"))
                 {
-                    tmpitem.Duration = "";
+                    item.Duration = "";
                 }
                 else
                 {
                     // Only items with no duration are measured from the file here. A failed lookup
                     // or parse is swallowed and the item adds nothing to the total.
-                    if (tmpitem.duration == "" || tmpitem.duration == null)
+                    if (item.duration == "" || item.duration == null)
                     {
                         try
                         {
-                            String file = tmpitem.ContentURL;
+                            String file = item.ContentURL;
                             String duration_item = fileatt.file_duration(file);
                             if (duration_item != "")
                             {
@@ -162,7 +162,7 @@ namespace SmartShareDMR
                                 {
                                     seconds = duration_item;
                                 }
-                                tmpitem.Duration = duration_item;
+                                item.Duration = duration_item;
                                 if (seconds != "")
                                 {
                                     // Convert.ToDateTime reads the text as a time of day, so a
@@ -179,7 +179,7 @@ namespace SmartShareDMR
                                 }
                             }
                             else {
-                                tmpitem.Duration = "0:00:00";
+                                item.Duration = "0:00:00";
                             }
                         }
                         catch
@@ -192,14 +192,14 @@ namespace SmartShareDMR
                         {
                             // This path reads Duration but tests duration, so the two properties
                             // must hold the same value for the total to be right.
-                            int lastIndex = tmpitem.Duration.LastIndexOf('.');
+                            int lastIndex = item.Duration.LastIndexOf('.');
                             if (lastIndex > 0)
                             {
-                                seconds = tmpitem.Duration.Substring(0, lastIndex);
+                                seconds = item.Duration.Substring(0, lastIndex);
                             }
                             else
                             {
-                                seconds = tmpitem.Duration;
+                                seconds = item.Duration;
                             }
                             if (seconds != "")
                             {

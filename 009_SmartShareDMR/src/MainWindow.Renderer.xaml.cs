@@ -890,11 +890,11 @@ namespace SmartShareDMR
                 double duration;
                 double sumres_V = 0;
                 sumres = 0;
-                foreach (LibraryContainer item1 in playlist_listView1.Items)
+                foreach (LibraryContainer item in playlist_listView1.Items)
                 {
-                    item1.IsChecked = false;
+                    item.IsChecked = false;
                     AllCheck.IsChecked = false;
-                    item1.FontColor = "0";
+                    item.FontColor = "0";
                     queueList[my_index].insertIndex = my_index;
                     my_index++;
                     
@@ -902,18 +902,18 @@ namespace SmartShareDMR
                     {
                         // Picture entries have their duration cleared, so they add nothing to the
                         // total running time.
-                        if (item1.Type.ToString().Contains("Image"))
+                        if (item.Type.ToString().Contains("Image"))
                         {
-                            item1.Duration = "";
+                            item.Duration = "";
                         }
-                        lastCount = item1.Duration.LastIndexOf('.');
+                        lastCount = item.Duration.LastIndexOf('.');
                         if (lastCount > 0)
                         {
-                            reader = item1.Duration.Substring(0, lastCount);
+                            reader = item.Duration.Substring(0, lastCount);
                         }
                         else
                         {
-                            reader = item1.Duration;
+                            reader = item.Duration;
                         }
                         if (reader != "")
                         {
