@@ -169,13 +169,13 @@ namespace SmartShareDMR
                                     // value of 24 hours or more fails to parse and the catch skips
                                     // the item.
                                     t = Convert.ToDateTime(seconds);
-                                    double items = t.TimeOfDay.TotalSeconds;
-                                    double ee = t.TimeOfDay.TotalMinutes;
-                                    double jj = t.TimeOfDay.TotalHours;
+                                    double totalSeconds = t.TimeOfDay.TotalSeconds;
+                                    double totalMinutes = t.TimeOfDay.TotalMinutes;
+                                    double totalHours = t.TimeOfDay.TotalHours;
 
                                     // sumres is never reset here, so it keeps adding onto whatever
                                     // total it already holds.
-                                    this.sumres = this.sumres + items;
+                                    this.sumres = this.sumres + totalSeconds;
                                 }
                             }
                             else {
@@ -204,11 +204,11 @@ namespace SmartShareDMR
                             if (seconds != "")
                             {
                                 t = Convert.ToDateTime(seconds);
-                                double items = t.TimeOfDay.TotalSeconds;
+                                double totalSeconds = t.TimeOfDay.TotalSeconds;
                                 _ = t.TimeOfDay.TotalMinutes;
                                 _ = t.TimeOfDay.TotalHours;
 
-                                this.sumres = this.sumres + items;
+                                this.sumres = this.sumres + totalSeconds;
                             }
                         }
                         catch { }
@@ -294,10 +294,10 @@ namespace SmartShareDMR
 
             try
             {
-                int mrdtmp = m_Player.DoPlay(this.queueList[this.queueList.Count - 1].ContentURL, m_finalMediaType);
+                int play_result = m_Player.DoPlay(this.queueList[this.queueList.Count - 1].ContentURL, m_finalMediaType);
                 // When DoPlay returns 10, the same item is requested once more. Any result from
                 // that second call is ignored.
-                if (mrdtmp == 10)
+                if (play_result == 10)
                 {
                     m_Player.DoPlay(this.queueList[this.queueList.Count - 1].ContentURL, m_finalMediaType);
                 }

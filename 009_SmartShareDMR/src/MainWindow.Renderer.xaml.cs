@@ -672,7 +672,7 @@ namespace SmartShareDMR
                                     }
                                 }
 
-                                int hour = 0;
+                                int totalSeconds = 0;
                                 string result = "";
 
                                 // Fractional seconds are dropped before the total is converted.
@@ -680,8 +680,8 @@ namespace SmartShareDMR
                                 // duration_info.
                                 sumres = Math.Truncate(sumres);
 
-                                hour = Convert.ToInt32(System.Math.Abs(sumres));
-                                result = this.system_io.duration_info(hour);
+                                totalSeconds = Convert.ToInt32(System.Math.Abs(sumres));
+                                result = this.system_io.duration_info(totalSeconds);
 
                                 // The newest entry is the last one in the queue. It alone gets
                                 // FontColor "2" and is selected and scrolled into view, while the
@@ -942,12 +942,12 @@ namespace SmartShareDMR
 
                 main_title.Text = queueList[0].Title;
 
-                int hour = 0;
+                int totalSeconds = 0;
                 string result = "";
                 sumres = Math.Truncate(sumres);
 
-                hour = Convert.ToInt32(System.Math.Abs(sumres));
-                result = this.system_io.duration_info(hour);
+                totalSeconds = Convert.ToInt32(System.Math.Abs(sumres));
+                result = this.system_io.duration_info(totalSeconds);
 
                 playlist_listView1.SelectedIndex = 0;
                 playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);

@@ -539,9 +539,9 @@ namespace SmartShareDMR
                         host_mousermove_load.Visibility = Visibility.Hidden;
 
 
-                        int currentouble = (int)m_Player.Position;
-                        slider_seek_video.Value = currentouble;
-                        label_position.Content = system_io.duration_info(currentouble);
+                        int currentTime = (int)m_Player.Position;
+                        slider_seek_video.Value = currentTime;
+                        label_position.Content = system_io.duration_info(currentTime);
 
                         // A duration of zero or less keeps the previous slider maximum, avoiding a
                         // zero-length bar while media is still opening.
@@ -553,7 +553,7 @@ namespace SmartShareDMR
                         if (image_type == 1)
                         {
 
-                            wpf_slider_value = currentouble;
+                            wpf_slider_value = currentTime;
                             Control_bottom.postion = wpf_slider_value;
                         }
                         else
@@ -561,13 +561,13 @@ namespace SmartShareDMR
 
                             if ((int)m_Player.Duration <= 0)
                             {
-                                wpf_slider_value = currentouble;
+                                wpf_slider_value = currentTime;
                                 Control_bottom.postion = wpf_slider_value;
                                 Control_bottom.duration = 0;
                             }
                             else
                             {
-                                wpf_slider_value = currentouble;
+                                wpf_slider_value = currentTime;
                                 Control_bottom.postion = wpf_slider_value;
                              
                             }
@@ -643,10 +643,10 @@ namespace SmartShareDMR
             }
             else if (e.newState == 8)
             {
-                int set_volume = regedit_io.fctGetReg("GALRALIO\\SELSALIO Smart Share", "dmr_video_value", 10);
+                int set_seek = regedit_io.fctGetReg("GALRALIO\\SELSALIO Smart Share", "dmr_video_value", 10);
                 // The seek target comes from the registry value written by the fullscreen control,
                 // cast to uint.
-                m_Player.DoSeek((uint)set_volume);
+                m_Player.DoSeek((uint)set_seek);
             }
         }
         private void event_top(FullscreenUser.UserControl_view_top.EventStatebtn e)
