@@ -419,20 +419,20 @@ namespace SmartShareDMR
                         // image_type is reset and is set again only when the next item is an
                         // image.
                         this.image_type = 0;
-                        int aggregation = 0;
+                        int media_type = 0;
 
                         if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            aggregation = (int)Const_AudioValue;
+                            media_type = (int)Const_AudioValue;
                         }
                         else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            aggregation = (int)Const_ImageValue;
+                            media_type = (int)Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            aggregation = (int)Const_VideoValue;
+                            media_type = (int)Const_VideoValue;
                             if (queueList[this.next_index + 1].subTitlePath != null)
                             {
                                 // The subtitle path is passed through public_webdownpathURL, so
@@ -474,7 +474,7 @@ namespace SmartShareDMR
 
                         // Remembered so the play button can start this item again after Stop.
                         this.Last_playURL = queueList[this.next_index + 1].ContentURL;
-                        this.Last_mediaType = aggregation;
+                        this.Last_mediaType = media_type;
 
                         // set_control_btn holds 1 for play, 2 for pause and 3 for stop, and is
                         // mirrored in Control_bottom.control_btn.
@@ -483,7 +483,7 @@ namespace SmartShareDMR
 
                         Control_bottom.set_next_prev_btn(playlist_listView1.Items.Count, this.next_index);
                         int play_continue_count = 0;
-                    LOG.write("image_next_btn_Click_1", aggregation.ToString() + "   " + queueList[this.next_index + 1].ContentURL.ToString());
+                    LOG.write("image_next_btn_Click_1", media_type.ToString() + "   " + queueList[this.next_index + 1].ContentURL.ToString());
                         // DoPlay is tried up to 10 times while it returns one of the three
                         // PLAYSTART_ERROR codes; any other result ends the loop. play_faile_count
                         // is not changed inside the loop, so while it equals 1568 all 10 attempts
@@ -492,9 +492,9 @@ namespace SmartShareDMR
                         {
                             
 
-                            int plfystart_result = m_Player.DoPlay(queueList[this.next_index + 1].ContentURL, aggregation);
-                            if (PLAYSTART_ERROR_FILE_FORMAT == plfystart_result || play_faile_count == 1568 ||
-                               PLAYSTART_ERROR_CODEC_OPEN == plfystart_result || PLAYSTART_ERROR_FILE_OPEN == plfystart_result )
+                            int playstart_result = m_Player.DoPlay(queueList[this.next_index + 1].ContentURL, media_type);
+                            if (PLAYSTART_ERROR_FILE_FORMAT == playstart_result || play_faile_count == 1568 ||
+                               PLAYSTART_ERROR_CODEC_OPEN == playstart_result || PLAYSTART_ERROR_FILE_OPEN == playstart_result )
                             {
                                                                
                                 play_continue_count++;
@@ -548,27 +548,27 @@ namespace SmartShareDMR
                     if (this.Last_playURL == null)
                     {
                         this.image_type = 0;
-                        int inner_strcut = 0;
+                        int media_type = 0;
 
                         if (queueList[0].type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            inner_strcut = (int)Const_AudioValue;
+                            media_type = (int)Const_AudioValue;
                         }
                         else if (queueList[0].type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            inner_strcut = (int)Const_ImageValue;
+                            media_type = (int)Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (queueList[0].type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            inner_strcut = (int)Const_VideoValue;
+                            media_type = (int)Const_VideoValue;
                         }
 
                         queueList[0].IsChecked = false;
                         queueList[0].FontColor = "2";
                         main_title.Text = queueList[0].Title;
 
-                        m_Player.DoPlay(queueList[0].ContentURL, inner_strcut);
+                        m_Player.DoPlay(queueList[0].ContentURL, media_type);
                         image_pause_btn.Visibility = Visibility.Visible;
                         image_play_btn.Visibility = Visibility.Hidden;
                         host_mousermove_load.Visibility = Visibility.Hidden;
@@ -667,20 +667,20 @@ namespace SmartShareDMR
                         label_position.Content = "0:00:00";
           
                         this.image_type = 0;
-                        int inner_struct_prev = 0;
+                        int media_type = 0;
 
                         if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            inner_struct_prev = (int)Const_AudioValue;
+                            media_type = (int)Const_AudioValue;
                         }
                         else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            inner_struct_prev = (int)Const_ImageValue;
+                            media_type = (int)Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            inner_struct_prev = (int)Const_VideoValue;
+                            media_type = (int)Const_VideoValue;
                             if (queueList[this.next_index - 1].subTitlePath != null)
                             {
                                 public_webdownpathURL = queueList[this.next_index - 1].subTitlePath;
@@ -714,19 +714,19 @@ namespace SmartShareDMR
                             queueList[this.next_index - 1].FontColor = "2";
                         }
                         this.Last_playURL = queueList[this.next_index - 1].ContentURL;
-                        this.Last_mediaType = inner_struct_prev;
+                        this.Last_mediaType = media_type;
                         Console.WriteLine("image_prev_btn_Click_1 ContentURL'{0}'\n", queueList[this.next_index - 1].ContentURL.ToString());
-                        Console.WriteLine("image_prev_btn_Click_1 Type_index '{0}'\n", inner_struct_prev.ToString());
+                        Console.WriteLine("image_prev_btn_Click_1 Type_index '{0}'\n", media_type.ToString());
                         regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                         Control_bottom.control_btn = 1;
                         int play_continue_count = 0;
-                        LOG.write("image_prev_btn_Click_1", inner_struct_prev.ToString()+ "   "+queueList[this.next_index - 1].ContentURL.ToString());
+                        LOG.write("image_prev_btn_Click_1", media_type.ToString()+ "   "+queueList[this.next_index - 1].ContentURL.ToString());
                         // Same play retry as Next: up to 10 tries while DoPlay returns one of the
                         // three error codes.
                         while (play_continue_count < 10)
                         {
 
-                            int playstart= m_Player.DoPlay(queueList[this.next_index - 1].ContentURL, inner_struct_prev);
+                            int playstart= m_Player.DoPlay(queueList[this.next_index - 1].ContentURL, media_type);
                             if (PLAYSTART_ERROR_FILE_FORMAT == playstart
                          || PLAYSTART_ERROR_CODEC_OPEN == playstart || PLAYSTART_ERROR_FILE_OPEN == playstart
                             || play_faile_count == 1568)
