@@ -60,7 +60,7 @@ namespace SmartShareDMR
         private SelectionAdorner selectionAdorner;
 
         // The 701 play request: the user's DMRPlayList.xml is queued and its last item played.
-        private void aa()
+        private void DMRREQ_PLAYCONTENT()
         {
             DMR_doubleclick();
         }

@@ -918,7 +918,7 @@ namespace SmartShareDMR
             this.Control_bottom.set_next_prev_btn(this.queueList.Count, this.next_index);
 		}
 		
-		private void ShowTopBottom()
+		private void HideTopBottom()
 		{
 			this.host_mousermove_top.Visibility = Visibility.Hidden;
 			this.host_mousermove_down.Visibility = Visibility.Hidden;

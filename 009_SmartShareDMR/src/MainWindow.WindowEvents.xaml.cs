@@ -1274,7 +1274,7 @@ namespace SmartShareDMR
         {
 
             // Like the other workers, the real work runs on the UI thread through the dispatcher.
-            this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThisDelegate(aa));
+            this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThisDelegate(DMRREQ_PLAYCONTENT));
         }
 
         private void DMRREQ_PLAYCONTENT_BW_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
