@@ -176,27 +176,27 @@ namespace SmartShareDMR
                
                 // This branch takes the first screen whose left edge is at or right of the
                 // window's Left. That includes a window lying partly left of every screen.
-                if ((int)this.Left<= (int)obj.WorkingArea.Left/dip)
+                if ((int)this.Left<= obj.WorkingArea.Left/dip)
                 {                
                     // The window overhangs the working area by 10 DIPs on each side. A 1280 x 1040
                     // area at 0,0 gives Left -10, Top -10, Width 1300 and Height 1060.
-                    this.Left = (int)obj.WorkingArea.Left / dip - 10;                  
-                    this.Top = (int)obj.WorkingArea.Top / dip - 10;
-                    this.Width = (int)obj.WorkingArea.Width / dip + 20;
-                    this.Height = (int)obj.WorkingArea.Height / y + 20;
+                    this.Left = obj.WorkingArea.Left / dip - 10;                  
+                    this.Top = obj.WorkingArea.Top / dip - 10;
+                    this.Width = obj.WorkingArea.Width / dip + 20;
+                    this.Height = obj.WorkingArea.Height / y + 20;
                     break;                          
                 }
-                else if ((int)this.Left>= (int)obj.WorkingArea.Left / dip && (int)this.Left < (int)(obj.WorkingArea.Left + obj.WorkingArea.Width) / dip)
+                else if ((int)this.Left>= obj.WorkingArea.Left / dip && (int)this.Left < (obj.WorkingArea.Left + obj.WorkingArea.Width) / dip)
                 {
                                 // On W8 and W10 only the sides overhang. Top and height match the
                                 // working area exactly, and resizing is turned off.
                                 if (m_OsVersion.Contains("W8") == true || m_OsVersion.Contains("W10") == true)
                                 {//W8이면..
-                                    this.Left = (int)obj.WorkingArea.Left / dip - 10;
-                                    this.Top = (int)obj.WorkingArea.Top / dip;
+                                    this.Left = obj.WorkingArea.Left / dip - 10;
+                                    this.Top = obj.WorkingArea.Top / dip;
 
-                                    this.Width = (int)obj.WorkingArea.Width / dip + 20;
-                                    this.Height = (int)obj.WorkingArea.Height / y;
+                                    this.Width = obj.WorkingArea.Width / dip + 20;
+                                    this.Height = obj.WorkingArea.Height / y;
                                     resizeMode_before_max = this.ResizeMode;
 
                                     this.ResizeMode = System.Windows.ResizeMode.NoResize;                               
@@ -205,11 +205,11 @@ namespace SmartShareDMR
                                 else
                                 {
 
-                                    this.Left = (int)obj.WorkingArea.Left / dip - 10;
-                                    this.Top = (int)obj.WorkingArea.Top / dip - 10;
+                                    this.Left = obj.WorkingArea.Left / dip - 10;
+                                    this.Top = obj.WorkingArea.Top / dip - 10;
                 
-                                    this.Width = (int)obj.WorkingArea.Width / dip + 20;
-                                    this.Height = (int)obj.WorkingArea.Height / y + 20;
+                                    this.Width = obj.WorkingArea.Width / dip + 20;
+                                    this.Height = obj.WorkingArea.Height / y + 20;
                                     break;
                                 }
                             }
@@ -387,16 +387,16 @@ namespace SmartShareDMR
                                 Currentlib = item;
                                 if (item.type == libDragType.LibraryObjectType.ImageItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_ImageValue;
+                                    this.Media_TYPE_value = Const_ImageValue;
                                 }
                                 else if (item.type == libDragType.LibraryObjectType.AudioItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_AudioValue;
+                                    this.Media_TYPE_value = Const_AudioValue;
                                     this.image_type = 0;
                                 }
                                 else if (item.type == libDragType.LibraryObjectType.VideoItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_VideoValue;
+                                    this.Media_TYPE_value = Const_VideoValue;
                                 }
                             }
                         }
@@ -423,16 +423,16 @@ namespace SmartShareDMR
 
                         if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            media_type = (int)Const_AudioValue;
+                            media_type = Const_AudioValue;
                         }
                         else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            media_type = (int)Const_ImageValue;
+                            media_type = Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            media_type = (int)Const_VideoValue;
+                            media_type = Const_VideoValue;
                             if (queueList[this.next_index + 1].subTitlePath != null)
                             {
                                 // The subtitle path is passed through public_webdownpathURL, so
@@ -453,7 +453,7 @@ namespace SmartShareDMR
                         }
                     }
                         // eStop is reported to the DMR service before the new item starts.
-                        m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.STOPPED);
+                        m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.STOPPED);
                         this.playlist_listView1.SelectedIndex = this.next_index + 1;
                         playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
                         main_title.Text = queueList[this.next_index + 1].Title;
@@ -525,7 +525,7 @@ namespace SmartShareDMR
             dispatchTimer.Stop();
 
             this.m_Player.DoPause();
-            m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.PAUSED_PLAYBACK);
+            m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PAUSED_PLAYBACK);
             this.image_pause_btn.Visibility = Visibility.Hidden;
             this.image_play_btn.Visibility = Visibility.Visible;
 
@@ -552,16 +552,16 @@ namespace SmartShareDMR
 
                         if (queueList[0].type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            media_type = (int)Const_AudioValue;
+                            media_type = Const_AudioValue;
                         }
                         else if (queueList[0].type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            media_type = (int)Const_ImageValue;
+                            media_type = Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (queueList[0].type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            media_type = (int)Const_VideoValue;
+                            media_type = Const_VideoValue;
                         }
 
                         queueList[0].IsChecked = false;
@@ -590,7 +590,7 @@ namespace SmartShareDMR
                     // service.
                     m_Player.DoResume();
                     dispatchTimer.Start();
-                    m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.PLAYING);
+                    m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PLAYING);
                     this.image_pause_btn.Visibility = Visibility.Visible;
                     this.image_play_btn.Visibility = Visibility.Hidden;
                     host_mousermove_load.Visibility = Visibility.Hidden;
@@ -639,16 +639,16 @@ namespace SmartShareDMR
                                 Currentlib = item;
                                 if (item.type == libDragType.LibraryObjectType.ImageItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_ImageValue;
+                                    this.Media_TYPE_value = Const_ImageValue;
                                 }
                                 else if (item.type == libDragType.LibraryObjectType.AudioItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_AudioValue;
+                                    this.Media_TYPE_value = Const_AudioValue;
                                     this.image_type = 0;
                                 }
                                 else if (item.type == libDragType.LibraryObjectType.VideoItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_VideoValue;
+                                    this.Media_TYPE_value = Const_VideoValue;
                                 }
                             }
                         }
@@ -671,16 +671,16 @@ namespace SmartShareDMR
 
                         if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            media_type = (int)Const_AudioValue;
+                            media_type = Const_AudioValue;
                         }
                         else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            media_type = (int)Const_ImageValue;
+                            media_type = Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            media_type = (int)Const_VideoValue;
+                            media_type = Const_VideoValue;
                             if (queueList[this.next_index - 1].subTitlePath != null)
                             {
                                 public_webdownpathURL = queueList[this.next_index - 1].subTitlePath;
@@ -697,7 +697,7 @@ namespace SmartShareDMR
                             break;
                         }
                     }
-                        m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.STOPPED);
+                        m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.STOPPED);
                         this.playlist_listView1.SelectedIndex = this.next_index - 1;
                         this.playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
                         main_title.Text = queueList[this.next_index - 1].Title;
@@ -760,7 +760,7 @@ namespace SmartShareDMR
             PlayerStateChange_check = false;
             this.dispatchTimer.Stop();
             this.m_Player.DoStop();
-            m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.STOPPED);
+            m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.STOPPED);
             this.image_pause_btn.Visibility = Visibility.Hidden;
             this.image_play_btn.Visibility = Visibility.Visible;
             playstatechange_playing_flag = 0;

@@ -34,7 +34,7 @@ namespace SmartShareDMR {
             if (menuSelected.Tag.ToString() == "fullscreen") {
 
                 //전체화면 일때. 
-                int fullScreenRegitWindowState = regedit_io.fctGetReg(ConstFile.REG_Setting, "WindowState", (int)0);
+                int fullScreenRegitWindowState = regedit_io.fctGetReg(ConstFile.REG_Setting, "WindowState", 0);
                 if (menuSelected.IsChecked == false) {
 
                     menuSelected.IsChecked = true;
@@ -53,7 +53,7 @@ namespace SmartShareDMR {
 
                     }
                     //레지스트리 windowState 값을 1로 셋팅.
-                    regedit_io.fctSetReg(ConstFile.REG_Setting, "WindowState", (int)1);
+                    regedit_io.fctSetReg(ConstFile.REG_Setting, "WindowState", 1);
                    
                     // The top bar, bottom bar and bottom images are hidden, so the video area can
                     // take the whole window.
@@ -94,7 +94,7 @@ namespace SmartShareDMR {
                     FLeftStr = writeprivate.G_IniReadValue("DMR_Postion_old", "oldPosLeft", (system_io.DmrplaylistApplicationDirectory + "\\config.ini"));
                     // The flag goes back to 0 here, so a later full-screen entry saves the current
                     // normal bounds again.
-                    regedit_io.fctSetReg(ConstFile.REG_Setting, "WindowState", (int)0);
+                    regedit_io.fctSetReg(ConstFile.REG_Setting, "WindowState", 0);
 
                     menuSelected.IsChecked = false;
                     view_top.Visibility = System.Windows.Visibility.Visible;
@@ -187,19 +187,19 @@ namespace SmartShareDMR {
                             // set_control_btn is written to the registry and to
                             // Control_bottom.control_btn together. The value is 1 after play or
                             // resume and 2 after pause, and the two copies must agree.
-                            regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", (int)1);
+                            regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", 1);
                             Control_bottom.control_btn = 1;
                             m_Player.DoPlay(queueList[0].ContentURL, Type);
                         }
                         else {
-                            regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", (int)1);
+                            regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", 1);
                             Control_bottom.control_btn = 1;
                             m_Player.DoPlay(Last_playURL, Last_mediaType);
                         }
 
                     }
                     else {
-                        regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", (int)1);
+                        regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", 1);
                         Control_bottom.control_btn = 1;
                         // Resume restarts the position timer and reports transport state 2. The
                         // pause branch stops the timer and reports 4. The play and pause images
@@ -214,7 +214,7 @@ namespace SmartShareDMR {
                 else {
                     // pause btn Click
                     //  DoStop은 DMC 도중 Stop 시 호출, DoPause는 DMC에서 Pause 요청 시 호출
-                    regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", (int)2);
+                    regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", 2);
                     Control_bottom.control_btn = 2;
                     // The paused position is taken from the seek slider and truncated to an int
                     // before it is stored, so any fraction of a unit is lost.
@@ -448,7 +448,7 @@ namespace SmartShareDMR {
 
                         // dmr_media_info is set to 1 before the dialog opens, so the rest of the
                         // program can tell an info dialog is open.
-                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", (int)1);
+                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", 1);
                         // The dialog is owned by the active MainWindow. If none is active, it
                         // opens with no owner and is not kept above this window.
                         foreach (Window window in System.Windows.Application.Current.Windows) {
@@ -663,7 +663,7 @@ namespace SmartShareDMR {
                         string media_uri_info = queueList[index].ContentURL;
                         media_nfo.textBox10_media_info.Text = media_uri_info;
 
-                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", (int)1);
+                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", 1);
                         foreach (Window window in System.Windows.Application.Current.Windows) {
                             if (window is MainWindow) {
                                 if (window.IsActive) {
@@ -794,7 +794,7 @@ namespace SmartShareDMR {
                         string media_uri_info = queueList[index].ContentURL;
                         media_nfo.textBox6_media_info.Text = media_uri_info;
 
-                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", (int)1);
+                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", 1);
                         foreach (Window window in System.Windows.Application.Current.Windows) {
                             if (window is MainWindow) {
                                 if (window.IsActive) {

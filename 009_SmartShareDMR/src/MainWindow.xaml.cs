@@ -124,7 +124,7 @@ namespace SmartShareDMR
             // sees messages pumped by that loop, including those for the hosted Forms controls.
             this.filter.MessageFilterEvent += new MainWindow.MessageFilter.MessageFilterEventHandle(this.filter_MessageFilterEvent);
             LOG.write("MainWindow ", "test Log => MessageFilterEvent filter_MessageFilterEvent");
-            System.Windows.Forms.Application.AddMessageFilter((System.Windows.Forms.IMessageFilter)this.filter);
+            System.Windows.Forms.Application.AddMessageFilter(this.filter);
             LOG.write("MainWindow ", "test Log => AddMessageFilter filter");
             // SystemEvents.PowerModeChanged is a static event, so it holds a reference to this
             // window until the handler is removed.
@@ -174,7 +174,7 @@ namespace SmartShareDMR
                     this.Width = 850.0;
                     this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                     this.play_list_grid.Visibility = Visibility.Collapsed;
-                    this.Left = (double)(this.dual_screen_height / 2);
+                    this.Left = this.dual_screen_height / 2;
                     this.Top = 200.0;
                 }
                 else if (this.dual_screen_count == int.Parse(strMonitorCount))
@@ -320,8 +320,8 @@ namespace SmartShareDMR
             // The host child is assigned and Initialize is called outside the inner try. If the
             // Player constructor threw, m_Player is null here and the outer catch swallows the
             // failure, so the service never starts.
-            windowsFormsHost.Child = (Forms.Control)this.m_Player;
-            this.view_video_area.Children.Add((UIElement)windowsFormsHost);
+            windowsFormsHost.Child = this.m_Player;
+            this.view_video_area.Children.Add(windowsFormsHost);
             this.m_Player.Initialize();
             if (this.m_DMRServiceCtrl.StartService() == 0)
                 this.LOG.write("m_DMRServiceCtrl.IsStartService()", "start");
@@ -386,7 +386,7 @@ namespace SmartShareDMR
             // Volume defaults to 50 and mute to 0 (unmuted) when the registry values are absent.
             int num1 = this.regedit_io.fctGetReg("GALRALIO\\SELSALIO Smart Share", "dmr_volume", 50);
             int num2 = this.regedit_io.fctGetReg("GALRALIO\\SELSALIO Smart Share", "dmr_mute", 0);
-            this.slider_volume.Value = (double)num1;
+            this.slider_volume.Value = num1;
             // The mute tooltip is set here from locmuteon and locmuteoff, but those are only
             // loaded in the tooltip block below. Line 395 then replaces this tooltip with locMute
             // whatever the mute state.
@@ -394,13 +394,13 @@ namespace SmartShareDMR
             {
                 this.m_Player.Mute = false;
                 this.image_mute_btn.IsChecked = new bool?(false);
-                this.image_mute_btn.ToolTip = (object)this.locmuteon;
+                this.image_mute_btn.ToolTip = this.locmuteon;
             }
             else
             {
                 this.m_Player.Mute = true;
                 this.image_mute_btn.IsChecked = new bool?(true);
-                this.image_mute_btn.ToolTip = (object)this.locmuteoff;
+                this.image_mute_btn.ToolTip = this.locmuteoff;
             }
             this.image_play_btn.IsEnabled = true;
             this.image_pause_btn.IsEnabled = true;
@@ -410,8 +410,8 @@ namespace SmartShareDMR
             if (this.m_OsVersion.Contains("XP"))
             {
                 this.pin_btn.Visibility = Visibility.Collapsed;
-                this.Main.Background = (System.Windows.Media.Brush)System.Windows.Media.Brushes.Black;
-                this.view_video_area.Background = (System.Windows.Media.Brush)System.Windows.Media.Brushes.Black;
+                this.Main.Background = System.Windows.Media.Brushes.Black;
+                this.view_video_area.Background = System.Windows.Media.Brushes.Black;
             }
             else
                 this.pin_btn.Visibility = Visibility.Visible;
@@ -428,25 +428,25 @@ namespace SmartShareDMR
             // remaining tooltips keep their XAML values.
             List<btnTooltip> btnTooltipList = this.language_io.Button_Tooltip_menu(this.public_language_lan);
             this.locItems = btnTooltipList[0].locItems;
-            this.pin_btn.ToolTip = (object)btnTooltipList[0].locShowPin;
-            this.playlist_btn_open.ToolTip = (object)btnTooltipList[0].locShowPl;
-            this.playlist_btn_close.ToolTip = (object)btnTooltipList[0].locHidePl;
+            this.pin_btn.ToolTip = btnTooltipList[0].locShowPin;
+            this.playlist_btn_open.ToolTip = btnTooltipList[0].locShowPl;
+            this.playlist_btn_close.ToolTip = btnTooltipList[0].locHidePl;
             this.Pl_allSelect_item = btnTooltipList[0].locSelectAll;
-            this.btnItemDelete.ToolTip = (object)btnTooltipList[0].locRemove;
-            this.btnItemrepeat_Off.ToolTip = (object)btnTooltipList[0].locRepeatOff;
-            this.btnItemrepeat_On.ToolTip = (object)btnTooltipList[0].locRepeatOn;
-            this.btnItemrandom_Off.ToolTip = (object)btnTooltipList[0].locShuffleOff;
-            this.btnItemrandom_On.ToolTip = (object)btnTooltipList[0].locShuffleOn;
-            this.slider_seek_video.ToolTip = (object)btnTooltipList[0].locSeek;
-            this.image_play_btn.ToolTip = (object)btnTooltipList[0].locPlay;
-            this.image_pause_btn.ToolTip = (object)btnTooltipList[0].locPause;
-            this.image_stop_btn.ToolTip = (object)btnTooltipList[0].locStop;
-            this.image_prev_btn.ToolTip = (object)btnTooltipList[0].locPrev;
-            this.image_next_btn.ToolTip = (object)btnTooltipList[0].locNext;
-            this.image_mute_btn.ToolTip = (object)btnTooltipList[0].locMute;
+            this.btnItemDelete.ToolTip = btnTooltipList[0].locRemove;
+            this.btnItemrepeat_Off.ToolTip = btnTooltipList[0].locRepeatOff;
+            this.btnItemrepeat_On.ToolTip = btnTooltipList[0].locRepeatOn;
+            this.btnItemrandom_Off.ToolTip = btnTooltipList[0].locShuffleOff;
+            this.btnItemrandom_On.ToolTip = btnTooltipList[0].locShuffleOn;
+            this.slider_seek_video.ToolTip = btnTooltipList[0].locSeek;
+            this.image_play_btn.ToolTip = btnTooltipList[0].locPlay;
+            this.image_pause_btn.ToolTip = btnTooltipList[0].locPause;
+            this.image_stop_btn.ToolTip = btnTooltipList[0].locStop;
+            this.image_prev_btn.ToolTip = btnTooltipList[0].locPrev;
+            this.image_next_btn.ToolTip = btnTooltipList[0].locNext;
+            this.image_mute_btn.ToolTip = btnTooltipList[0].locMute;
             this.locmuteon = btnTooltipList[0].locMute;
             this.locmuteoff = btnTooltipList[0].locSound;
-            this.btnItemrepeat_single_On.ToolTip = (object)btnTooltipList[0].locRepeatsingle;
+            this.btnItemrepeat_single_On.ToolTip = btnTooltipList[0].locRepeatsingle;
         }
         catch (Exception ex)
         {
@@ -459,21 +459,21 @@ namespace SmartShareDMR
         this.Control_top.Dock = Forms.DockStyle.Fill;
         this.Control_top.event_top_btn += new UserControl_view_top.EventHandlerBtn(this.event_top);
         this.host_mousermove_top.VerticalAlignment = System.Windows.VerticalAlignment.Top;
-        this.host_mousermove_top.Child = (Forms.Control)this.Control_top;
-        this.view_video_area.Children.Add((UIElement)this.host_mousermove_top);
+        this.host_mousermove_top.Child = this.Control_top;
+        this.view_video_area.Children.Add(this.host_mousermove_top);
         this.host_mousermove_top.Visibility = Visibility.Collapsed;
         this.Control_bottom = new UserControl_view_bottom(this.public_language_lan);
         this.Control_bottom.Dock = Forms.DockStyle.Fill;
         this.Control_bottom.event_down_btn += new UserControl_view_bottom.EventHandlerBtn(this.event_down);
         this.host_mousermove_down.VerticalAlignment = System.Windows.VerticalAlignment.Bottom;
-        this.host_mousermove_down.Child = (Forms.Control)this.Control_bottom;
-        this.view_video_area.Children.Add((UIElement)this.host_mousermove_down);
+        this.host_mousermove_down.Child = this.Control_bottom;
+        this.view_video_area.Children.Add(this.host_mousermove_down);
         this.host_mousermove_down.Visibility = Visibility.Collapsed;
         this.Control_load = new UserControl_view_load();
         this.Control_load.Dock = Forms.DockStyle.Fill;
         this.host_mousermove_load.VerticalAlignment = System.Windows.VerticalAlignment.Center;
-        this.host_mousermove_load.Child = (Forms.Control)this.Control_load;
-        this.view_video_area.Children.Add((UIElement)this.host_mousermove_load);
+        this.host_mousermove_load.Child = this.Control_load;
+        this.view_video_area.Children.Add(this.host_mousermove_load);
         this.host_mousermove_load.Visibility = Visibility.Collapsed;
     }
 
