@@ -206,7 +206,7 @@ namespace SmartShareDMR {
                         // are swapped to match.
                         m_Player.DoResume();
                         dispatchTimer.Start();
-                        this.m_DMRServiceCtrl.SetChangedStateTransport(2);
+                        this.m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PLAYING);
                         image_pause_btn.Visibility = System.Windows.Visibility.Visible;
                         image_play_btn.Visibility = System.Windows.Visibility.Hidden;
                     }
@@ -224,7 +224,7 @@ namespace SmartShareDMR {
                     // after the saved position has been read.
                     dispatchTimer.Stop();
                     m_Player.DoPause();
-                    this.m_DMRServiceCtrl.SetChangedStateTransport(4);
+                    this.m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PAUSED_PLAYBACK);
                     image_pause_btn.Visibility = System.Windows.Visibility.Hidden;
                     image_play_btn.Visibility = System.Windows.Visibility.Visible;
                 }

@@ -254,7 +254,7 @@ namespace SmartShareDMR
                 case PlayerState.PlayerState_PLAYING:
                     // The PLAYING state is acted on only when the service accepts the transport
                     // change and returns 0.
-                    if (m_DMRServiceCtrl.SetChangedStateTransport(2) == 0)
+                    if (m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PLAYING) == 0)
                     {
                         LOG.write("PlayerStateChange PLAYING", "PLAYING");
                         PlayerStateChange_check = false;
@@ -286,7 +286,7 @@ namespace SmartShareDMR
                         if (play_To_stop_check == 1)
                         {
                             play_to_check_start = false;
-                            m_DMRServiceCtrl.TransportState = 1;
+                            m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.STOPPED;
                         }
                         else
                         {
@@ -374,7 +374,7 @@ namespace SmartShareDMR
         {
             string str_uri = new string(uri);
             string meatdata_value = new string(metadata);
-            m_DMRServiceCtrl.TransportState = 2;
+            m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.PLAYING;
 
             return 0;
         }
@@ -397,7 +397,7 @@ namespace SmartShareDMR
 
             try
             {
-                m_DMRServiceCtrl.TransportState = 3;
+                m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.TRANSITIONING;
                 this.Dispatcher.Invoke(DispatcherPriority.Normal,
                 new ThisDelegate(
                 delegate
@@ -475,7 +475,7 @@ namespace SmartShareDMR
                     // plays it.
                     if (Last_playURL != str_uri)
                     {
-                        m_DMRServiceCtrl.TransportState = 3;
+                        m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.TRANSITIONING;
                         int media_type = 0;
                         if (str_meatadata.Length > 0)
                         {
@@ -736,7 +736,7 @@ namespace SmartShareDMR
                         this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                         Control_bottom.control_btn = 1;
 
-                        m_DMRServiceCtrl.TransportState = 3;
+                        m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.TRANSITIONING;
 
                         m_Player.DoPlay(
                             Last_playURL + "?WMHME=1",

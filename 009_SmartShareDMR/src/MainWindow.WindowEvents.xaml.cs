@@ -276,7 +276,7 @@ namespace SmartShareDMR
                     // After resume the player is always paused and the controller is told state 4,
                     // so playback never restarts on its own after sleep.
                     m_Player.DoPause();
-                    m_DMRServiceCtrl.SetChangedStateTransport(4);//pause
+                    m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PAUSED_PLAYBACK);//pause
                     image_pause_btn.Visibility = Visibility.Hidden;
                     image_play_btn.Visibility = Visibility.Visible;
 
@@ -519,7 +519,7 @@ namespace SmartShareDMR
 
                         m_Player.DoStop();
 
-                        m_DMRServiceCtrl.SetChangedStateTransport(1);//stop
+                        m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.STOPPED);//stop
                         play_to_check_start = false;
                         if (play_To_stop_check == 0)
                         {

@@ -327,7 +327,7 @@ namespace SmartShareDMR
                 this.LOG.write("m_DMRServiceCtrl.IsStartService()", "start");
             // TransportState is set after StartService whatever its return value. Only a zero
             // result is logged as a successful start.
-            this.m_DMRServiceCtrl.TransportState = 1;
+            this.m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.STOPPED;
         }
         catch
         {
