@@ -297,7 +297,7 @@ namespace SmartShareDMR
                 int play_result = m_Player.DoPlay(this.queueList[this.queueList.Count - 1].ContentURL, m_finalMediaType);
                 // When DoPlay returns 10, the same item is requested once more. Any result from
                 // that second call is ignored.
-                if (play_result == 10)
+                if (play_result == RESULT.NEED_CHECK_STATUS)
                 {
                     m_Player.DoPlay(this.queueList[this.queueList.Count - 1].ContentURL, m_finalMediaType);
                 }

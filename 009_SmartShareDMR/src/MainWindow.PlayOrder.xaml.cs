@@ -557,7 +557,7 @@ namespace SmartShareDMR
                     this.Last_mediaType = num6;
                     // A return of 10 (RESULT.NEED_CHECK_STATUS) makes the same play request once
                     // more.
-                    if (10 == this.m_Player.DoPlay(this.queueList[num5].ContentURL, num6))
+                    if (RESULT.NEED_CHECK_STATUS == this.m_Player.DoPlay(this.queueList[num5].ContentURL, num6))
                     {
                         this.m_Player.DoPlay(this.queueList[num5].ContentURL, num6);
                     }
@@ -730,7 +730,7 @@ namespace SmartShareDMR
                         this.queueList[num11].shuffle_playing = 1;
                         this.Last_playURL = this.queueList[num11].ContentURL;
                         this.Last_mediaType = num12;
-                        if (10 == this.m_Player.DoPlay(this.queueList[num11].ContentURL, num12))
+                        if (RESULT.NEED_CHECK_STATUS == this.m_Player.DoPlay(this.queueList[num11].ContentURL, num12))
                         {
                             this.m_Player.DoPlay(this.queueList[num11].ContentURL, num12);
                         }
@@ -786,7 +786,7 @@ namespace SmartShareDMR
                     this.queueList[num14].shuffle_playing = 1;
                     this.Last_playURL = this.queueList[num14].ContentURL;
                     this.Last_mediaType = num13;
-                    if (10 == this.m_Player.DoPlay(this.queueList[num14].ContentURL, num13))
+                    if (RESULT.NEED_CHECK_STATUS == this.m_Player.DoPlay(this.queueList[num14].ContentURL, num13))
                     {
                         this.m_Player.DoPlay(this.queueList[num14].ContentURL, num13);
                     }

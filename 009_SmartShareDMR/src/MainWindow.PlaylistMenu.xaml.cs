@@ -157,7 +157,7 @@ namespace SmartShareDMR
 
                     // If DoPlay returns 10, the same call is tried exactly once more. The result
                     // of the second attempt is not checked.
-                    if (10 == m_Player.DoPlay(queueList[Playlist_right_menu_index].ContentURL, libType))
+                    if (RESULT.NEED_CHECK_STATUS == m_Player.DoPlay(queueList[Playlist_right_menu_index].ContentURL, libType))
                     {
                         m_Player.DoPlay(queueList[Playlist_right_menu_index].ContentURL, libType);
                     }

@@ -717,7 +717,7 @@ namespace SmartShareDMR
                         }
                         // A return value of 10 from DoPlay is answered with one stop and one
                         // retry. Other return values are left as they are.
-                        if (10 == m_Player.DoPlay(str_uri + "?WMHME=1", media_type))
+                        if (RESULT.NEED_CHECK_STATUS == m_Player.DoPlay(str_uri + "?WMHME=1", media_type))
                         {
                             m_Player.DoStop();
                             m_Player.DoPlay(str_uri + "?WMHME=1", media_type);
@@ -1010,7 +1010,7 @@ namespace SmartShareDMR
 
                 // Both branches call DoPlay again, so the first entry is always asked to play
                 // twice.
-                if (10 == m_Player.DoPlay(
+                if (RESULT.NEED_CHECK_STATUS == m_Player.DoPlay(
                     queueList[0].ContentURL,
                     mein_mediaType))
                 {

@@ -1071,7 +1071,7 @@ namespace SmartShareDMR
 
                                     // Both branches play again, so DoPlay is always called twice
                                     // here.
-                                    if (rt_value == 10)//argument waring
+                                    if (rt_value == RESULT.NEED_CHECK_STATUS)//argument waring
                                     {
                                         m_Player.DoPlay(queueList[0].ContentURL, mediaType);
                                     }
