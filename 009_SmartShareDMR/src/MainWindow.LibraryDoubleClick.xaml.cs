@@ -356,8 +356,8 @@ namespace SmartShareDMR
             MouseEvent.GetCursorPos(out MyPoint nowpn);
             System.Windows.Forms.Cursor.Position = new System.Drawing.Point((int)this.Left, (int)this.Top);
             // 0x0002 and 0x0004 are the Win32 left-button down and up flags for mouse_event.
-            mouse_event(0x0002, 0, 0, 0, 0);
-            mouse_event(0x0004, 0, 0, 0, 0);
+            mouse_event(MOUSEEVENTF_LEFTDOWN, 0, 0, 0, 0);
+            mouse_event(MOUSEEVENTF_LEFTUP, 0, 0, 0, 0);
             System.Windows.Forms.Cursor.Position = new System.Drawing.Point(nowpn.x, nowpn.y);
 
             /////  //for change cursor 

@@ -428,8 +428,8 @@ namespace SmartShareDMR
                     // These are the Win32 left-button down and up flags. They send a click at the
                     // window's top-left corner so the window takes the foreground when playback
                     // starts. The cursor is then put back where it was.
-                    mouse_event(0x0002, 0, 0, 0, 0);
-                    mouse_event(0x0004, 0, 0, 0, 0);
+                    mouse_event(MOUSEEVENTF_LEFTDOWN, 0, 0, 0, 0);
+                    mouse_event(MOUSEEVENTF_LEFTUP, 0, 0, 0, 0);
                     System.Windows.Forms.Cursor.Position = new System.Drawing.Point(myPoint.x, myPoint.y);
 
                     this.Focus();
@@ -1083,8 +1083,8 @@ namespace SmartShareDMR
                 System.Windows.Forms.Cursor.Position = new System.Drawing.Point((int)this.Left, (int)this.Top);
                 // This is the same click-to-front step as in Renderer_Play: the cursor is saved,
                 // the window corner is clicked, and the cursor is restored.
-                mouse_event(0x0002, 0, 0, 0, 0);
-                mouse_event(0x0004, 0, 0, 0, 0);
+                mouse_event(MOUSEEVENTF_LEFTDOWN, 0, 0, 0, 0);
+                mouse_event(MOUSEEVENTF_LEFTUP, 0, 0, 0, 0);
                 System.Windows.Forms.Cursor.Position = new System.Drawing.Point(myPoint.x, myPoint.y);
 
                 Activate();
