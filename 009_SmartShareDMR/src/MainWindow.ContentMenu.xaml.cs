@@ -168,16 +168,16 @@ namespace SmartShareDMR {
                             // dialog below. Any other object type passes 0.
                             int Type = 0;
                             if(queueList[0].type == LibraryObjectType.AudioItem) {
-                               Type = 1;
+                               Type = Const_AudioValue;
                             }
                             else if (queueList[0].type == LibraryObjectType.ImageItem) {
-                                Type = 2;
+                                Type = Const_ImageValue;
                                 // image_type is set to 1 only for photos, so the photo display
                                 // path is chosen.
                                 image_type = 1;
                             }
                             else if (queueList[0].type == LibraryObjectType.VideoItem) {
-                                Type = 3;
+                                Type = Const_VideoValue;
                             }
                             // The queue entry is marked as the playing item: it is checked and
                             // given font color "2".
@@ -286,7 +286,7 @@ namespace SmartShareDMR {
                 // throws, and the empty catch means no dialog appears.
                 int index = queueList.IndexOf(Currentlib);
 
-                if (Media_TYPE_value == 3) {// 비디오
+                if (Media_TYPE_value == Const_VideoValue) {// 비디오
                     try {
                         media_video_info media_nfo = new media_video_info();
 
@@ -467,7 +467,7 @@ namespace SmartShareDMR {
                     catch {
                     }
                 }
-                else if ((Media_TYPE_value == 1)) {//음악
+                else if ((Media_TYPE_value == Const_AudioValue)) {//음악
                     try {
                         media_music_info media_nfo = new media_music_info();
                         media_nfo.Left = this.Left + this.Width / 2 - 150;
@@ -682,7 +682,7 @@ namespace SmartShareDMR {
                     }
 
                 }
-                else if (Media_TYPE_value == 2) {//사진
+                else if (Media_TYPE_value == Const_ImageValue) {//사진
                     try {
                         media_photo_info media_nfo = new media_photo_info();
 

@@ -271,16 +271,16 @@ namespace SmartShareDMR
                     catch { }
 
                 }
-                m_finalMediaType = 3;
+                m_finalMediaType = Const_VideoValue;
             }
             else if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.ImageItem)
             {
-                m_finalMediaType = 2;
+                m_finalMediaType = Const_ImageValue;
                 this.image_type = 1;
             }
             else if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.AudioItem)
             {
-                m_finalMediaType = 1;
+                m_finalMediaType = Const_AudioValue;
             }
 
             // The player is sought to 0 and stopped before the new URL is played, so the old item

@@ -193,18 +193,18 @@ namespace SmartShareDMR
                     this.Currentlib = container3;
                     if (container3.type == LibraryObjectType.VideoItem)
                     {
-                        this.Media_TYPE_value = 3;
+                        this.Media_TYPE_value = Const_VideoValue;
                         continue;
                     }
                     if (container3.type == LibraryObjectType.ImageItem)
                     {
-                        this.Media_TYPE_value = 2;
+                        this.Media_TYPE_value = Const_ImageValue;
                         this.image_type = 1;
                         continue;
                     }
                     if (container3.type == LibraryObjectType.AudioItem)
                     {
-                        this.Media_TYPE_value = 1;
+                        this.Media_TYPE_value = Const_AudioValue;
                     }
                 }
             }
@@ -460,18 +460,18 @@ namespace SmartShareDMR
                     this.Currentlib = container2;
                     if (container2.type == LibraryObjectType.VideoItem)
                     {
-                        this.Media_TYPE_value = 3;
+                        this.Media_TYPE_value = Const_VideoValue;
                         continue;
                     }
                     if (container2.type == LibraryObjectType.ImageItem)
                     {
-                        this.Media_TYPE_value = 2;
+                        this.Media_TYPE_value = Const_ImageValue;
                         this.image_type = 1;
                         continue;
                     }
                     if (container2.type == LibraryObjectType.AudioItem)
                     {
-                        this.Media_TYPE_value = 1;
+                        this.Media_TYPE_value = Const_AudioValue;
                     }
                 }
             }
@@ -519,16 +519,16 @@ namespace SmartShareDMR
                     int num6 = 0;
                     if (this.queueList[num5].Type == LibraryObjectType.AudioItem)
                     {
-                        num6 = 1;
+                        num6 = Const_AudioValue;
                     }
                     else if (this.queueList[num5].Type == LibraryObjectType.ImageItem)
                     {
-                        num6 = 2;
+                        num6 = Const_ImageValue;
                         this.image_type = 1;
                     }
                     else if (this.queueList[num5].Type == LibraryObjectType.VideoItem)
                     {
-                        num6 = 3;
+                        num6 = Const_VideoValue;
                         if (this.queueList[num5].SubTitlePath != null)
                         {
                             this.public_webdownpathURL = this.queueList[num5].SubTitlePath;
@@ -584,16 +584,16 @@ namespace SmartShareDMR
                         int num7 = 0;
                         if (this.queueList[0].Type == LibraryObjectType.AudioItem)
                         {
-                            num7 = 1;
+                            num7 = Const_AudioValue;
                         }
                         else if (this.queueList[0].Type == LibraryObjectType.ImageItem)
                         {
-                            num7 = 2;
+                            num7 = Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (this.queueList[0].Type == LibraryObjectType.VideoItem)
                         {
-                            num7 = 3;
+                            num7 = Const_VideoValue;
                             if (this.queueList[0].SubTitlePath != null)
                             {
                                 this.public_webdownpathURL = this.queueList[0].SubTitlePath;
@@ -628,16 +628,16 @@ namespace SmartShareDMR
                     int num8 = 0;
                     if (this.queueList[this.next_index + 1].Type == LibraryObjectType.AudioItem)
                     {
-                        num8 = 1;
+                        num8 = Const_AudioValue;
                     }
                     else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.ImageItem)
                     {
-                        num8 = 2;
+                        num8 = Const_ImageValue;
                         this.image_type = 1;
                     }
                     else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.VideoItem)
                     {
-                        num8 = 3;
+                        num8 = Const_VideoValue;
                         if (this.queueList[this.next_index + 1].SubTitlePath != null)
                         {
                             this.public_webdownpathURL = this.queueList[this.next_index + 1].SubTitlePath;
@@ -696,16 +696,16 @@ namespace SmartShareDMR
                         int num12 = 0;
                         if (this.queueList[num11].Type == LibraryObjectType.AudioItem)
                         {
-                            num12 = 1;
+                            num12 = Const_AudioValue;
                         }
                         else if (this.queueList[num11].Type == LibraryObjectType.ImageItem)
                         {
-                            num12 = 2;
+                            num12 = Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (this.queueList[num11].Type == LibraryObjectType.VideoItem)
                         {
-                            num12 = 3;
+                            num12 = Const_VideoValue;
                             if (this.queueList[num11].SubTitlePath != null)
                             {
                                 this.public_webdownpathURL = this.queueList[num11].SubTitlePath;
@@ -754,16 +754,16 @@ namespace SmartShareDMR
                     num14 = list2[num14];
                     if (this.queueList[num14].Type == LibraryObjectType.AudioItem)
                     {
-                        num13 = 1;
+                        num13 = Const_AudioValue;
                     }
                     else if (this.queueList[num14].Type == LibraryObjectType.ImageItem)
                     {
-                        num13 = 2;
+                        num13 = Const_ImageValue;
                         this.image_type = 1;
                     }
                     else if (this.queueList[num14].Type == LibraryObjectType.VideoItem)
                     {
-                        num13 = 3;
+                        num13 = Const_VideoValue;
                         if (this.queueList[num14].SubTitlePath != null)
                         {
                             this.public_webdownpathURL = this.queueList[num14].SubTitlePath;
@@ -810,16 +810,16 @@ namespace SmartShareDMR
                     int num15 = 0;
                     if (this.queueList[this.next_index].Type == LibraryObjectType.AudioItem)
                     {
-                        num15 = 1;
+                        num15 = Const_AudioValue;
                     }
                     else if (this.queueList[this.next_index].Type == LibraryObjectType.ImageItem)
                     {
-                        num15 = 2;
+                        num15 = Const_ImageValue;
                         this.image_type = 1;
                     }
                     else if (this.queueList[this.next_index].Type == LibraryObjectType.VideoItem)
                     {
-                        num15 = 3;
+                        num15 = Const_VideoValue;
                         if (this.queueList[this.next_index].SubTitlePath != null)
                         {
                             this.public_webdownpathURL = this.queueList[this.next_index].SubTitlePath;
@@ -852,16 +852,16 @@ namespace SmartShareDMR
                 int num16 = 0;
                 if (this.queueList[this.next_index + 1].Type == LibraryObjectType.AudioItem)
                 {
-                    num16 = 1;
+                    num16 = Const_AudioValue;
                 }
                 else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.ImageItem)
                 {
-                    num16 = 2;
+                    num16 = Const_ImageValue;
                     this.image_type = 1;
                 }
                 else if (this.queueList[this.next_index + 1].Type == LibraryObjectType.VideoItem)
                 {
-                    num16 = 3;
+                    num16 = Const_VideoValue;
                     if (this.queueList[this.next_index + 1].SubTitlePath != null)
                     {
                         try

@@ -103,15 +103,15 @@ namespace SmartShareDMR
                     int libType = 0;
                     if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.AudioItem)
                     {
-                        libType = 1;
+                        libType = Const_AudioValue;
                     }
                     else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.ImageItem)
                     {
-                        libType = 2;
+                        libType = Const_ImageValue;
                     }
                     else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.VideoItem)
                     {
-                        libType = 3;
+                        libType = Const_VideoValue;
        
                         // A video with a subtitle path starts the background download through
                         // bworker. RunWorkerAsync throws if the worker is still busy, and that
@@ -206,15 +206,15 @@ namespace SmartShareDMR
                     int libType = 0;
                     if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.AudioItem)
                     {
-                        libType = 1;
+                        libType = Const_AudioValue;
                     }
                     else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.ImageItem)
                     {
-                        libType = 2;
+                        libType = Const_ImageValue;
                     }
                     else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.VideoItem)
                     {
-                        libType = 3;
+                        libType = Const_VideoValue;
                         // As in Play, opening info on a video with subtitles also starts the
                         // subtitle download through the shared bworker.
                         if (queueList[Playlist_right_menu_index].subTitlePath != null)
@@ -234,7 +234,7 @@ namespace SmartShareDMR
 
                     // Each media type opens its own modal details dialog. An unknown type (libType
                     // 0) opens nothing.
-                    if (libType == 3)
+                    if (libType == Const_VideoValue)
                     {
                         try
                         {
@@ -438,7 +438,7 @@ namespace SmartShareDMR
                         {
                         }
                     }
-                    else if (libType == 1)
+                    else if (libType == Const_AudioValue)
                     {
                         try
                         {
@@ -665,7 +665,7 @@ namespace SmartShareDMR
                         }
 
                     }
-                    else if (libType == 2)
+                    else if (libType == Const_ImageValue)
                     {
                         try
                         {

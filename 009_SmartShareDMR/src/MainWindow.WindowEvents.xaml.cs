@@ -711,15 +711,15 @@ namespace SmartShareDMR
                                 Currentlib = lc;
                                 if (lc.type == LibraryObjectType.VideoItem)
                                 {
-                                    Media_TYPE_value = 3;
+                                    Media_TYPE_value = Const_VideoValue;
                                 }
                                 else if (lc.type == LibraryObjectType.ImageItem)
                                 {
-                                    Media_TYPE_value = 2;
+                                    Media_TYPE_value = Const_ImageValue;
                                 }
                                 else if (lc.type == LibraryObjectType.AudioItem)
                                 {
-                                    Media_TYPE_value = 1;
+                                    Media_TYPE_value = Const_AudioValue;
                                 }
                             }
 
@@ -1039,11 +1039,11 @@ namespace SmartShareDMR
                                                 bworker.RunWorkerAsync();
                                             }
                                         }
-                                        mediaType = 3;
+                                        mediaType = Const_VideoValue;
                                     }
                                     else if (queueList[0].type == LibraryObjectType.ImageItem)
                                     {
-                                        mediaType = 2;
+                                        mediaType = Const_ImageValue;
                                         // image_type = 1 switches dispatchTimer_Tick to the fixed
                                         // photo timeline.
                                         image_type = 1;
@@ -1051,7 +1051,7 @@ namespace SmartShareDMR
                                     else if (queueList[0].type == LibraryObjectType.AudioItem)
                                     {
 
-                                        mediaType = 1;
+                                        mediaType = Const_AudioValue;
                                     }
 
 
