@@ -76,19 +76,19 @@ namespace SmartShareDMR
                     // The state goes back to Normal first, so the saved size and position apply to
                     // the restored window.
                     this.WindowState = System.Windows.WindowState.Normal;
-                    this.Width = double.Parse(oldPosWidth.ToString());
-                    this.Height = double.Parse(oldPosHeight.ToString());
-                    this.Top = double.Parse(oldPosTop.ToString());
-                    this.Left = double.Parse(oldPosLeft.ToString());
+                    this.Width = double.Parse(oldPosWidth);
+                    this.Height = double.Parse(oldPosHeight);
+                    this.Top = double.Parse(oldPosTop);
+                    this.Left = double.Parse(oldPosLeft);
 
                 }
                 else
                 {
                     this.WindowState = System.Windows.WindowState.Normal;
-                    this.Width = double.Parse(oldPosWidth.ToString());
-                    this.Height = double.Parse(oldPosHeight.ToString());
-                    this.Top = double.Parse(oldPosTop.ToString());
-                    this.Left = double.Parse(oldPosLeft.ToString());
+                    this.Width = double.Parse(oldPosWidth);
+                    this.Height = double.Parse(oldPosHeight);
+                    this.Top = double.Parse(oldPosTop);
+                    this.Left = double.Parse(oldPosLeft);
                 }
 
                 // Cleared so a later double-click on view_top can enter full screen again.
@@ -539,7 +539,7 @@ namespace SmartShareDMR
                 Control_bottom.control_btn = 1;
                 // "0:00:00" means "not started". Stop, Next and Previous all reset the label to
                 // it, so play starts afresh instead of resuming.
-                if (label_position.Content.ToString() == "0:00:00".ToString())
+                if (label_position.Content.ToString() == "0:00:00")
                 {
                     m_Player.DoStop();
 

@@ -129,10 +129,10 @@ namespace SmartShareDMR {
                     fullScreen_check = false;
                     
                     //Postion Old 을 ini 파일에 저장된값을 가져와 셋팅시켜준다.
-                    this.Width = double.Parse((FwidthStr).ToString());
-                    this.Height = double.Parse((FheightStr).ToString());
-                    this.Top = double.Parse((FTopStr).ToString());
-                    this.Left = double.Parse((FLeftStr).ToString());
+                    this.Width = double.Parse(FwidthStr);
+                    this.Height = double.Parse(FheightStr);
+                    this.Top = double.Parse(FTopStr);
+                    this.Left = double.Parse(FLeftStr);
                     
                     // The pin button is synced from the stored Topmost setting: 1 checks it, and
                     // any other value unchecks it.
@@ -152,12 +152,12 @@ namespace SmartShareDMR {
                 // The play path runs when the pause image is hidden, meaning nothing is playing,
                 // and the duration is not "0:00:00", meaning some media is loaded. Every other
                 // case falls through to pause.
-                if (image_pause_btn.Visibility == System.Windows.Visibility.Hidden && label_duration.Content.ToString() != "0:00:00".ToString()) {
+                if (image_pause_btn.Visibility == System.Windows.Visibility.Hidden && label_duration.Content.ToString() != "0:00:00") {
 
                     // A position of "0:00:00" means playback is at the start or was stopped. The
                     // player is stopped and the media is played again from the beginning rather
                     // than resumed.
-                    if (label_position.Content.ToString() == "0:00:00".ToString()) {
+                    if (label_position.Content.ToString() == "0:00:00") {
                         m_Player.DoStop();
                         // With no last URL, the head of the queue is played. queueList[0] throws
                         // if the queue is empty.
@@ -395,7 +395,7 @@ namespace SmartShareDMR {
                             else {
                                 str = duration_info;
                             }
-                            media_nfo.textBox_duration.Text = str.ToString();
+                            media_nfo.textBox_duration.Text = str;
                         }
                         
 
@@ -575,7 +575,7 @@ namespace SmartShareDMR {
                             else {
                                 str = duration_info;
                             }
-                            media_nfo.textBox2_duration.Text = str.ToString();
+                            media_nfo.textBox2_duration.Text = str;
                         }
 
                         string composer_info = queueList[index].author;
@@ -634,12 +634,12 @@ namespace SmartShareDMR {
                                 // Bitrate is multiplied by 8 and divided by 1000 in integer math,
                                 // so the fraction is truncated. For example, 16000 shows
                                 // "128Kbps". int.Parse throws on non-integer text.
-                                int Num = int.Parse(bitrate_info.ToString());
+                                int Num = int.Parse(bitrate_info);
                                 bitrate_info = (Num * 8 / 1000).ToString() + "Kbps";
                             }
                         }
                         else {
-                            int Num = int.Parse(bitrate_info.ToString());
+                            int Num = int.Parse(bitrate_info);
                             bitrate_info = (Num * 8 / 1000).ToString() + "Kbps";
                         }
                         media_nfo.textBox8_bitrate.Text = bitrate_info;

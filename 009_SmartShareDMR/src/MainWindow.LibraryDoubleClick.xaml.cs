@@ -94,15 +94,15 @@ namespace SmartShareDMR
                 libcontainer.artist = DMC_request_list[i].artist;
                 libcontainer.author = DMC_request_list[i].author;
 
-                if (DMC_request_list[i].type.ToString() == "Video")
+                if (DMC_request_list[i].type == "Video")
                 {
                     libcontainer.type = LibraryObjectType.VideoItem;
                 }
-                else if (DMC_request_list[i].type.ToString() == "Photo")
+                else if (DMC_request_list[i].type == "Photo")
                 {
                     libcontainer.type = LibraryObjectType.ImageItem;
                 }
-                else if (DMC_request_list[i].type.ToString() == "Music")
+                else if (DMC_request_list[i].type == "Music")
                 {
                     libcontainer.type = LibraryObjectType.AudioItem;
                 }

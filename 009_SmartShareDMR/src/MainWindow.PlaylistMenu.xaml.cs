@@ -367,7 +367,7 @@ namespace SmartShareDMR
                                 {
                                     ww_str = wv_duration;
                                 }
-                                pw.textBox_duration.Text = ww_str.ToString();
+                                pw.textBox_duration.Text = ww_str;
                             }
 
                             var wv_resolution = queueList[i].Resolution;
@@ -571,7 +571,7 @@ namespace SmartShareDMR
                                 {
                                     wa_str = wa_duration;
                                 }
-                                pw.textBox2_duration.Text = wa_str.ToString();
+                                pw.textBox2_duration.Text = wa_str;
                             }
 
                             var wa_composer = queueList[i].author;
@@ -622,7 +622,7 @@ namespace SmartShareDMR
                                 // example, 16000 becomes 128Kbps. Integer division drops any
                                 // fraction, and text that is not an integer throws into the
                                 // swallowing catch.
-                                var bit = int.Parse(wa_bitratw.ToString());
+                                var bit = int.Parse(wa_bitratw);
                                 wa_bitratw = (bit * 8 / 1000).ToString() + "Kbps";
                             }
                             pw.textBox8_bitrate.Text = wa_bitratw;

@@ -451,7 +451,7 @@ namespace SmartShareDMR
                     // Play and resume arrive through the same call. A position label still at
                     // "0:00:00" is taken to mean nothing is under way, so a new play starts. Any
                     // other value resumes the paused item further down.
-                    if (label_position.Content.ToString() == "0:00:00".ToString())
+                    if (label_position.Content.ToString() == "0:00:00")
                     {
                         play_check = true;
                     }
@@ -545,7 +545,7 @@ namespace SmartShareDMR
                             Matadata_value_check = true;
 
                             metadata_list = EncodingTxt.stringTitle_parsing(str_meatadata, media_type);
-                            LOG.write("Renderer_Play Play To meta data", str_meatadata.ToString());
+                            LOG.write("Renderer_Play Play To meta data", str_meatadata);
                             this.Dispatcher.Invoke(DispatcherPriority.Normal,
                             new ThisDelegate(
                             delegate
@@ -705,7 +705,7 @@ namespace SmartShareDMR
                             Matadata_value_check = false;
                         }
 
-                        LOG.write("Renderer_Play Play To str_uri", str_uri.ToString());
+                        LOG.write("Renderer_Play Play To str_uri", str_uri);
 
                         Last_playURL = str_uri;
                         Last_mediaType = media_type;
@@ -860,15 +860,15 @@ namespace SmartShareDMR
                             Libitem.duration = "0:00:00";
                         }
 
-                        if (DMC_request_list[i].type.ToString() == "Video")
+                        if (DMC_request_list[i].type == "Video")
                         {
                             Libitem.type = libDragType.LibraryObjectType.VideoItem;
                         }
-                        else if (DMC_request_list[i].type.ToString() == "Photo")
+                        else if (DMC_request_list[i].type == "Photo")
                         {
                             Libitem.type = libDragType.LibraryObjectType.ImageItem;
                         }
-                        else if (DMC_request_list[i].type.ToString() == "Music")
+                        else if (DMC_request_list[i].type == "Music")
                         {
                             Libitem.type = libDragType.LibraryObjectType.AudioItem;
                         }

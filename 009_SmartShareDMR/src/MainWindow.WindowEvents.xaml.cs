@@ -86,17 +86,17 @@ namespace SmartShareDMR
 
                         // A type other than Video, Photo or Music leaves libraryContainer.type at
                         // its default value.
-                        if (DMC_request_list[i].type.ToString() == "Video")
+                        if (DMC_request_list[i].type == "Video")
                         {
 
                             libraryContainer.type = LibraryObjectType.VideoItem;
                         }
-                        else if (DMC_request_list[i].type.ToString() == "Photo")
+                        else if (DMC_request_list[i].type == "Photo")
                         {
 
                             libraryContainer.type = LibraryObjectType.ImageItem;
                         }
-                        else if (DMC_request_list[i].type.ToString() == "Music")
+                        else if (DMC_request_list[i].type == "Music")
                         {
 
                             libraryContainer.type = LibraryObjectType.AudioItem;
@@ -303,7 +303,7 @@ namespace SmartShareDMR
            
             // The log is cleared on each start before anything is written.
             LOG.delete();
-            LOG.write("this.Title", Title.ToString());
+            LOG.write("this.Title", Title);
    
 
             LOG.write("dual_screen_width", dual_screen_width.ToString());
@@ -762,8 +762,8 @@ namespace SmartShareDMR
                         }
                         else
                         {
-                            smartshare_error(e.errorDescription.ToString());
-                            LOG.write("Smart Share Error", e.errorDescription.ToString());
+                            smartshare_error(e.errorDescription);
+                            LOG.write("Smart Share Error", e.errorDescription);
                         }
 
                         play_to_check_start = false;
@@ -876,17 +876,17 @@ namespace SmartShareDMR
                                     libraryContainer.author = DMC_request_list[i].author;
 
 
-                                    if (DMC_request_list[i].type.ToString() == "Video")
+                                    if (DMC_request_list[i].type == "Video")
                                     {
 
                                         libraryContainer.type = LibraryObjectType.VideoItem;
                                     }
-                                    else if (DMC_request_list[i].type.ToString() == "Photo")
+                                    else if (DMC_request_list[i].type == "Photo")
                                     {
 
                                         libraryContainer.type = LibraryObjectType.ImageItem;
                                     }
-                                    else if (DMC_request_list[i].type.ToString() == "Music")
+                                    else if (DMC_request_list[i].type == "Music")
                                     {
 
                                         libraryContainer.type = LibraryObjectType.AudioItem;

@@ -252,8 +252,8 @@ namespace SmartShareDMR
                 this.config_read.config_file_null();
             m_devicename = this.config_read.DeviceName("DeviceName");
             m_guid = this.config_read.DeviceGuid("DeviceGuid");
-            LOG.write("new device name", m_devicename.ToString());
-            LOG.write("new m_guid name", m_guid.ToString());
+            LOG.write("new device name", m_devicename);
+            LOG.write("new m_guid name", m_guid);
             UTF8Encoding utF8Encoding = new UTF8Encoding();
             byte[] bytes1 = utF8Encoding.GetBytes(m_devicename + "\0");
             byte[] bytes2 = utF8Encoding.GetBytes(m_guid + "\0");
@@ -261,7 +261,7 @@ namespace SmartShareDMR
             // The log folder is published to the registry so that other processes can find where
             // this renderer writes its logs.
             this.regedit_io.fctSetRegStr("GALRALIO\\SELSALIO Smart Share", "Logpath",
-                this.system_io.logwirteApplicationDirectory.ToString());
+                this.system_io.logwirteApplicationDirectory);
 
             // The UTF-8 bytes of the device name and GUID, and the log directory string, are
             // pinned only for the duration of the DMRServiceCtrl constructor call. The pointers
@@ -341,7 +341,7 @@ namespace SmartShareDMR
             this.btnItemrepeat_single_On.Visibility = Visibility.Collapsed;
             csCommon csCommon = new csCommon();
             this.m_OsVersion = csCommon.GetOSVersion();
-            this.LOG.write("OS Version : " + this.m_OsVersion.ToString() + ", " + csCommon.GetPlatform().ToString() + ", " + csCommon.GetMajor().ToString() + ", " + csCommon.GetMinor().ToString());
+            this.LOG.write("OS Version : " + this.m_OsVersion + ", " + csCommon.GetPlatform().ToString() + ", " + csCommon.GetMajor().ToString() + ", " + csCommon.GetMinor().ToString());
             if (this.m_OsVersion.Contains("XP"))
             {
                 this.public_subpath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
@@ -352,7 +352,7 @@ namespace SmartShareDMR
                 if (!Directory.Exists(this.public_subpath))
                 {
                     Directory.CreateDirectory(this.public_subpath);
-                    this.LOG.write(" Directory.CreateDirectory_subtitle", this.public_subpath.ToString());
+                    this.LOG.write(" Directory.CreateDirectory_subtitle", this.public_subpath);
                 }
             }
             else
@@ -362,7 +362,7 @@ namespace SmartShareDMR
                 if (!Directory.Exists(this.public_subpath))
                 {
                     Directory.CreateDirectory(this.public_subpath);
-                    this.LOG.write(" Directory.CreateDirectory_subtitle", this.public_subpath.ToString());
+                    this.LOG.write(" Directory.CreateDirectory_subtitle", this.public_subpath);
                 }
             }
             this.LOG.write("System Get_OSVersion : ", this.m_OsVersion);

@@ -162,11 +162,11 @@ namespace SmartShareDMR.Control
                 for (int i = 0; i < medias.Count; i++ )
                 {
                     PLAYLIST_WPL tempPLAYLIST_WPL = new PLAYLIST_WPL();
-                    tempPLAYLIST_WPL.contentURL = medias[i].Attributes["src"].Value.ToString();
-                    tempPLAYLIST_WPL.duration = medias[i].Attributes["duration"].Value.ToString();
-                    tempPLAYLIST_WPL.title = medias[i].Attributes["title"].Value.ToString();
-                    tempPLAYLIST_WPL.Type = medias[i].Attributes["type"].Value.ToString();
-                    tempPLAYLIST_WPL.subTitle = medias[i].Attributes["subTitle"].Value.ToString();
+                    tempPLAYLIST_WPL.contentURL = medias[i].Attributes["src"].Value;
+                    tempPLAYLIST_WPL.duration = medias[i].Attributes["duration"].Value;
+                    tempPLAYLIST_WPL.title = medias[i].Attributes["title"].Value;
+                    tempPLAYLIST_WPL.Type = medias[i].Attributes["type"].Value;
+                    tempPLAYLIST_WPL.subTitle = medias[i].Attributes["subTitle"].Value;
 
                     wplList.Add(tempPLAYLIST_WPL);
 
