@@ -796,10 +796,9 @@ namespace SmartShareDMR
 
                 sumres = 0;
 
-                IntPtr param = wParam;
                 // wParam carries the command code; parsing its text gives the numeric code for the
                 // switch.
-                int RemoconKey = int.Parse(param.ToString());
+                int RemoconKey = int.Parse(wParam.ToString());
                 switch (RemoconKey)
                 {
                     case 701: // PlayContent(from local controller.. )

@@ -36,8 +36,7 @@ namespace SmartShareDMR.Control
         {
             get
             {
-                string SmartShareSetupPath = systemIO.SmartShareSetupPath + @"\";
-                return SmartShareSetupPath;
+                return systemIO.SmartShareSetupPath + @"\";
             }
         }
     }

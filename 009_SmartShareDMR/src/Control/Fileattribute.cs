@@ -34,8 +34,7 @@ namespace SmartShareDMR.Control
         {
             try
             {
-                string path = file_path;
-                ShellFile items = ShellFile.FromFilePath(path);
+                ShellFile items = ShellFile.FromFilePath(file_path);
                 double Duration_str;
                 double.TryParse(items.Properties.System.Media.Duration.Value.ToString(), out Duration_str);
                 if (Duration_str > 0)
@@ -120,11 +119,10 @@ namespace SmartShareDMR.Control
             {
                 IntPtr mimetype;
                 FindMimeFromData(0, null, buffer, 256, null, 0, out mimetype, 0);
-                System.IntPtr mimeTypePtr = mimetype;
-                string mime = Marshal.PtrToStringUni(mimeTypePtr);
+                string mime = Marshal.PtrToStringUni(mimetype);
                 // The returned string is allocated by the API and must be freed here once it has
                 // been copied.
-                Marshal.FreeCoTaskMem(mimeTypePtr);
+                Marshal.FreeCoTaskMem(mimetype);
 
                 //found valid mimetype?
                 if (string.IsNullOrWhiteSpace(mime) || mime == "text/plain" || mime == "application/octet-stream")

@@ -134,8 +134,7 @@ namespace SmartShareDMR.Utils
         {
             get
             {
-                string strPath = Environment.CurrentDirectory;
-                return strPath;
+                return Environment.CurrentDirectory;
             }
         }
         #endregion
