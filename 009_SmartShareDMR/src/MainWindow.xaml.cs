@@ -388,7 +388,7 @@ namespace SmartShareDMR
             int num2 = this.regedit_io.fctGetReg("GALRALIO\\SELSALIO Smart Share", "dmr_mute", 0);
             this.slider_volume.Value = num1;
             // The mute tooltip is set here from locmuteon and locmuteoff, but those are only
-            // loaded in the tooltip block below. Line 395 then replaces this tooltip with locMute
+            // loaded in the tooltip block below, which then replaces this tooltip with locMute
             // whatever the mute state.
             if (num2 == 0)
             {
