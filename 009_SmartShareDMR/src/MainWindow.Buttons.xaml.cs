@@ -76,19 +76,19 @@ namespace SmartShareDMR
                     // The state goes back to Normal first, so the saved size and position apply to
                     // the restored window.
                     this.WindowState = System.Windows.WindowState.Normal;
-                    this.Width = double.Parse(oldPosWidth.ToString());
-                    this.Height = double.Parse(oldPosHeight.ToString());
-                    this.Top = double.Parse(oldPosTop.ToString());
-                    this.Left = double.Parse(oldPosLeft.ToString());
+                    this.Width = double.Parse(oldPosWidth);
+                    this.Height = double.Parse(oldPosHeight);
+                    this.Top = double.Parse(oldPosTop);
+                    this.Left = double.Parse(oldPosLeft);
 
                 }
                 else
                 {
                     this.WindowState = System.Windows.WindowState.Normal;
-                    this.Width = double.Parse(oldPosWidth.ToString());
-                    this.Height = double.Parse(oldPosHeight.ToString());
-                    this.Top = double.Parse(oldPosTop.ToString());
-                    this.Left = double.Parse(oldPosLeft.ToString());
+                    this.Width = double.Parse(oldPosWidth);
+                    this.Height = double.Parse(oldPosHeight);
+                    this.Top = double.Parse(oldPosTop);
+                    this.Left = double.Parse(oldPosLeft);
                 }
 
                 // Cleared so a later double-click on view_top can enter full screen again.
@@ -176,27 +176,27 @@ namespace SmartShareDMR
                
                 // This branch takes the first screen whose left edge is at or right of the
                 // window's Left. That includes a window lying partly left of every screen.
-                if ((int)this.Left<= (int)obj.WorkingArea.Left/dip)
+                if ((int)this.Left<= obj.WorkingArea.Left/dip)
                 {                
                     // The window overhangs the working area by 10 DIPs on each side. A 1280 x 1040
                     // area at 0,0 gives Left -10, Top -10, Width 1300 and Height 1060.
-                    this.Left = (int)obj.WorkingArea.Left / dip - 10;                  
-                    this.Top = (int)obj.WorkingArea.Top / dip - 10;
-                    this.Width = (int)obj.WorkingArea.Width / dip + 20;
-                    this.Height = (int)obj.WorkingArea.Height / y + 20;
+                    this.Left = obj.WorkingArea.Left / dip - 10;                  
+                    this.Top = obj.WorkingArea.Top / dip - 10;
+                    this.Width = obj.WorkingArea.Width / dip + 20;
+                    this.Height = obj.WorkingArea.Height / y + 20;
                     break;                          
                 }
-                else if ((int)this.Left>= (int)obj.WorkingArea.Left / dip && (int)this.Left < (int)(obj.WorkingArea.Left + obj.WorkingArea.Width) / dip)
+                else if ((int)this.Left>= obj.WorkingArea.Left / dip && (int)this.Left < (obj.WorkingArea.Left + obj.WorkingArea.Width) / dip)
                 {
                                 // On W8 and W10 only the sides overhang. Top and height match the
                                 // working area exactly, and resizing is turned off.
                                 if (m_OsVersion.Contains("W8") == true || m_OsVersion.Contains("W10") == true)
                                 {//W8이면..
-                                    this.Left = (int)obj.WorkingArea.Left / dip - 10;
-                                    this.Top = (int)obj.WorkingArea.Top / dip;
+                                    this.Left = obj.WorkingArea.Left / dip - 10;
+                                    this.Top = obj.WorkingArea.Top / dip;
 
-                                    this.Width = (int)obj.WorkingArea.Width / dip + 20;
-                                    this.Height = (int)obj.WorkingArea.Height / y;
+                                    this.Width = obj.WorkingArea.Width / dip + 20;
+                                    this.Height = obj.WorkingArea.Height / y;
                                     resizeMode_before_max = this.ResizeMode;
 
                                     this.ResizeMode = System.Windows.ResizeMode.NoResize;                               
@@ -205,11 +205,11 @@ namespace SmartShareDMR
                                 else
                                 {
 
-                                    this.Left = (int)obj.WorkingArea.Left / dip - 10;
-                                    this.Top = (int)obj.WorkingArea.Top / dip - 10;
+                                    this.Left = obj.WorkingArea.Left / dip - 10;
+                                    this.Top = obj.WorkingArea.Top / dip - 10;
                 
-                                    this.Width = (int)obj.WorkingArea.Width / dip + 20;
-                                    this.Height = (int)obj.WorkingArea.Height / y + 20;
+                                    this.Width = obj.WorkingArea.Width / dip + 20;
+                                    this.Height = obj.WorkingArea.Height / y + 20;
                                     break;
                                 }
                             }
@@ -380,23 +380,23 @@ namespace SmartShareDMR
                         // FontColor "2" marks the item now playing, "1" a highlighted row and "0"
                         // a plain one. The last "2" in the list becomes Currentlib. If no row has
                         // it, Currentlib keeps its earlier value.
-                        foreach (LibraryContainer aa in playlist_listView1.Items)
+                        foreach (LibraryContainer item in playlist_listView1.Items)
                         {
-                            if (aa.FontColor == "2")
+                            if (item.FontColor == "2")
                             {
-                                Currentlib = aa;
-                                if (aa.type == libDragType.LibraryObjectType.ImageItem)
+                                Currentlib = item;
+                                if (item.type == libDragType.LibraryObjectType.ImageItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_ImageValue;
+                                    this.Media_TYPE_value = Const_ImageValue;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.AudioItem)
+                                else if (item.type == libDragType.LibraryObjectType.AudioItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_AudioValue;
+                                    this.Media_TYPE_value = Const_AudioValue;
                                     this.image_type = 0;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.VideoItem)
+                                else if (item.type == libDragType.LibraryObjectType.VideoItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_VideoValue;
+                                    this.Media_TYPE_value = Const_VideoValue;
                                 }
                             }
                         }
@@ -419,20 +419,20 @@ namespace SmartShareDMR
                         // image_type is reset and is set again only when the next item is an
                         // image.
                         this.image_type = 0;
-                        int aggregation = 0;
+                        int media_type = 0;
 
                         if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            aggregation = (int)Const_AudioValue;
+                            media_type = Const_AudioValue;
                         }
                         else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            aggregation = (int)Const_ImageValue;
+                            media_type = Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (queueList[this.next_index + 1].Type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            aggregation = (int)Const_VideoValue;
+                            media_type = Const_VideoValue;
                             if (queueList[this.next_index + 1].subTitlePath != null)
                             {
                                 // The subtitle path is passed through public_webdownpathURL, so
@@ -453,7 +453,7 @@ namespace SmartShareDMR
                         }
                     }
                         // eStop is reported to the DMR service before the new item starts.
-                        m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.STOPPED);
+                        m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.STOPPED);
                         this.playlist_listView1.SelectedIndex = this.next_index + 1;
                         playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
                         main_title.Text = queueList[this.next_index + 1].Title;
@@ -474,7 +474,7 @@ namespace SmartShareDMR
 
                         // Remembered so the play button can start this item again after Stop.
                         this.Last_playURL = queueList[this.next_index + 1].ContentURL;
-                        this.Last_mediaType = aggregation;
+                        this.Last_mediaType = media_type;
 
                         // set_control_btn holds 1 for play, 2 for pause and 3 for stop, and is
                         // mirrored in Control_bottom.control_btn.
@@ -483,7 +483,7 @@ namespace SmartShareDMR
 
                         Control_bottom.set_next_prev_btn(playlist_listView1.Items.Count, this.next_index);
                         int play_continue_count = 0;
-                    LOG.write("image_next_btn_Click_1", aggregation.ToString() + "   " + queueList[this.next_index + 1].ContentURL.ToString());
+                    LOG.write("image_next_btn_Click_1", media_type.ToString() + "   " + queueList[this.next_index + 1].ContentURL.ToString());
                         // DoPlay is tried up to 10 times while it returns one of the three
                         // PLAYSTART_ERROR codes; any other result ends the loop. play_faile_count
                         // is not changed inside the loop, so while it equals 1568 all 10 attempts
@@ -492,9 +492,9 @@ namespace SmartShareDMR
                         {
                             
 
-                            int plfystart_result = m_Player.DoPlay(queueList[this.next_index + 1].ContentURL, aggregation);
-                            if (PLAYSTART_ERROR_FILE_FORMAT == plfystart_result || play_faile_count == 1568 ||
-                               PLAYSTART_ERROR_CODEC_OPEN == plfystart_result || PLAYSTART_ERROR_FILE_OPEN == plfystart_result )
+                            int playstart_result = m_Player.DoPlay(queueList[this.next_index + 1].ContentURL, media_type);
+                            if (PLAYSTART_ERROR_FILE_FORMAT == playstart_result || play_faile_count == 1568 ||
+                               PLAYSTART_ERROR_CODEC_OPEN == playstart_result || PLAYSTART_ERROR_FILE_OPEN == playstart_result )
                             {
                                                                
                                 play_continue_count++;
@@ -525,7 +525,7 @@ namespace SmartShareDMR
             dispatchTimer.Stop();
 
             this.m_Player.DoPause();
-            m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.PAUSED_PLAYBACK);
+            m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PAUSED_PLAYBACK);
             this.image_pause_btn.Visibility = Visibility.Hidden;
             this.image_play_btn.Visibility = Visibility.Visible;
 
@@ -539,7 +539,7 @@ namespace SmartShareDMR
                 Control_bottom.control_btn = 1;
                 // "0:00:00" means "not started". Stop, Next and Previous all reset the label to
                 // it, so play starts afresh instead of resuming.
-                if (label_position.Content.ToString() == "0:00:00".ToString())
+                if (label_position.Content.ToString() == "0:00:00")
                 {
                     m_Player.DoStop();
 
@@ -548,27 +548,27 @@ namespace SmartShareDMR
                     if (this.Last_playURL == null)
                     {
                         this.image_type = 0;
-                        int inner_strcut = 0;
+                        int media_type = 0;
 
                         if (queueList[0].type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            inner_strcut = (int)Const_AudioValue;
+                            media_type = Const_AudioValue;
                         }
                         else if (queueList[0].type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            inner_strcut = (int)Const_ImageValue;
+                            media_type = Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (queueList[0].type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            inner_strcut = (int)Const_VideoValue;
+                            media_type = Const_VideoValue;
                         }
 
                         queueList[0].IsChecked = false;
                         queueList[0].FontColor = "2";
                         main_title.Text = queueList[0].Title;
 
-                        m_Player.DoPlay(queueList[0].ContentURL, inner_strcut);
+                        m_Player.DoPlay(queueList[0].ContentURL, media_type);
                         image_pause_btn.Visibility = Visibility.Visible;
                         image_play_btn.Visibility = Visibility.Hidden;
                         host_mousermove_load.Visibility = Visibility.Hidden;
@@ -590,7 +590,7 @@ namespace SmartShareDMR
                     // service.
                     m_Player.DoResume();
                     dispatchTimer.Start();
-                    m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.PLAYING);
+                    m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PLAYING);
                     this.image_pause_btn.Visibility = Visibility.Visible;
                     this.image_play_btn.Visibility = Visibility.Hidden;
                     host_mousermove_load.Visibility = Visibility.Hidden;
@@ -632,23 +632,23 @@ namespace SmartShareDMR
 
                     else
                     {
-                        foreach (LibraryContainer aa in playlist_listView1.Items)
+                        foreach (LibraryContainer item in playlist_listView1.Items)
                         {
-                            if (aa.FontColor == "2")
+                            if (item.FontColor == "2")
                             {
-                                Currentlib = aa;
-                                if (aa.type == libDragType.LibraryObjectType.ImageItem)
+                                Currentlib = item;
+                                if (item.type == libDragType.LibraryObjectType.ImageItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_ImageValue;
+                                    this.Media_TYPE_value = Const_ImageValue;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.AudioItem)
+                                else if (item.type == libDragType.LibraryObjectType.AudioItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_AudioValue;
+                                    this.Media_TYPE_value = Const_AudioValue;
                                     this.image_type = 0;
                                 }
-                                else if (aa.type == libDragType.LibraryObjectType.VideoItem)
+                                else if (item.type == libDragType.LibraryObjectType.VideoItem)
                                 {
-                                    this.Media_TYPE_value = (int)Const_VideoValue;
+                                    this.Media_TYPE_value = Const_VideoValue;
                                 }
                             }
                         }
@@ -667,20 +667,20 @@ namespace SmartShareDMR
                         label_position.Content = "0:00:00";
           
                         this.image_type = 0;
-                        int inner_struct_prev = 0;
+                        int media_type = 0;
 
                         if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.AudioItem)
                         {
-                            inner_struct_prev = (int)Const_AudioValue;
+                            media_type = Const_AudioValue;
                         }
                         else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.ImageItem)
                         {
-                            inner_struct_prev = (int)Const_ImageValue;
+                            media_type = Const_ImageValue;
                             this.image_type = 1;
                         }
                         else if (queueList[this.next_index - 1].Type == libDragType.LibraryObjectType.VideoItem)
                         {
-                            inner_struct_prev = (int)Const_VideoValue;
+                            media_type = Const_VideoValue;
                             if (queueList[this.next_index - 1].subTitlePath != null)
                             {
                                 public_webdownpathURL = queueList[this.next_index - 1].subTitlePath;
@@ -697,7 +697,7 @@ namespace SmartShareDMR
                             break;
                         }
                     }
-                        m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.STOPPED);
+                        m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.STOPPED);
                         this.playlist_listView1.SelectedIndex = this.next_index - 1;
                         this.playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
                         main_title.Text = queueList[this.next_index - 1].Title;
@@ -714,19 +714,19 @@ namespace SmartShareDMR
                             queueList[this.next_index - 1].FontColor = "2";
                         }
                         this.Last_playURL = queueList[this.next_index - 1].ContentURL;
-                        this.Last_mediaType = inner_struct_prev;
+                        this.Last_mediaType = media_type;
                         Console.WriteLine("image_prev_btn_Click_1 ContentURL'{0}'\n", queueList[this.next_index - 1].ContentURL.ToString());
-                        Console.WriteLine("image_prev_btn_Click_1 Type_index '{0}'\n", inner_struct_prev.ToString());
+                        Console.WriteLine("image_prev_btn_Click_1 Type_index '{0}'\n", media_type.ToString());
                         regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                         Control_bottom.control_btn = 1;
                         int play_continue_count = 0;
-                        LOG.write("image_prev_btn_Click_1", inner_struct_prev.ToString()+ "   "+queueList[this.next_index - 1].ContentURL.ToString());
+                        LOG.write("image_prev_btn_Click_1", media_type.ToString()+ "   "+queueList[this.next_index - 1].ContentURL.ToString());
                         // Same play retry as Next: up to 10 tries while DoPlay returns one of the
                         // three error codes.
                         while (play_continue_count < 10)
                         {
 
-                            int playstart= m_Player.DoPlay(queueList[this.next_index - 1].ContentURL, inner_struct_prev);
+                            int playstart= m_Player.DoPlay(queueList[this.next_index - 1].ContentURL, media_type);
                             if (PLAYSTART_ERROR_FILE_FORMAT == playstart
                          || PLAYSTART_ERROR_CODEC_OPEN == playstart || PLAYSTART_ERROR_FILE_OPEN == playstart
                             || play_faile_count == 1568)
@@ -760,7 +760,7 @@ namespace SmartShareDMR
             PlayerStateChange_check = false;
             this.dispatchTimer.Stop();
             this.m_Player.DoStop();
-            m_DMRServiceCtrl.SetChangedStateTransport((int)TRANSPORT_STATE.STOPPED);
+            m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.STOPPED);
             this.image_pause_btn.Visibility = Visibility.Hidden;
             this.image_play_btn.Visibility = Visibility.Visible;
             playstatechange_playing_flag = 0;

@@ -34,7 +34,7 @@ namespace SmartShareDMR {
             if (menuSelected.Tag.ToString() == "fullscreen") {
 
                 //전체화면 일때. 
-                int fullScreenRegitWindowState = regedit_io.fctGetReg(ConstFile.REG_Setting, "WindowState", (int)0);
+                int fullScreenRegitWindowState = regedit_io.fctGetReg(ConstFile.REG_Setting, "WindowState", 0);
                 if (menuSelected.IsChecked == false) {
 
                     menuSelected.IsChecked = true;
@@ -53,7 +53,7 @@ namespace SmartShareDMR {
 
                     }
                     //레지스트리 windowState 값을 1로 셋팅.
-                    regedit_io.fctSetReg(ConstFile.REG_Setting, "WindowState", (int)1);
+                    regedit_io.fctSetReg(ConstFile.REG_Setting, "WindowState", 1);
                    
                     // The top bar, bottom bar and bottom images are hidden, so the video area can
                     // take the whole window.
@@ -94,7 +94,7 @@ namespace SmartShareDMR {
                     FLeftStr = writeprivate.G_IniReadValue("DMR_Postion_old", "oldPosLeft", (system_io.DmrplaylistApplicationDirectory + "\\config.ini"));
                     // The flag goes back to 0 here, so a later full-screen entry saves the current
                     // normal bounds again.
-                    regedit_io.fctSetReg(ConstFile.REG_Setting, "WindowState", (int)0);
+                    regedit_io.fctSetReg(ConstFile.REG_Setting, "WindowState", 0);
 
                     menuSelected.IsChecked = false;
                     view_top.Visibility = System.Windows.Visibility.Visible;
@@ -129,10 +129,10 @@ namespace SmartShareDMR {
                     fullScreen_check = false;
                     
                     //Postion Old 을 ini 파일에 저장된값을 가져와 셋팅시켜준다.
-                    this.Width = double.Parse((FwidthStr).ToString());
-                    this.Height = double.Parse((FheightStr).ToString());
-                    this.Top = double.Parse((FTopStr).ToString());
-                    this.Left = double.Parse((FLeftStr).ToString());
+                    this.Width = double.Parse(FwidthStr);
+                    this.Height = double.Parse(FheightStr);
+                    this.Top = double.Parse(FTopStr);
+                    this.Left = double.Parse(FLeftStr);
                     
                     // The pin button is synced from the stored Topmost setting: 1 checks it, and
                     // any other value unchecks it.
@@ -152,12 +152,12 @@ namespace SmartShareDMR {
                 // The play path runs when the pause image is hidden, meaning nothing is playing,
                 // and the duration is not "0:00:00", meaning some media is loaded. Every other
                 // case falls through to pause.
-                if (image_pause_btn.Visibility == System.Windows.Visibility.Hidden && label_duration.Content.ToString() != "0:00:00".ToString()) {
+                if (image_pause_btn.Visibility == System.Windows.Visibility.Hidden && label_duration.Content.ToString() != "0:00:00") {
 
                     // A position of "0:00:00" means playback is at the start or was stopped. The
                     // player is stopped and the media is played again from the beginning rather
                     // than resumed.
-                    if (label_position.Content.ToString() == "0:00:00".ToString()) {
+                    if (label_position.Content.ToString() == "0:00:00") {
                         m_Player.DoStop();
                         // With no last URL, the head of the queue is played. queueList[0] throws
                         // if the queue is empty.
@@ -168,16 +168,16 @@ namespace SmartShareDMR {
                             // dialog below. Any other object type passes 0.
                             int Type = 0;
                             if(queueList[0].type == LibraryObjectType.AudioItem) {
-                               Type = 1;
+                               Type = Const_AudioValue;
                             }
                             else if (queueList[0].type == LibraryObjectType.ImageItem) {
-                                Type = 2;
+                                Type = Const_ImageValue;
                                 // image_type is set to 1 only for photos, so the photo display
                                 // path is chosen.
                                 image_type = 1;
                             }
                             else if (queueList[0].type == LibraryObjectType.VideoItem) {
-                                Type = 3;
+                                Type = Const_VideoValue;
                             }
                             // The queue entry is marked as the playing item: it is checked and
                             // given font color "2".
@@ -187,26 +187,26 @@ namespace SmartShareDMR {
                             // set_control_btn is written to the registry and to
                             // Control_bottom.control_btn together. The value is 1 after play or
                             // resume and 2 after pause, and the two copies must agree.
-                            regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", (int)1);
+                            regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", 1);
                             Control_bottom.control_btn = 1;
                             m_Player.DoPlay(queueList[0].ContentURL, Type);
                         }
                         else {
-                            regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", (int)1);
+                            regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", 1);
                             Control_bottom.control_btn = 1;
                             m_Player.DoPlay(Last_playURL, Last_mediaType);
                         }
 
                     }
                     else {
-                        regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", (int)1);
+                        regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", 1);
                         Control_bottom.control_btn = 1;
                         // Resume restarts the position timer and reports transport state 2. The
                         // pause branch stops the timer and reports 4. The play and pause images
                         // are swapped to match.
                         m_Player.DoResume();
                         dispatchTimer.Start();
-                        this.m_DMRServiceCtrl.SetChangedStateTransport(2);
+                        this.m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PLAYING);
                         image_pause_btn.Visibility = System.Windows.Visibility.Visible;
                         image_play_btn.Visibility = System.Windows.Visibility.Hidden;
                     }
@@ -214,7 +214,7 @@ namespace SmartShareDMR {
                 else {
                     // pause btn Click
                     //  DoStop은 DMC 도중 Stop 시 호출, DoPause는 DMC에서 Pause 요청 시 호출
-                    regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", (int)2);
+                    regedit_io.fctSetReg(ConstFile.REG_Setting, "set_control_btn", 2);
                     Control_bottom.control_btn = 2;
                     // The paused position is taken from the seek slider and truncated to an int
                     // before it is stored, so any fraction of a unit is lost.
@@ -224,7 +224,7 @@ namespace SmartShareDMR {
                     // after the saved position has been read.
                     dispatchTimer.Stop();
                     m_Player.DoPause();
-                    this.m_DMRServiceCtrl.SetChangedStateTransport(4);
+                    this.m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PAUSED_PLAYBACK);
                     image_pause_btn.Visibility = System.Windows.Visibility.Hidden;
                     image_play_btn.Visibility = System.Windows.Visibility.Visible;
                 }
@@ -286,7 +286,7 @@ namespace SmartShareDMR {
                 // throws, and the empty catch means no dialog appears.
                 int index = queueList.IndexOf(Currentlib);
 
-                if (Media_TYPE_value == 3) {// 비디오
+                if (Media_TYPE_value == Const_VideoValue) {// 비디오
                     try {
                         media_video_info media_nfo = new media_video_info();
 
@@ -395,7 +395,7 @@ namespace SmartShareDMR {
                             else {
                                 str = duration_info;
                             }
-                            media_nfo.textBox_duration.Text = str.ToString();
+                            media_nfo.textBox_duration.Text = str;
                         }
                         
 
@@ -448,7 +448,7 @@ namespace SmartShareDMR {
 
                         // dmr_media_info is set to 1 before the dialog opens, so the rest of the
                         // program can tell an info dialog is open.
-                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", (int)1);
+                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", 1);
                         // The dialog is owned by the active MainWindow. If none is active, it
                         // opens with no owner and is not kept above this window.
                         foreach (Window window in System.Windows.Application.Current.Windows) {
@@ -467,7 +467,7 @@ namespace SmartShareDMR {
                     catch {
                     }
                 }
-                else if ((Media_TYPE_value == 1)) {//음악
+                else if ((Media_TYPE_value == Const_AudioValue)) {//음악
                     try {
                         media_music_info media_nfo = new media_music_info();
                         media_nfo.Left = this.Left + this.Width / 2 - 150;
@@ -575,7 +575,7 @@ namespace SmartShareDMR {
                             else {
                                 str = duration_info;
                             }
-                            media_nfo.textBox2_duration.Text = str.ToString();
+                            media_nfo.textBox2_duration.Text = str;
                         }
 
                         string composer_info = queueList[index].author;
@@ -634,12 +634,12 @@ namespace SmartShareDMR {
                                 // Bitrate is multiplied by 8 and divided by 1000 in integer math,
                                 // so the fraction is truncated. For example, 16000 shows
                                 // "128Kbps". int.Parse throws on non-integer text.
-                                int Num = int.Parse(bitrate_info.ToString());
+                                int Num = int.Parse(bitrate_info);
                                 bitrate_info = (Num * 8 / 1000).ToString() + "Kbps";
                             }
                         }
                         else {
-                            int Num = int.Parse(bitrate_info.ToString());
+                            int Num = int.Parse(bitrate_info);
                             bitrate_info = (Num * 8 / 1000).ToString() + "Kbps";
                         }
                         media_nfo.textBox8_bitrate.Text = bitrate_info;
@@ -663,7 +663,7 @@ namespace SmartShareDMR {
                         string media_uri_info = queueList[index].ContentURL;
                         media_nfo.textBox10_media_info.Text = media_uri_info;
 
-                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", (int)1);
+                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", 1);
                         foreach (Window window in System.Windows.Application.Current.Windows) {
                             if (window is MainWindow) {
                                 if (window.IsActive) {
@@ -682,7 +682,7 @@ namespace SmartShareDMR {
                     }
 
                 }
-                else if (Media_TYPE_value == 2) {//사진
+                else if (Media_TYPE_value == Const_ImageValue) {//사진
                     try {
                         media_photo_info media_nfo = new media_photo_info();
 
@@ -794,7 +794,7 @@ namespace SmartShareDMR {
                         string media_uri_info = queueList[index].ContentURL;
                         media_nfo.textBox6_media_info.Text = media_uri_info;
 
-                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", (int)1);
+                        regedit_io.fctSetReg(ConstFile.REG_Setting, "dmr_media_info", 1);
                         foreach (Window window in System.Windows.Application.Current.Windows) {
                             if (window is MainWindow) {
                                 if (window.IsActive) {

@@ -94,15 +94,15 @@ namespace SmartShareDMR
                 libcontainer.artist = DMC_request_list[i].artist;
                 libcontainer.author = DMC_request_list[i].author;
 
-                if (DMC_request_list[i].type.ToString() == "Video")
+                if (DMC_request_list[i].type == "Video")
                 {
                     libcontainer.type = LibraryObjectType.VideoItem;
                 }
-                else if (DMC_request_list[i].type.ToString() == "Photo")
+                else if (DMC_request_list[i].type == "Photo")
                 {
                     libcontainer.type = LibraryObjectType.ImageItem;
                 }
-                else if (DMC_request_list[i].type.ToString() == "Music")
+                else if (DMC_request_list[i].type == "Music")
                 {
                     libcontainer.type = LibraryObjectType.AudioItem;
                 }
@@ -123,29 +123,29 @@ namespace SmartShareDMR
             this.Control_bottom.set_next_prev_btn(this.playlist_listView1.Items.Count, -1); // next, prev button focus event
 
 
-            foreach (LibraryContainer tmpitem in this.playlist_listView1.Items)
+            foreach (LibraryContainer item in this.playlist_listView1.Items)
             {
-                tmpitem.IsChecked = false;
+                item.IsChecked = false;
                 AllCheck.IsChecked = false;
-                tmpitem.FontColor = "0";
+                item.FontColor = "0";
 
                 this.queueList[item_cnt].insertIndex = item_cnt;
                 item_cnt++;
                 // Items whose Type text contains "Image" get an empty duration and add nothing to
                 // sumres.
-                if ((tmpitem.Type).ToString().Contains("Image"))
+                if ((item.Type).ToString().Contains("Image"))
                 {
-                    tmpitem.Duration = "";
+                    item.Duration = "";
                 }
                 else
                 {
                     // Only items with no duration are measured from the file here. A failed lookup
                     // or parse is swallowed and the item adds nothing to the total.
-                    if (tmpitem.duration == "" || tmpitem.duration == null)
+                    if (item.duration == "" || item.duration == null)
                     {
                         try
                         {
-                            String file = tmpitem.ContentURL;
+                            String file = item.ContentURL;
                             String duration_item = fileatt.file_duration(file);
                             if (duration_item != "")
                             {
@@ -162,24 +162,24 @@ namespace SmartShareDMR
                                 {
                                     seconds = duration_item;
                                 }
-                                tmpitem.Duration = duration_item;
+                                item.Duration = duration_item;
                                 if (seconds != "")
                                 {
                                     // Convert.ToDateTime reads the text as a time of day, so a
                                     // value of 24 hours or more fails to parse and the catch skips
                                     // the item.
                                     t = Convert.ToDateTime(seconds);
-                                    double items = t.TimeOfDay.TotalSeconds;
-                                    double ee = t.TimeOfDay.TotalMinutes;
-                                    double jj = t.TimeOfDay.TotalHours;
+                                    double totalSeconds = t.TimeOfDay.TotalSeconds;
+                                    double totalMinutes = t.TimeOfDay.TotalMinutes;
+                                    double totalHours = t.TimeOfDay.TotalHours;
 
                                     // sumres is never reset here, so it keeps adding onto whatever
                                     // total it already holds.
-                                    this.sumres = this.sumres + items;
+                                    this.sumres = this.sumres + totalSeconds;
                                 }
                             }
                             else {
-                                tmpitem.Duration = "0:00:00";
+                                item.Duration = "0:00:00";
                             }
                         }
                         catch
@@ -192,23 +192,23 @@ namespace SmartShareDMR
                         {
                             // This path reads Duration but tests duration, so the two properties
                             // must hold the same value for the total to be right.
-                            int lastIndex = tmpitem.Duration.LastIndexOf('.');
+                            int lastIndex = item.Duration.LastIndexOf('.');
                             if (lastIndex > 0)
                             {
-                                seconds = tmpitem.Duration.Substring(0, lastIndex);
+                                seconds = item.Duration.Substring(0, lastIndex);
                             }
                             else
                             {
-                                seconds = tmpitem.Duration;
+                                seconds = item.Duration;
                             }
                             if (seconds != "")
                             {
                                 t = Convert.ToDateTime(seconds);
-                                double items = t.TimeOfDay.TotalSeconds;
+                                double totalSeconds = t.TimeOfDay.TotalSeconds;
                                 _ = t.TimeOfDay.TotalMinutes;
                                 _ = t.TimeOfDay.TotalHours;
 
-                                this.sumres = this.sumres + items;
+                                this.sumres = this.sumres + totalSeconds;
                             }
                         }
                         catch { }
@@ -271,16 +271,16 @@ namespace SmartShareDMR
                     catch { }
 
                 }
-                m_finalMediaType = 3;
+                m_finalMediaType = Const_VideoValue;
             }
             else if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.ImageItem)
             {
-                m_finalMediaType = 2;
+                m_finalMediaType = Const_ImageValue;
                 this.image_type = 1;
             }
             else if (this.queueList[this.queueList.Count - 1].type == LibraryObjectType.AudioItem)
             {
-                m_finalMediaType = 1;
+                m_finalMediaType = Const_AudioValue;
             }
 
             // The player is sought to 0 and stopped before the new URL is played, so the old item
@@ -294,10 +294,10 @@ namespace SmartShareDMR
 
             try
             {
-                int mrdtmp = m_Player.DoPlay(this.queueList[this.queueList.Count - 1].ContentURL, m_finalMediaType);
+                int play_result = m_Player.DoPlay(this.queueList[this.queueList.Count - 1].ContentURL, m_finalMediaType);
                 // When DoPlay returns 10, the same item is requested once more. Any result from
                 // that second call is ignored.
-                if (mrdtmp == 10)
+                if (play_result == RESULT.NEED_CHECK_STATUS)
                 {
                     m_Player.DoPlay(this.queueList[this.queueList.Count - 1].ContentURL, m_finalMediaType);
                 }
@@ -356,8 +356,8 @@ namespace SmartShareDMR
             MouseEvent.GetCursorPos(out MyPoint nowpn);
             System.Windows.Forms.Cursor.Position = new System.Drawing.Point((int)this.Left, (int)this.Top);
             // 0x0002 and 0x0004 are the Win32 left-button down and up flags for mouse_event.
-            mouse_event(0x0002, 0, 0, 0, 0);
-            mouse_event(0x0004, 0, 0, 0, 0);
+            mouse_event(MOUSEEVENTF_LEFTDOWN, 0, 0, 0, 0);
+            mouse_event(MOUSEEVENTF_LEFTUP, 0, 0, 0, 0);
             System.Windows.Forms.Cursor.Position = new System.Drawing.Point(nowpn.x, nowpn.y);
 
             /////  //for change cursor 

@@ -103,15 +103,15 @@ namespace SmartShareDMR
                     int libType = 0;
                     if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.AudioItem)
                     {
-                        libType = 1;
+                        libType = Const_AudioValue;
                     }
                     else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.ImageItem)
                     {
-                        libType = 2;
+                        libType = Const_ImageValue;
                     }
                     else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.VideoItem)
                     {
-                        libType = 3;
+                        libType = Const_VideoValue;
        
                         // A video with a subtitle path starts the background download through
                         // bworker. RunWorkerAsync throws if the worker is still busy, and that
@@ -157,7 +157,7 @@ namespace SmartShareDMR
 
                     // If DoPlay returns 10, the same call is tried exactly once more. The result
                     // of the second attempt is not checked.
-                    if (10 == m_Player.DoPlay(queueList[Playlist_right_menu_index].ContentURL, libType))
+                    if (RESULT.NEED_CHECK_STATUS == m_Player.DoPlay(queueList[Playlist_right_menu_index].ContentURL, libType))
                     {
                         m_Player.DoPlay(queueList[Playlist_right_menu_index].ContentURL, libType);
                     }
@@ -206,15 +206,15 @@ namespace SmartShareDMR
                     int libType = 0;
                     if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.AudioItem)
                     {
-                        libType = 1;
+                        libType = Const_AudioValue;
                     }
                     else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.ImageItem)
                     {
-                        libType = 2;
+                        libType = Const_ImageValue;
                     }
                     else if (queueList[Playlist_right_menu_index].Type == LibraryObjectType.VideoItem)
                     {
-                        libType = 3;
+                        libType = Const_VideoValue;
                         // As in Play, opening info on a video with subtitles also starts the
                         // subtitle download through the shared bworker.
                         if (queueList[Playlist_right_menu_index].subTitlePath != null)
@@ -234,7 +234,7 @@ namespace SmartShareDMR
 
                     // Each media type opens its own modal details dialog. An unknown type (libType
                     // 0) opens nothing.
-                    if (libType == 3)
+                    if (libType == Const_VideoValue)
                     {
                         try
                         {
@@ -367,7 +367,7 @@ namespace SmartShareDMR
                                 {
                                     ww_str = wv_duration;
                                 }
-                                pw.textBox_duration.Text = ww_str.ToString();
+                                pw.textBox_duration.Text = ww_str;
                             }
 
                             var wv_resolution = queueList[i].Resolution;
@@ -438,7 +438,7 @@ namespace SmartShareDMR
                         {
                         }
                     }
-                    else if (libType == 1)
+                    else if (libType == Const_AudioValue)
                     {
                         try
                         {
@@ -571,7 +571,7 @@ namespace SmartShareDMR
                                 {
                                     wa_str = wa_duration;
                                 }
-                                pw.textBox2_duration.Text = wa_str.ToString();
+                                pw.textBox2_duration.Text = wa_str;
                             }
 
                             var wa_composer = queueList[i].author;
@@ -622,7 +622,7 @@ namespace SmartShareDMR
                                 // example, 16000 becomes 128Kbps. Integer division drops any
                                 // fraction, and text that is not an integer throws into the
                                 // swallowing catch.
-                                var bit = int.Parse(wa_bitratw.ToString());
+                                var bit = int.Parse(wa_bitratw);
                                 wa_bitratw = (bit * 8 / 1000).ToString() + "Kbps";
                             }
                             pw.textBox8_bitrate.Text = wa_bitratw;
@@ -665,7 +665,7 @@ namespace SmartShareDMR
                         }
 
                     }
-                    else if (libType == 2)
+                    else if (libType == Const_ImageValue)
                     {
                         try
                         {

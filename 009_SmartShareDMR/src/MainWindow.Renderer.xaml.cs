@@ -254,7 +254,7 @@ namespace SmartShareDMR
                 case PlayerState.PlayerState_PLAYING:
                     // The PLAYING state is acted on only when the service accepts the transport
                     // change and returns 0.
-                    if (m_DMRServiceCtrl.SetChangedStateTransport(2) == 0)
+                    if (m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PLAYING) == 0)
                     {
                         LOG.write("PlayerStateChange PLAYING", "PLAYING");
                         PlayerStateChange_check = false;
@@ -286,7 +286,7 @@ namespace SmartShareDMR
                         if (play_To_stop_check == 1)
                         {
                             play_to_check_start = false;
-                            m_DMRServiceCtrl.TransportState = 1;
+                            m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.STOPPED;
                         }
                         else
                         {
@@ -374,7 +374,7 @@ namespace SmartShareDMR
         {
             string str_uri = new string(uri);
             string meatdata_value = new string(metadata);
-            m_DMRServiceCtrl.TransportState = 2;
+            m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.PLAYING;
 
             return 0;
         }
@@ -397,7 +397,7 @@ namespace SmartShareDMR
 
             try
             {
-                m_DMRServiceCtrl.TransportState = 3;
+                m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.TRANSITIONING;
                 this.Dispatcher.Invoke(DispatcherPriority.Normal,
                 new ThisDelegate(
                 delegate
@@ -428,8 +428,8 @@ namespace SmartShareDMR
                     // These are the Win32 left-button down and up flags. They send a click at the
                     // window's top-left corner so the window takes the foreground when playback
                     // starts. The cursor is then put back where it was.
-                    mouse_event(0x0002, 0, 0, 0, 0);
-                    mouse_event(0x0004, 0, 0, 0, 0);
+                    mouse_event(MOUSEEVENTF_LEFTDOWN, 0, 0, 0, 0);
+                    mouse_event(MOUSEEVENTF_LEFTUP, 0, 0, 0, 0);
                     System.Windows.Forms.Cursor.Position = new System.Drawing.Point(myPoint.x, myPoint.y);
 
                     this.Focus();
@@ -451,7 +451,7 @@ namespace SmartShareDMR
                     // Play and resume arrive through the same call. A position label still at
                     // "0:00:00" is taken to mean nothing is under way, so a new play starts. Any
                     // other value resumes the paused item further down.
-                    if (label_position.Content.ToString() == "0:00:00".ToString())
+                    if (label_position.Content.ToString() == "0:00:00")
                     {
                         play_check = true;
                     }
@@ -475,7 +475,7 @@ namespace SmartShareDMR
                     // plays it.
                     if (Last_playURL != str_uri)
                     {
-                        m_DMRServiceCtrl.TransportState = 3;
+                        m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.TRANSITIONING;
                         int media_type = 0;
                         if (str_meatadata.Length > 0)
                         {
@@ -545,7 +545,7 @@ namespace SmartShareDMR
                             Matadata_value_check = true;
 
                             metadata_list = EncodingTxt.stringTitle_parsing(str_meatadata, media_type);
-                            LOG.write("Renderer_Play Play To meta data", str_meatadata.ToString());
+                            LOG.write("Renderer_Play Play To meta data", str_meatadata);
                             this.Dispatcher.Invoke(DispatcherPriority.Normal,
                             new ThisDelegate(
                             delegate
@@ -672,7 +672,7 @@ namespace SmartShareDMR
                                     }
                                 }
 
-                                int hour = 0;
+                                int totalSeconds = 0;
                                 string result = "";
 
                                 // Fractional seconds are dropped before the total is converted.
@@ -680,8 +680,8 @@ namespace SmartShareDMR
                                 // duration_info.
                                 sumres = Math.Truncate(sumres);
 
-                                hour = Convert.ToInt32(System.Math.Abs(sumres));
-                                result = this.system_io.duration_info(hour);
+                                totalSeconds = Convert.ToInt32(System.Math.Abs(sumres));
+                                result = this.system_io.duration_info(totalSeconds);
 
                                 // The newest entry is the last one in the queue. It alone gets
                                 // FontColor "2" and is selected and scrolled into view, while the
@@ -705,7 +705,7 @@ namespace SmartShareDMR
                             Matadata_value_check = false;
                         }
 
-                        LOG.write("Renderer_Play Play To str_uri", str_uri.ToString());
+                        LOG.write("Renderer_Play Play To str_uri", str_uri);
 
                         Last_playURL = str_uri;
                         Last_mediaType = media_type;
@@ -717,7 +717,7 @@ namespace SmartShareDMR
                         }
                         // A return value of 10 from DoPlay is answered with one stop and one
                         // retry. Other return values are left as they are.
-                        if (10 == m_Player.DoPlay(str_uri + "?WMHME=1", media_type))
+                        if (RESULT.NEED_CHECK_STATUS == m_Player.DoPlay(str_uri + "?WMHME=1", media_type))
                         {
                             m_Player.DoStop();
                             m_Player.DoPlay(str_uri + "?WMHME=1", media_type);
@@ -736,7 +736,7 @@ namespace SmartShareDMR
                         this.regedit_io.fctSetReg(@"GALRALIO\SELSALIO Smart Share", "set_control_btn", 1);
                         Control_bottom.control_btn = 1;
 
-                        m_DMRServiceCtrl.TransportState = 3;
+                        m_DMRServiceCtrl.TransportState = TRANSPORT_STATE.TRANSITIONING;
 
                         m_Player.DoPlay(
                             Last_playURL + "?WMHME=1",
@@ -860,15 +860,15 @@ namespace SmartShareDMR
                             Libitem.duration = "0:00:00";
                         }
 
-                        if (DMC_request_list[i].type.ToString() == "Video")
+                        if (DMC_request_list[i].type == "Video")
                         {
                             Libitem.type = libDragType.LibraryObjectType.VideoItem;
                         }
-                        else if (DMC_request_list[i].type.ToString() == "Photo")
+                        else if (DMC_request_list[i].type == "Photo")
                         {
                             Libitem.type = libDragType.LibraryObjectType.ImageItem;
                         }
-                        else if (DMC_request_list[i].type.ToString() == "Music")
+                        else if (DMC_request_list[i].type == "Music")
                         {
                             Libitem.type = libDragType.LibraryObjectType.AudioItem;
                         }
@@ -890,11 +890,11 @@ namespace SmartShareDMR
                 double duration;
                 double sumres_V = 0;
                 sumres = 0;
-                foreach (LibraryContainer item1 in playlist_listView1.Items)
+                foreach (LibraryContainer item in playlist_listView1.Items)
                 {
-                    item1.IsChecked = false;
+                    item.IsChecked = false;
                     AllCheck.IsChecked = false;
-                    item1.FontColor = "0";
+                    item.FontColor = "0";
                     queueList[my_index].insertIndex = my_index;
                     my_index++;
                     
@@ -902,18 +902,18 @@ namespace SmartShareDMR
                     {
                         // Picture entries have their duration cleared, so they add nothing to the
                         // total running time.
-                        if (item1.Type.ToString().Contains("Image"))
+                        if (item.Type.ToString().Contains("Image"))
                         {
-                            item1.Duration = "";
+                            item.Duration = "";
                         }
-                        lastCount = item1.Duration.LastIndexOf('.');
+                        lastCount = item.Duration.LastIndexOf('.');
                         if (lastCount > 0)
                         {
-                            reader = item1.Duration.Substring(0, lastCount);
+                            reader = item.Duration.Substring(0, lastCount);
                         }
                         else
                         {
-                            reader = item1.Duration;
+                            reader = item.Duration;
                         }
                         if (reader != "")
                         {
@@ -942,12 +942,12 @@ namespace SmartShareDMR
 
                 main_title.Text = queueList[0].Title;
 
-                int hour = 0;
+                int totalSeconds = 0;
                 string result = "";
                 sumres = Math.Truncate(sumres);
 
-                hour = Convert.ToInt32(System.Math.Abs(sumres));
-                result = this.system_io.duration_info(hour);
+                totalSeconds = Convert.ToInt32(System.Math.Abs(sumres));
+                result = this.system_io.duration_info(totalSeconds);
 
                 playlist_listView1.SelectedIndex = 0;
                 playlist_listView1.ScrollIntoView(playlist_listView1.SelectedItem);
@@ -1010,7 +1010,7 @@ namespace SmartShareDMR
 
                 // Both branches call DoPlay again, so the first entry is always asked to play
                 // twice.
-                if (10 == m_Player.DoPlay(
+                if (RESULT.NEED_CHECK_STATUS == m_Player.DoPlay(
                     queueList[0].ContentURL,
                     mein_mediaType))
                 {
@@ -1083,8 +1083,8 @@ namespace SmartShareDMR
                 System.Windows.Forms.Cursor.Position = new System.Drawing.Point((int)this.Left, (int)this.Top);
                 // This is the same click-to-front step as in Renderer_Play: the cursor is saved,
                 // the window corner is clicked, and the cursor is restored.
-                mouse_event(0x0002, 0, 0, 0, 0);
-                mouse_event(0x0004, 0, 0, 0, 0);
+                mouse_event(MOUSEEVENTF_LEFTDOWN, 0, 0, 0, 0);
+                mouse_event(MOUSEEVENTF_LEFTUP, 0, 0, 0, 0);
                 System.Windows.Forms.Cursor.Position = new System.Drawing.Point(myPoint.x, myPoint.y);
 
                 Activate();

@@ -86,17 +86,17 @@ namespace SmartShareDMR
 
                         // A type other than Video, Photo or Music leaves libraryContainer.type at
                         // its default value.
-                        if (DMC_request_list[i].type.ToString() == "Video")
+                        if (DMC_request_list[i].type == "Video")
                         {
 
                             libraryContainer.type = LibraryObjectType.VideoItem;
                         }
-                        else if (DMC_request_list[i].type.ToString() == "Photo")
+                        else if (DMC_request_list[i].type == "Photo")
                         {
 
                             libraryContainer.type = LibraryObjectType.ImageItem;
                         }
-                        else if (DMC_request_list[i].type.ToString() == "Music")
+                        else if (DMC_request_list[i].type == "Music")
                         {
 
                             libraryContainer.type = LibraryObjectType.AudioItem;
@@ -276,7 +276,7 @@ namespace SmartShareDMR
                     // After resume the player is always paused and the controller is told state 4,
                     // so playback never restarts on its own after sleep.
                     m_Player.DoPause();
-                    m_DMRServiceCtrl.SetChangedStateTransport(4);//pause
+                    m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.PAUSED_PLAYBACK);//pause
                     image_pause_btn.Visibility = Visibility.Hidden;
                     image_play_btn.Visibility = Visibility.Visible;
 
@@ -303,7 +303,7 @@ namespace SmartShareDMR
            
             // The log is cleared on each start before anything is written.
             LOG.delete();
-            LOG.write("this.Title", Title.ToString());
+            LOG.write("this.Title", Title);
    
 
             LOG.write("dual_screen_width", dual_screen_width.ToString());
@@ -519,7 +519,7 @@ namespace SmartShareDMR
 
                         m_Player.DoStop();
 
-                        m_DMRServiceCtrl.SetChangedStateTransport(1);//stop
+                        m_DMRServiceCtrl.SetChangedStateTransport(TRANSPORT_STATE.STOPPED);//stop
                         play_to_check_start = false;
                         if (play_To_stop_check == 0)
                         {
@@ -539,9 +539,9 @@ namespace SmartShareDMR
                         host_mousermove_load.Visibility = Visibility.Hidden;
 
 
-                        int currentouble = (int)m_Player.Position;
-                        slider_seek_video.Value = currentouble;
-                        label_position.Content = system_io.duration_info(currentouble);
+                        int currentTime = (int)m_Player.Position;
+                        slider_seek_video.Value = currentTime;
+                        label_position.Content = system_io.duration_info(currentTime);
 
                         // A duration of zero or less keeps the previous slider maximum, avoiding a
                         // zero-length bar while media is still opening.
@@ -553,7 +553,7 @@ namespace SmartShareDMR
                         if (image_type == 1)
                         {
 
-                            wpf_slider_value = currentouble;
+                            wpf_slider_value = currentTime;
                             Control_bottom.postion = wpf_slider_value;
                         }
                         else
@@ -561,13 +561,13 @@ namespace SmartShareDMR
 
                             if ((int)m_Player.Duration <= 0)
                             {
-                                wpf_slider_value = currentouble;
+                                wpf_slider_value = currentTime;
                                 Control_bottom.postion = wpf_slider_value;
                                 Control_bottom.duration = 0;
                             }
                             else
                             {
-                                wpf_slider_value = currentouble;
+                                wpf_slider_value = currentTime;
                                 Control_bottom.postion = wpf_slider_value;
                              
                             }
@@ -643,10 +643,10 @@ namespace SmartShareDMR
             }
             else if (e.newState == 8)
             {
-                int set_volume = regedit_io.fctGetReg("GALRALIO\\SELSALIO Smart Share", "dmr_video_value", 10);
+                int set_seek = regedit_io.fctGetReg("GALRALIO\\SELSALIO Smart Share", "dmr_video_value", 10);
                 // The seek target comes from the registry value written by the fullscreen control,
                 // cast to uint.
-                m_Player.DoSeek((uint)set_volume);
+                m_Player.DoSeek((uint)set_seek);
             }
         }
         private void event_top(FullscreenUser.UserControl_view_top.EventStatebtn e)
@@ -711,15 +711,15 @@ namespace SmartShareDMR
                                 Currentlib = lc;
                                 if (lc.type == LibraryObjectType.VideoItem)
                                 {
-                                    Media_TYPE_value = 3;
+                                    Media_TYPE_value = Const_VideoValue;
                                 }
                                 else if (lc.type == LibraryObjectType.ImageItem)
                                 {
-                                    Media_TYPE_value = 2;
+                                    Media_TYPE_value = Const_ImageValue;
                                 }
                                 else if (lc.type == LibraryObjectType.AudioItem)
                                 {
-                                    Media_TYPE_value = 1;
+                                    Media_TYPE_value = Const_AudioValue;
                                 }
                             }
 
@@ -762,8 +762,8 @@ namespace SmartShareDMR
                         }
                         else
                         {
-                            smartshare_error(e.errorDescription.ToString());
-                            LOG.write("Smart Share Error", e.errorDescription.ToString());
+                            smartshare_error(e.errorDescription);
+                            LOG.write("Smart Share Error", e.errorDescription);
                         }
 
                         play_to_check_start = false;
@@ -796,10 +796,9 @@ namespace SmartShareDMR
 
                 sumres = 0;
 
-                IntPtr param = wParam;
                 // wParam carries the command code; parsing its text gives the numeric code for the
                 // switch.
-                int RemoconKey = int.Parse(param.ToString());
+                int RemoconKey = int.Parse(wParam.ToString());
                 switch (RemoconKey)
                 {
                     case 701: // PlayContent(from local controller.. )
@@ -876,17 +875,17 @@ namespace SmartShareDMR
                                     libraryContainer.author = DMC_request_list[i].author;
 
 
-                                    if (DMC_request_list[i].type.ToString() == "Video")
+                                    if (DMC_request_list[i].type == "Video")
                                     {
 
                                         libraryContainer.type = LibraryObjectType.VideoItem;
                                     }
-                                    else if (DMC_request_list[i].type.ToString() == "Photo")
+                                    else if (DMC_request_list[i].type == "Photo")
                                     {
 
                                         libraryContainer.type = LibraryObjectType.ImageItem;
                                     }
-                                    else if (DMC_request_list[i].type.ToString() == "Music")
+                                    else if (DMC_request_list[i].type == "Music")
                                     {
 
                                         libraryContainer.type = LibraryObjectType.AudioItem;
@@ -1039,11 +1038,11 @@ namespace SmartShareDMR
                                                 bworker.RunWorkerAsync();
                                             }
                                         }
-                                        mediaType = 3;
+                                        mediaType = Const_VideoValue;
                                     }
                                     else if (queueList[0].type == LibraryObjectType.ImageItem)
                                     {
-                                        mediaType = 2;
+                                        mediaType = Const_ImageValue;
                                         // image_type = 1 switches dispatchTimer_Tick to the fixed
                                         // photo timeline.
                                         image_type = 1;
@@ -1051,7 +1050,7 @@ namespace SmartShareDMR
                                     else if (queueList[0].type == LibraryObjectType.AudioItem)
                                     {
 
-                                        mediaType = 1;
+                                        mediaType = Const_AudioValue;
                                     }
 
 
@@ -1071,7 +1070,7 @@ namespace SmartShareDMR
 
                                     // Both branches play again, so DoPlay is always called twice
                                     // here.
-                                    if (rt_value == 10)//argument waring
+                                    if (rt_value == RESULT.NEED_CHECK_STATUS)//argument waring
                                     {
                                         m_Player.DoPlay(queueList[0].ContentURL, mediaType);
                                     }
@@ -1274,7 +1273,7 @@ namespace SmartShareDMR
         {
 
             // Like the other workers, the real work runs on the UI thread through the dispatcher.
-            this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThisDelegate(aa));
+            this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThisDelegate(DMRREQ_PLAYCONTENT));
         }
 
         private void DMRREQ_PLAYCONTENT_BW_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
