@@ -288,9 +288,9 @@ namespace Evravel
         public void ServerSearchComplete()
         {
             // Arrays are sized under the lock, so a server added meanwhile cannot overflow them.
-            string[] tt1;
-            string[] tt2;
-            string[] tt3;
+            string[] originalUniqueDeviceNameList;
+            string[] nameList;
+            string[] ipList;
             try
             {
                 if (Daemon.Req_MainShowing)
@@ -307,19 +307,19 @@ namespace Evravel
                     serverCount = 0;
                     lock (Servers)
                     {
-                        tt1 = new string[Servers.Count];
-                        tt2 = new string[Servers.Count];
-                        tt3 = new string[Servers.Count];
+                        originalUniqueDeviceNameList = new string[Servers.Count];
+                        nameList = new string[Servers.Count];
+                        ipList = new string[Servers.Count];
                         foreach (Server i in Servers)
                         {
-                            tt1[serverCount] = i.UniqueDeviceName;
-                            tt2[serverCount] = i.Name;
-                            tt3[serverCount] = i.IPAddress.ToString();
+                            originalUniqueDeviceNameList[serverCount] = i.UniqueDeviceName;
+                            nameList[serverCount] = i.Name;
+                            ipList[serverCount] = i.IPAddress.ToString();
                             serverCount++;
                         }
                     }
 
-                    if (UserSettings.Instance.verifyDMSList(tt1) == true)
+                    if (UserSettings.Instance.verifyDMSList(originalUniqueDeviceNameList) == true)
                     {
                         FileLogger.Instance.Log(LogLevel.ERROR, "[background] Cache Exist = Stopped");
                         TimerStateus = false;
@@ -335,7 +335,7 @@ namespace Evravel
                         FileLogger.Instance.Log(LogLevel.ERROR, "[background] Cache Not Exist = Aggregation");
                         // Saves identifier, name and address arrays in the same order for the next
                         // cache check.
-                        UserSettings.Instance.saveDMSLIST(tt1, tt2, tt3); 
+                        UserSettings.Instance.saveDMSLIST(originalUniqueDeviceNameList, nameList, ipList); 
                     }
 
                     // The runner is started only when the list changed.

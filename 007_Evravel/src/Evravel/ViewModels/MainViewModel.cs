@@ -2407,21 +2407,21 @@ namespace Evravel.ViewModels
 					};
 					this.createLibraryXmlRunner.Start();
 				}
-				string[] name = new string[this.Servers.Count];
-				string[] strArrays = new string[this.Servers.Count];
+				string[] uniqueDeviceNames = new string[this.Servers.Count];
+				string[] names = new string[this.Servers.Count];
 				string[] ipAddresses = new string[this.Servers.Count];
 				lock (this.Servers)
 				{
 					int num = 0;
 					foreach (Server _server in this._servers)
 					{
-						name[num] = _server.UniqueDeviceName;
-						strArrays[num] = _server.Name;
+						uniqueDeviceNames[num] = _server.UniqueDeviceName;
+						names[num] = _server.Name;
 						ipAddresses[num] = _server.IPAddress.ToString();
 						num++;
 					}
 				}
-				UserSettings.Instance.saveDMSLIST(name, strArrays, ipAddresses);
+				UserSettings.Instance.saveDMSLIST(uniqueDeviceNames, names, ipAddresses);
 			}
 			catch
 			{
