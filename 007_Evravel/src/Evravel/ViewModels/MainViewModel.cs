@@ -1019,10 +1019,10 @@ namespace Evravel.ViewModels
 				this.RefreshRenderer(true);
 			};
 			timer.Start();
-			this.dmrvm._dmrView.DMRItemMouseEnter += new Evravel.Views.DMRItemMouseEvent((bool e) => {
+			this.dmrvm._dmrView.DMRItemMouseEnter += new Evravel.Views.DMRItemMouseEvent((bool isMouseOver) => {
 				if (this.cvm.ContentViewWin != null)
 				{
-					this.cvm.ContentViewWin.text_DmrMouseOver_StateChanged(e);
+					this.cvm.ContentViewWin.text_DmrMouseOver_StateChanged(isMouseOver);
 				}
 			});
 			try
@@ -1192,7 +1192,7 @@ namespace Evravel.ViewModels
 				// 2-second tick after restarting RefreshUITimer.
 				int num1 = -1;
 				dispatcherTimer.Interval = new TimeSpan(0, 0, 2);
-				dispatcherTimer.Tick += (object e, EventArgs s) => {
+				dispatcherTimer.Tick += (object s, EventArgs e) => {
 					this.RefreshUITimer.Start();
 					if (num1 != -1)
 					{
@@ -3464,41 +3464,41 @@ namespace Evravel.ViewModels
 		/// </summary>
 		public void SetError(StandardError eCode)
 		{
-			string item = (string)ResourceDictionaryUtil.Resources["ErrorText_Generic"];
+			string errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Generic"];
 			switch (eCode)
 			{
 				case StandardError.SE_PLAY:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Play"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Play"];
 					break;
 				}
 				case StandardError.SE_PAUSE:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Pause"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Pause"];
 					break;
 				}
 				case StandardError.SE_STOP:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Stop"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Stop"];
 					break;
 				}
 				case StandardError.SE_SEEK:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Seek"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Seek"];
 					break;
 				}
 				case StandardError.SE_SETVOLUME:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Volume"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Volume"];
 					break;
 				}
 				case StandardError.SE_INVALID_FORMAT:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Format"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Format"];
 					break;
 				}
 			}
-			this.InformationErrorViewModel = new InformationErrorViewModel(item);
+			this.InformationErrorViewModel = new InformationErrorViewModel(errorMessage);
 		}
 
 		public void PlaySound(Stream path)
