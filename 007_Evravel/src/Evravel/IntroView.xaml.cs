@@ -127,7 +127,7 @@ namespace Evravel
         {
             try
             {
-                string TestValue = string.Empty;
+                string onceWizardRun = string.Empty;
                 RegistryKey Regkey = Registry.CurrentUser;
                 Regkey = Regkey.OpenSubKey(@"Software\GALRALIO\SELSALIO Media EvraVel\Parameters", false);
 
@@ -138,10 +138,10 @@ namespace Evravel
 
                 if (Regkey.GetValue("OnceWizardRun") != null)
                 {
-                    TestValue = Regkey.GetValue("OnceWizardRun").ToString();
+                    onceWizardRun = Regkey.GetValue("OnceWizardRun").ToString();
                 }
 
-                if (TestValue == "1")
+                if (onceWizardRun == "1")
                 {
                     return true;
                 }
@@ -221,10 +221,10 @@ namespace Evravel
             try
             {
                 bool isExitApplication = false;
-                System.Diagnostics.Process[] Daemonpro = System.Diagnostics.Process.GetProcessesByName("EvravelDaemon");
-                foreach (System.Diagnostics.Process Daemon in Daemonpro)
+                System.Diagnostics.Process[] daemonProcesses = System.Diagnostics.Process.GetProcessesByName("EvravelDaemon");
+                foreach (System.Diagnostics.Process daemonProcess in daemonProcesses)
                 {
-                    if (System.Diagnostics.Process.GetCurrentProcess().SessionId == Daemon.SessionId)
+                    if (System.Diagnostics.Process.GetCurrentProcess().SessionId == daemonProcess.SessionId)
                     {
                         isExitApplication = true;
                         break;

@@ -129,9 +129,9 @@ namespace Evravel
         {
             if (!IsOnline)
             {
-                CannotNetworkUserControl naotvc = new CannotNetworkUserControl();
-                naotvc.networkFailConfirmButton.Click += new RoutedEventHandler(networkFailConfirmButton_Click);
-                ShowMessageBox.Children.Add(naotvc);
+                CannotNetworkUserControl cannotNetworkControl = new CannotNetworkUserControl();
+                cannotNetworkControl.networkFailConfirmButton.Click += new RoutedEventHandler(networkFailConfirmButton_Click);
+                ShowMessageBox.Children.Add(cannotNetworkControl);
             }
         }
 
