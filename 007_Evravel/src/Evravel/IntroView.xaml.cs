@@ -69,7 +69,7 @@ namespace Evravel
                     }
                 }  
     
-                Daemon.Instance.SetStringValue0();
+                Daemon.Instance.ClearBackAggregation();
 
                 // Shutdown is only requested here, so the constructor still goes on and starts the
                 // daemon below.

@@ -19,7 +19,7 @@ namespace Evravel.ViewUtils
         }
 
         /// <summary>
-        /// A background aggregation was asked for; it is cleared by SetStringValue0 once handled.
+        /// A background aggregation was asked for; it is cleared by ClearBackAggregation once handled.
         /// </summary>
         public static bool BackAggregation = false;
 
@@ -33,7 +33,7 @@ namespace Evravel.ViewUtils
         /// </summary>
         public static EventWaitHandle isBackWindowCloseEvent = new EventWaitHandle(false, EventResetMode.AutoReset);
 
-        public void SetStringValue0()
+        public void ClearBackAggregation()
         {
             BackAggregation = false;
         }
