@@ -132,24 +132,24 @@ namespace Evravel.Wizard
             // resource, so the label and this check must stay in step.
             if ((DataContext as WizardViewModel).ButtonNextAndComplete == SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString())
             {
-                bool BonusCheck = false;
-                bool BonusCheck_EndMark = false;
+                bool settingIsSet = false;
+                bool stepDone = false;
                 switch (StartMainPage)
                 {
                     case 0:
                         #region === DMS ===
-                        BonusCheck = csCommon.isSetDMSSetting();
-                        Logger.Log(LogLevel.Info, "Wizard: Auto Setting Check- DMSSettingValue=" + csCommon.DMSSettingValue + ",isSetDMSSetting()=" + BonusCheck.ToString());
+                        settingIsSet = csCommon.isSetDMSSetting();
+                        Logger.Log(LogLevel.Info, "Wizard: Auto Setting Check- DMSSettingValue=" + csCommon.DMSSettingValue + ",isSetDMSSetting()=" + settingIsSet.ToString());
 
                         // If the user chose not to enable the feature, there is nothing to verify,
                         // so finishing counts as done.
                         if (csCommon.DMSSettingValue == false)
                         {
-                            BonusCheck_EndMark = true;
+                            stepDone = true;
                         }
                         else
                         {
-                            BonusCheck_EndMark = BonusCheck;
+                            stepDone = settingIsSet;
                         }
                         #endregion
                         break;
@@ -169,45 +169,45 @@ namespace Evravel.Wizard
                             catch (Exception) { }
                         }
 
-                        BonusCheck = csCommon.isSetDMRSetting();
-                        Logger.Log(LogLevel.Info, "Wizard: Auto Setting Check- DMRSettingValue=" + csCommon.DMRSettingValue + ",isSetDMRSetting()=" + BonusCheck.ToString());
+                        settingIsSet = csCommon.isSetDMRSetting();
+                        Logger.Log(LogLevel.Info, "Wizard: Auto Setting Check- DMRSettingValue=" + csCommon.DMRSettingValue + ",isSetDMRSetting()=" + settingIsSet.ToString());
 
                         if (csCommon.DMRSettingValue == false)
                         {
-                            BonusCheck_EndMark = true;
+                            stepDone = true;
                         }
                         else
                         {
-                            BonusCheck_EndMark = BonusCheck;
+                            stepDone = settingIsSet;
                         }
                         #endregion
                         break;
                     case 2:
                         #region === ST ===
-                        BonusCheck = csCommon.isSetSTSetting();
-                        Logger.Log(LogLevel.Info, "Wizard: Auto Setting Check- STSettingValue=" + csCommon.STSettingValue + ",isSetSTSetting()=" + BonusCheck.ToString() + ", hg.IsMember()=" + hg.IsMember().ToString());
+                        settingIsSet = csCommon.isSetSTSetting();
+                        Logger.Log(LogLevel.Info, "Wizard: Auto Setting Check- STSettingValue=" + csCommon.STSettingValue + ",isSetSTSetting()=" + settingIsSet.ToString() + ", hg.IsMember()=" + hg.IsMember().ToString());
 
                         if (csCommon.STSettingValue == false)
                         {
-                            BonusCheck_EndMark = true;
+                            stepDone = true;
                         }
-                        else if (BonusCheck && hg.IsMember() == true )
+                        else if (settingIsSet && hg.IsMember() == true )
                         {
-                            BonusCheck_EndMark = true;
+                            stepDone = true;
                         }
                         else
                         {
-                            BonusCheck_EndMark = false;
+                            stepDone = false;
                         }
                         #endregion
                         break;
                     // The finish page always completes.
                     case 3:
-                        BonusCheck_EndMark = true;
+                        stepDone = true;
                         break;
                 }
 
-                if (BonusCheck_EndMark)
+                if (stepDone)
                 {
                     Logger.Log(LogLevel.Info, "Wizard: Check- bHomeGroupCheck=" + bHomeGroupCheck.ToString());
                     // A restart is offered only when homegroup membership changed during this run.
@@ -354,19 +354,19 @@ namespace Evravel.Wizard
         void WebPageConnect()
         {
             #region proxy 서버 체크
-            String notused = String.Empty;
+            String network = String.Empty;
             try
             {            
                 RegistryKey wpad = Registry.CurrentUser;
                 wpad = wpad.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings\Wpad", RegistryKeyPermissionCheck.ReadSubTree);
                 if (wpad != null)
                 {
-                    notused = wpad.GetValue("WpadLastNetwork").ToString();
+                    network = wpad.GetValue("WpadLastNetwork").ToString();
                 }
             }
             catch (Exception) { }
             #endregion
-            if (notused == "")
+            if (network == "")
             {
                 String restartweb = csCommon.GetWebPageURL();
 

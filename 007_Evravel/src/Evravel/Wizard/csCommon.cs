@@ -137,14 +137,14 @@ namespace Evravel
         {
             try
             {
-                object DMRValue;
+                object network;
                 RegistryKey Regkey = Registry.CurrentUser;
                 Regkey = Regkey.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings\Wpad", false);
-                DMRValue = Regkey.GetValue(@"WpadLastNetwork");
+                network = Regkey.GetValue(@"WpadLastNetwork");
 
                 Regkey = Registry.CurrentUser;
                 Regkey = Regkey.OpenSubKey(@"Software\Microsoft\MediaPlayer\Preferences\DMR\PreferredNetworks", false);
-                string first_value = Convert.ToString(Regkey.GetValue(DMRValue.ToString(), "0"));
+                string first_value = Convert.ToString(Regkey.GetValue(network.ToString(), "0"));
 
                 Regkey = Registry.CurrentUser;
                 Regkey = Regkey.OpenSubKey(@"Software\Microsoft\MediaPlayer\Preferences", false);

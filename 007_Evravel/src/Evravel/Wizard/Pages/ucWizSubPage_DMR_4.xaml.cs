@@ -33,14 +33,14 @@ namespace Evravel.Wizard.Pages
             // the text is shown.
             if (File.Exists(csCommon.ImagePath + "w2_3.jpg") == true)
             {
-                ImageSource z = new BitmapImage(new Uri(csCommon.ImagePath + "w2_3.jpg"));
+                ImageSource imgsrc = new BitmapImage(new Uri(csCommon.ImagePath + "w2_3.jpg"));
 
                 // Sizing the Image to the bitmap's own width and height, together with
                 // Stretch="None", keeps the grid row from scaling it.
-                ViewImage.Width = z.Width;
-                ViewImage.Height = z.Height;
+                ViewImage.Width = imgsrc.Width;
+                ViewImage.Height = imgsrc.Height;
 
-                ViewImage.Source = z;
+                ViewImage.Source = imgsrc;
             }
 
             // Resource strings mark line breaks with "@@@", so "A@@@B" shows as two lines.

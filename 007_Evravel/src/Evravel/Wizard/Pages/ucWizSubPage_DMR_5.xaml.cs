@@ -34,14 +34,14 @@ namespace Evravel.Wizard.Pages
             // image row.
             if (File.Exists(csCommon.ImagePath + "w2_4.jpg") == true)
             {
-                ImageSource z = new BitmapImage(new Uri(csCommon.ImagePath + "w2_4.jpg"));
+                ImageSource imgsrc = new BitmapImage(new Uri(csCommon.ImagePath + "w2_4.jpg"));
 
                 // The size comes from the bitmap in device-independent units, so a file saved at a
                 // higher DPI gets a smaller box.
-                ViewImage.Width = z.Width;
-                ViewImage.Height = z.Height;
+                ViewImage.Width = imgsrc.Width;
+                ViewImage.Height = imgsrc.Height;
 
-                ViewImage.Source = z;
+                ViewImage.Source = imgsrc;
             }
 
             // Each "@@@" in the resource string becomes a line break.
