@@ -141,9 +141,9 @@ namespace Evravel
             }
         }
 
-        public void ChangeSelectAllButtonName(bool btnName)
+        public void ChangeSelectAllButtonName(bool selectAll)
         {
-            SelectAllButtonContent = btnName;
+            SelectAllButtonContent = selectAll;
         }
 
         protected void OnSearchContents()
@@ -233,7 +233,7 @@ namespace Evravel
             mainViewModel.RefreshRenderer(true);
         }
 
-        protected void OnToggleSelectDeselectAll(bool btnName)
+        protected void OnToggleSelectDeselectAll(bool selectAll)
         {
             Debug.WriteLine("~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~");
             if (!mainViewModel.ShowNetworkWarining())
@@ -246,7 +246,7 @@ namespace Evravel
             }
             // true selects every visible item and makes the hit list the whole filtered view.
             // false clears both.
-            if (btnName)
+            if (selectAll)
             {
                 ContentsView.SelectAll();
                 ContentViewWin.ContentInfomationVisibleControl();

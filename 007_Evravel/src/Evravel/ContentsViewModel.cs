@@ -916,9 +916,9 @@ namespace Evravel
             }
         }
 
-        public void ChangeSelectAllButtonName(bool btnName)
+        public void ChangeSelectAllButtonName(bool selectAll)
         {
-            SelectAllButtonContent = btnName;
+            SelectAllButtonContent = selectAll;
         }
 
         protected void OnSearchContents()
@@ -986,14 +986,14 @@ namespace Evravel
             mainViewModel.RefreshRenderer(true);
         }
 
-        protected void OnToggleSelectDeselectAll(bool btnName)
+        protected void OnToggleSelectDeselectAll(bool selectAll)
         {
             Debug.WriteLine("~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~");
             if (!mainViewModel.ShowNetworkWarining())
                 return;
             if (OptionProperties.Instance.SoundStatus)
                 mainViewModel.PlaySound(SmartShare.Properties.Resources.Windows_Startup);
-            if (btnName)
+            if (selectAll)
             {
                 ContentsView.SelectAll();
                 ContentViewWin.ContentInfomationVisibleControl();
@@ -2535,15 +2535,15 @@ namespace Evravel
                         // first.
                         this.ContentCollectionView.SortDescriptions.Clear();
 
-                        string ss = SortText(msg);
-                        FileLogger.Instance.Log(LogLevel.DEBUG, "SortHeaderChange : " + ss);
+                        string sortProperty = SortText(msg);
+                        FileLogger.Instance.Log(LogLevel.DEBUG, "SortHeaderChange : " + sortProperty);
                         FileLogger.Instance.Log(LogLevel.DEBUG, "SortHeaderChange : " + Direction);
                         // Direction starts as Descending and only changes when a header is clicked
                         // again.
-                        this.ContentCollectionView.SortDescriptions.Add(new SortDescription(ss, Direction));
+                        this.ContentCollectionView.SortDescriptions.Add(new SortDescription(sortProperty, Direction));
                         // FrameSize gets FrameSize2 as a second key, so items with the same first
                         // value are ordered by the second one.
-                        if (ss.Equals("FrameSize"))
+                        if (sortProperty.Equals("FrameSize"))
                             this.ContentCollectionView.SortDescriptions.Add(new SortDescription("FrameSize2", Direction));
 
                         // The header texts are raised again so the arrow moves to the new sort
@@ -2747,10 +2747,10 @@ namespace Evravel
                 ContentCollectionView.View.MoveCurrentToFirst();
                 do
                 {
-                    LibraryContainer courtContainer = ContentCollectionView.View.CurrentItem as LibraryContainer;       
-                    if (selectedContents.Contains(courtContainer))
+                    LibraryContainer currentContainer = ContentCollectionView.View.CurrentItem as LibraryContainer;       
+                    if (selectedContents.Contains(currentContainer))
                     {
-                        HitResultList.Add(courtContainer);
+                        HitResultList.Add(currentContainer);
                     }
                 } while (ContentCollectionView.View.MoveCurrentToNext());
             }
@@ -2761,9 +2761,9 @@ namespace Evravel
                 ContentCollectionView.View.MoveCurrentToFirst();
                 do
                 {
-                    LibraryContainer courtContainer = ContentCollectionView.View.CurrentItem as LibraryContainer;
-                    if (courtContainer != null)
-                        HitResultList.Add(courtContainer);
+                    LibraryContainer currentContainer = ContentCollectionView.View.CurrentItem as LibraryContainer;
+                    if (currentContainer != null)
+                        HitResultList.Add(currentContainer);
                 } while (ContentCollectionView.View.MoveCurrentToNext());
             }
         }
