@@ -366,7 +366,7 @@ namespace Evravel.ViewModels
                     }
                 }
                 int cur_index = -1;
-                PlayListItem d = CurrentDmr.CurrentPlayItem;
+                PlayListItem back_playItem = CurrentDmr.CurrentPlayItem;
                 for (int i = 0; i < cnt; i++)
                 {
 
@@ -401,9 +401,9 @@ namespace Evravel.ViewModels
                                 cur_index = c - SelectedIndex;
                                 break;
                             }
-                            foreach (PlayListItem d2 in this._queueListBox.SelectedItems)
+                            foreach (PlayListItem item in this._queueListBox.SelectedItems)
                             {
-                                if (d2 == _queueListBox.Items[c])
+                                if (item == _queueListBox.Items[c])
                                 {
                                     SelectedIndex++;
                                     break;
@@ -429,7 +429,7 @@ namespace Evravel.ViewModels
                 {
                     for (int i = 0; i < _queueListBox.Items.Count; i++)
                     {
-                        if (d == (_queueListBox.Items[i] as PlayListItem))
+                        if (back_playItem == (_queueListBox.Items[i] as PlayListItem))
                         {
                             CurrentDmr.CurrentPlayItemIndex = i;
                             break;
@@ -818,7 +818,7 @@ namespace Evravel.ViewModels
             catch { }
         }
 
-        public void ServerFileDelete(string server)
+        public void ServerFileDelete(string serverName)
         {
             try
             {
@@ -826,7 +826,7 @@ namespace Evravel.ViewModels
                 for (int i = _queueListBox.Items.Count - 1; i >= 0; i--)
                 {
                     PlayListItem pli = (_queueListBox.Items[i] as PlayListItem) as PlayListItem;
-                    if (server == pli.LibraryContainer.Server.Name)
+                    if (serverName == pli.LibraryContainer.Server.Name)
                     {
                         this.OnPlaylistItemRemove2(i);
 
@@ -840,7 +840,7 @@ namespace Evravel.ViewModels
             catch { }
         }
 
-        public List<PlayListItem> PlayListItemDisable(string server)
+        public List<PlayListItem> PlayListItemDisable(string serverName)
         {
             try
             {
@@ -852,7 +852,7 @@ namespace Evravel.ViewModels
                 for (int i = 0; i < _queueListBox.Items.Count; i++)
                 {
                     PlayListItem pli = (_queueListBox.Items[i] as PlayListItem) as PlayListItem;
-                    if (server == pli.LibraryContainer.Server.Name)
+                    if (serverName == pli.LibraryContainer.Server.Name)
                     {
                         try
                         {
