@@ -163,22 +163,22 @@ namespace Evravel.ViewUtils
             XmlNodeList rootList = doc.SelectNodes( "root" );
             XmlNodeList folderTable = rootList[0].SelectNodes( "folderTable" );
 
-            bool txtnotequal = false;
+            bool isListed = false;
             foreach( object item in folderTable )
             {
                 foreach( object item2 in (XmlElement)item )
                 {
                     // Exact string match, so "C:\Music" and "C:\Music\" count as different
-                    // folders. txtnotequal is set when the path is already listed.
+                    // folders. isListed is set when the path is already listed.
                     if( ( (XmlElement)item2 ).InnerText == path )
                     {
-                        txtnotequal = true;
+                        isListed = true;
                         break;
                     }
                 }
             }
 
-            if( !txtnotequal )
+            if( !isListed )
             {
                 XmlElement folder;
                 XmlNode root = doc.SelectSingleNode( "root/folderTable" );
@@ -193,7 +193,7 @@ namespace Evravel.ViewUtils
             }
 
             // True only when the path was appended and saved.
-            return !txtnotequal;
+            return !isListed;
         }
 
         public static void RemoveFolder( string path )
