@@ -271,7 +271,7 @@ namespace Evravel.ViewModels
 		{
 			if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 			{
-				this.PlaySound((Stream)SmartShare.Properties.Resources.Windows_Startup);
+				this.PlaySound(SmartShare.Properties.Resources.Windows_Startup);
 			}
 			if (this.optionWindowStart)
 			{
@@ -329,7 +329,7 @@ namespace Evravel.ViewModels
 		{
 			if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 			{
-				this.PlaySound((Stream)SmartShare.Properties.Resources.Windows_Startup);
+				this.PlaySound(SmartShare.Properties.Resources.Windows_Startup);
 			}
 			try
 			{
@@ -609,7 +609,7 @@ namespace Evravel.ViewModels
 								// Photo and music sizes are parsed as Int32. A size above
 								// 2147483647 throws and is left out of the total. Movie sizes are
 								// parsed as double.
-								num1 = num1 + (double)int.Parse(libraryContainer.Size);
+								num1 = num1 + int.Parse(libraryContainer.Size);
 							}
 							catch
 							{
@@ -654,7 +654,7 @@ namespace Evravel.ViewModels
 						}
 						try
 						{
-							num2 = num2 + (double)int.Parse(selectedItem1.Size);
+							num2 = num2 + int.Parse(selectedItem1.Size);
 						}
 						catch
 						{
@@ -998,7 +998,7 @@ namespace Evravel.ViewModels
 			SystemEvents.PowerModeChanged += new PowerModeChangedEventHandler(this.ChangeSystemMode);
 			if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 			{
-				this.PlaySound((Stream)SmartShare.Properties.Resources._4pagechange);
+				this.PlaySound(SmartShare.Properties.Resources._4pagechange);
 			}
 			this.MovieViewType = Evravel.ViewUtils.OptionProperties.Instance.MovieViewType;
 			this.PhotoViewType = Evravel.ViewUtils.OptionProperties.Instance.PhotoViewType;
@@ -2095,7 +2095,7 @@ namespace Evravel.ViewModels
 							}
 							if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 							{
-								this.PlaySound((Stream)SmartShare.Properties.Resources.Windows_Hardware_Remove);
+								this.PlaySound(SmartShare.Properties.Resources.Windows_Hardware_Remove);
 							}
 						}
 					}
@@ -2155,7 +2155,7 @@ namespace Evravel.ViewModels
 								}
 								if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 								{
-									this.PlaySound((Stream)SmartShare.Properties.Resources.Windows_Hardware_Remove);
+									this.PlaySound(SmartShare.Properties.Resources.Windows_Hardware_Remove);
 								}
 							}
 						}
@@ -2643,7 +2643,7 @@ namespace Evravel.ViewModels
 				// num holds the index last handled, so a server is started only once per cursor
 				// value.
 				int num = -1;
-				while (this.serverCount < (int)serverArr.Length)
+				while (this.serverCount < serverArr.Length)
 				{
 					// An abort returns straight away and skips the cleanup below. Setting the
 					// event first releases anything still waiting in WaitOne.
@@ -2664,7 +2664,7 @@ namespace Evravel.ViewModels
 						try
 						{
 							num = this.serverCount;
-							if (this.serverCount >= (int)serverArr.Length)
+							if (this.serverCount >= serverArr.Length)
 							{
 								this.isAggregationCompletedEvent.Set();
 								break;
@@ -2773,7 +2773,7 @@ namespace Evravel.ViewModels
 		{
 			Control control = new Control()
 			{
-				MinWidth = (double)0
+				MinWidth = 0
 			};
 			this.cvm.Progressbar.Visibility = Visibility.Hidden;
 		}
@@ -3096,7 +3096,7 @@ namespace Evravel.ViewModels
 				{
 					// Photos get the slideshow time as their duration. For example, a timeout of 5
 					// gives "0:00:05".
-					libraryContainer.Duration = TimeSpan.FromSeconds((double)UserSettings.Instance.SlideShowTimeout).ToString("h\\:mm\\:ss");
+					libraryContainer.Duration = TimeSpan.FromSeconds(UserSettings.Instance.SlideShowTimeout).ToString("h\\:mm\\:ss");
 					ObservableCollection<LibraryContainer> contentPhotoItems = this.ContentPhotoItems;
 					bool flag1 = false;
 					try
