@@ -802,7 +802,7 @@ namespace Evravel.ViewModels
 
                     for (int i = 0; i < _queueListBox.Items.Count; i++)
                     {
-                        PlayListItem pli = (_queueListBox.Items[i] as PlayListItem) as PlayListItem;
+                        PlayListItem pli = _queueListBox.Items[i] as PlayListItem;
                         // Greys only items found in PlayListFileStatus. ItemStatus is left
                         // unchanged.
                         if (CurrentDmr.PlayListFileStatus.ContainsKey(pli))
@@ -825,7 +825,7 @@ namespace Evravel.ViewModels
                 // Walks backwards because each removal shifts the items after it.
                 for (int i = _queueListBox.Items.Count - 1; i >= 0; i--)
                 {
-                    PlayListItem pli = (_queueListBox.Items[i] as PlayListItem) as PlayListItem;
+                    PlayListItem pli = _queueListBox.Items[i] as PlayListItem;
                     if (serverName == pli.LibraryContainer.Server.Name)
                     {
                         this.OnPlaylistItemRemove2(i);
@@ -851,7 +851,7 @@ namespace Evravel.ViewModels
                 _playListItemDisable = new List<PlayListItem>();
                 for (int i = 0; i < _queueListBox.Items.Count; i++)
                 {
-                    PlayListItem pli = (_queueListBox.Items[i] as PlayListItem) as PlayListItem;
+                    PlayListItem pli = _queueListBox.Items[i] as PlayListItem;
                     if (serverName == pli.LibraryContainer.Server.Name)
                     {
                         try
@@ -915,7 +915,7 @@ namespace Evravel.ViewModels
             {
                 for (int i = 0; i < _queueListBox.Items.Count; i++)
                 {
-                    PlayListItem pli = (_queueListBox.Items[i] as PlayListItem) as PlayListItem;
+                    PlayListItem pli = _queueListBox.Items[i] as PlayListItem;
                     try
                     {
                         // Example: 90 seconds gives "0:01:30". The format has no day part. A value

@@ -478,7 +478,7 @@ namespace Evravel.Views
         {
             // This step is skipped when it would push the offset above 0. For example, -163
             // becomes 0, but 0 would become 163 and is refused.
-            double left = this.WrapPanelWidth.Margin.Left + (double)this.itemwidth;
+            double left = this.WrapPanelWidth.Margin.Left + this.itemwidth;
             if (left <= 0.0)
             {
                 this.WrapPanelWidth.Margin = new Thickness(left, 0.0, 0.0, 0.0);
@@ -490,7 +490,7 @@ namespace Evravel.Views
         {
             // The step is taken only while some panel width is still left past the new offset.
             // With a 489 wide panel, 0 → -163 → -326 is allowed, but -489 is refused.
-            double left = this.WrapPanelWidth.Margin.Left - (double)this.itemwidth;
+            double left = this.WrapPanelWidth.Margin.Left - this.itemwidth;
             if (this.WrapPanelWidth.ActualWidth - Math.Abs(left) > 0.0)
             {
                 this.WrapPanelWidth.Margin = new Thickness(left, 0.0, 0.0, 0.0);
@@ -504,15 +504,15 @@ namespace Evravel.Views
             double pageCount = 0.0;
             // For an offset of -326 with a 489 wide panel, this gives index 3 and count 3, shown
             // as "3/3". Neither value is rounded.
-            pageIndex = Math.Abs(this.WrapPanelWidth.Margin.Left) / (double)this.itemwidth + 1.0;
+            pageIndex = Math.Abs(this.WrapPanelWidth.Margin.Left) / this.itemwidth + 1.0;
             // A panel narrower than one tile still counts as a single page.
-            if (this.WrapPanelWidth.ActualWidth < (double)this.itemwidth)
+            if (this.WrapPanelWidth.ActualWidth < this.itemwidth)
             {
                 pageCount = 1.0;
             }
             else
             {
-                pageCount = this.WrapPanelWidth.ActualWidth / (double)this.itemwidth;
+                pageCount = this.WrapPanelWidth.ActualWidth / this.itemwidth;
             }
             this.PageNumberText = pageIndex + "/" + pageCount;
             this.SetPageButtonState(pageIndex, pageCount);
@@ -533,7 +533,7 @@ namespace Evravel.Views
                 // It steps back by one tile so the last page stays visible.
                 if (margin.Left < 0.0 && this.WrapPanelWidth.ActualWidth != 0.0 && this.WrapPanelWidth.ActualWidth == Math.Abs(this.WrapPanelWidth.Margin.Left))
                 {
-                    this.WrapPanelWidth.Margin = new Thickness(this.WrapPanelWidth.Margin.Left + (double)this.itemwidth, 0.0, 0.0, 0.0);
+                    this.WrapPanelWidth.Margin = new Thickness(this.WrapPanelWidth.Margin.Left + this.itemwidth, 0.0, 0.0, 0.0);
                 }
                 this.PageIndex();
             }

@@ -34,7 +34,7 @@ namespace Evravel.Wizard.Pages
             }
 
             // Clearing the focus style hides the dashed focus rectangle on the button.
-            btnMediastreamingPop.FocusVisualStyle = (System.Windows.Style)null;
+            btnMediastreamingPop.FocusVisualStyle = null;
 
             // With SELECTTYPE set, the "continue" hint is hidden, because there is no next step to
             // point to.

@@ -40,7 +40,7 @@ namespace Evravel.Wizard.Pages
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             // Clearing the focus style hides the dashed focus rectangle on the restart button.
-            btnReboot.FocusVisualStyle = (System.Windows.Style)null;
+            btnReboot.FocusVisualStyle = null;
 
             this.Desc1.Text = SmartShare.Properties.Resources.resource_str_Wi_End_Msg.Replace("@@@", Environment.NewLine);
 

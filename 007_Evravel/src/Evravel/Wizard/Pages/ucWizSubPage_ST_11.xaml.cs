@@ -59,7 +59,7 @@ namespace Evravel.Wizard.Pages
                 ViewImage.Source = new BitmapImage(new Uri(csCommon.ImagePath + "w3_11.jpg"));
             }
 
-            btnNetworkAndSherePop.FocusVisualStyle = (System.Windows.Style)null;
+            btnNetworkAndSherePop.FocusVisualStyle = null;
 
             this.Desc1.Text = SmartShare.Properties.Resources.resource_str_Wi_ST_N_Msg1.Replace("@@@", Environment.NewLine);
 

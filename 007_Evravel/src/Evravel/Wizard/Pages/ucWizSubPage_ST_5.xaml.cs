@@ -61,7 +61,7 @@ namespace Evravel.Wizard.Pages
             }
 
             // Clearing the focus style hides the dashed focus rectangle on the button.
-            btnNetworkAndSherePop.FocusVisualStyle = (System.Windows.Style)null;
+            btnNetworkAndSherePop.FocusVisualStyle = null;
 
             this.Desc1.Text = SmartShare.Properties.Resources.resource_str_Wi_ST_H_Msg1.Replace("@@@", Environment.NewLine);
 
