@@ -277,7 +277,7 @@ namespace Evravel
             btnClose.FocusVisualStyle = null;
 
             string[] IntroDescArr = null;
-            string IntroDesc = SmartShare.Properties.Resources.resource_str_IntroEvravelDesc.ToString();
+            string IntroDesc = SmartShare.Properties.Resources.resource_str_IntroEvravelDesc;
             IntroDesc = IntroDesc.Replace("SmartShare", "#");
             IntroDesc = IntroDesc.Replace("@@@", Environment.NewLine);
             IntroDescArr = IntroDesc.Split('#');

@@ -130,7 +130,7 @@ namespace Evravel.Wizard
             // Decides whether this press finishes, by comparing the button label with the
             // localized finish string. NextPage and PreviousPage set that label from the same
             // resource, so the label and this check must stay in step.
-            if ((DataContext as WizardViewModel).ButtonNextAndComplete == SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString())
+            if ((DataContext as WizardViewModel).ButtonNextAndComplete == SmartShare.Properties.Resources.resource_str_Wi_SetEnd)
             {
                 bool settingIsSet = false;
                 bool stepDone = false;
@@ -391,8 +391,8 @@ namespace Evravel.Wizard
         {
             string isSet;
             #region == D/M/S Main의 설정 값 ==
-            string Resources_str_WiO_Set = SmartShare.Properties.Resources.resource_str_WiO_Set.ToString();
-            string Resources_str_WiO_NotSet = SmartShare.Properties.Resources.resource_str_WiO_NotSet.ToString();
+            string Resources_str_WiO_Set = SmartShare.Properties.Resources.resource_str_WiO_Set;
+            string Resources_str_WiO_NotSet = SmartShare.Properties.Resources.resource_str_WiO_NotSet;
 
             try
             {
@@ -570,7 +570,7 @@ namespace Evravel.Wizard
                 // there, and Prev stays hidden.
                 if (bStartSelect == true)
                 {
-                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString();
+                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd;
 
                     if (bStartSelect == true)
                     {
@@ -581,11 +581,11 @@ namespace Evravel.Wizard
                 {
                     if (StartMainPage == 3)
                     {
-                        (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString();                        
+                        (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd;                        
                     }
                     else
                     {
-                        (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();                        
+                        (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;                        
                     }
 
                     // Prev is hidden on the first page of the full run and on the finish page.
@@ -619,11 +619,11 @@ namespace Evravel.Wizard
                             
                             if (bStartSelect == true && common.WIZARD_SUBPAGE_DMS.Length == SubPage)
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd;
                             }
                             else
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                             }
                         }
                         else
@@ -655,7 +655,7 @@ namespace Evravel.Wizard
                             // In the full run, move on to the playback step's main page.
                             if (bStartSelect == false)
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                                 StartMainPage = 1;
                                 SubPage = 0;
                                 NextPage();
@@ -676,18 +676,18 @@ namespace Evravel.Wizard
 
                             if (bStartSelect == true && WIZARD_SUBPAGE_DMR.Length == SubPage)
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd;
                             }
                             else
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                             }
                         }
                         else
                         {
                             if (bStartSelect == false)
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                                 StartMainPage = 2;
                                 SubPage = 0;
                                 NextPage();
@@ -747,11 +747,11 @@ namespace Evravel.Wizard
                                 }
                                 if (bStartSelect == true && WIZARD_SUBPAGE_ST.Length == SubPage)
                                 {
-                                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString();
+                                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd;
                                 }
                                 else
                                 {
-                                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                                 }
                             }
                             else
@@ -774,7 +774,7 @@ namespace Evravel.Wizard
                                 // press finishes.
                                 if (bStartSelect == false || hg.IsMember() != bHomeGroupStute)
                                 {
-                                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                                     StartMainPage = 3;
                                     SubPage = 0;
                                     NextPage();
@@ -797,7 +797,7 @@ namespace Evravel.Wizard
                             }
                             if (bStartSelect == false || hg.IsMember() != bHomeGroupStute)
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                                 StartMainPage = 3;
                                 SubPage = 0;
                                 NextPage();
@@ -843,7 +843,7 @@ namespace Evravel.Wizard
 
                 if (bStartSelect == true)
                 {
-                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd.ToString();
+                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_SetEnd;
 
                     if (bStartSelect == true)
                     {
@@ -852,7 +852,7 @@ namespace Evravel.Wizard
                 }
                 else
                 {
-                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                    (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
 
                     // Prev is hidden only on the very first page of the full run.
                     if (StartMainPage == 0 && SubPage == 0)
@@ -882,14 +882,14 @@ namespace Evravel.Wizard
                             else
                             {
                                 UI = common.WIZARD_SUBPAGE_DMS[SubPage - 1];
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                             }
                         }
                         else
                         {
                             if (bStartSelect == false)
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                                 StartMainPage = 0;
                                 SubPage = 0;
                                 PreviousPage();
@@ -911,14 +911,14 @@ namespace Evravel.Wizard
                             else
                             {
                                 UI = WIZARD_SUBPAGE_DMR[SubPage - 1];
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                             }
                         }
                         else
                         {
                             if (bStartSelect == false)
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                                 StartMainPage = 0;
                                 MenuSelecting(StartMainPage);
                                 // Going back from the playback main page returns to the last
@@ -952,7 +952,7 @@ namespace Evravel.Wizard
                             else
                             {
                                 UI = WIZARD_SUBPAGE_ST[SubPage - 1];
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                             }
                         }
                         else
@@ -969,7 +969,7 @@ namespace Evravel.Wizard
                             }
                             if (bStartSelect == false || hg.IsMember() != bHomeGroupStute)
                             {
-                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next.ToString();
+                                (DataContext as WizardViewModel).ButtonNextAndComplete = SmartShare.Properties.Resources.resource_str_Wi_Next;
                                 StartMainPage = 1;
                                 MenuSelecting(StartMainPage);
                                 // Going back from the sharing main page returns to the last
