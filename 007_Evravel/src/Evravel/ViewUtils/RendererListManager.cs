@@ -328,7 +328,6 @@ namespace Evravel.ViewUtils
                     {
                         if( element.Attribute( "IpAddress" ) != null )
                         {
-                            string dsa = item.IpAddress;
                         }
                     }
                     catch
