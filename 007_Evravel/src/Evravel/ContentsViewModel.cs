@@ -264,19 +264,19 @@ namespace Evravel
             if (ContentInfo == null)
                 return;
             // Distinct servers are counted by name. For example, items from A, A and B give 2.
-            List<string> ContentServerName = new List<string>();
+            List<string> contentServerNames = new List<string>();
             foreach (var item in list)
             {
-                bool AddItemFlag = false;
-                foreach (var item2 in ContentServerName)
+                bool isListed = false;
+                foreach (var item2 in contentServerNames)
                 {
                     if (item2 == item.Server.Name)
-                        AddItemFlag = true;
+                        isListed = true;
                 }
-                if (!AddItemFlag)
-                    ContentServerName.Add(item.Server.Name);
+                if (!isListed)
+                    contentServerNames.Add(item.Server.Name);
             }
-            ContentInfo.NumberOfCount_Server = ContentServerName.Count;
+            ContentInfo.NumberOfCount_Server = contentServerNames.Count;
         }
 
         public void DefaultContentCountChange(ObservableCollection<LibraryContainer> list)
@@ -309,19 +309,19 @@ namespace Evravel
             if (ContentInfo == null)
                 return;
             // Here servers are counted by UDN, over the filtered view rather than a given list.
-            List<Server> ContentServerName = new List<Server>();
+            List<Server> contentServers = new List<Server>();
             foreach (LibraryContainer item in this.ContentCollectionView.View)
             {
-                bool AddItemFlag = false;
-                foreach (var a in ContentServerName)
+                bool isListed = false;
+                foreach (var server in contentServers)
                 {
-                    if (item.Server.UniqueDeviceName == a.UniqueDeviceName)
-                        AddItemFlag = true;
+                    if (item.Server.UniqueDeviceName == server.UniqueDeviceName)
+                        isListed = true;
                 }
-                if (!AddItemFlag)
-                    ContentServerName.Add(item.Server);
+                if (!isListed)
+                    contentServers.Add(item.Server);
             }
-            ContentInfo.NumberOfCount_Server = ContentServerName.Count;
+            ContentInfo.NumberOfCount_Server = contentServers.Count;
         }
 
         public void SetMyServerName(string serverName)
@@ -392,13 +392,13 @@ namespace Evravel
                 // the local server never shows up twice.
                 foreach (Server server in this._mainViewModel.Servers)
                 {
-                    bool AddItemFlag = false;
+                    bool isListed = false;
                     foreach (ComboBoxItem comboBoxItem in ContentViewWin.cb_serverlists.Items)
                     {
                         if (server.UniqueDeviceName == comboBoxItem.Tag as string || server.UniqueDeviceName == UDN )
-                            AddItemFlag = true;
+                            isListed = true;
                     }
-                    if (!AddItemFlag)
+                    if (!isListed)
                     {
                         ComboBoxItem ContentserverItem = new ComboBoxItem();
                         ContentserverItem.Content = server.Name;
