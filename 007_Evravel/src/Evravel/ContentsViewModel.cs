@@ -418,13 +418,13 @@ namespace Evravel
 
                     foreach (ComboBoxItem comboBoxItem in ContentViewWin.cb_serverlists.Items)
                     {
-                        bool removeFlag = false;
+                        bool isKnown = false;
                         foreach (Server server in this._mainViewModel.Servers)
                         {
                             if (server.UniqueDeviceName == comboBoxItem.Tag as string)
-                                removeFlag = true;
+                                isKnown = true;
                         }
-                        if (!removeFlag && comboBoxItem.Tag != "ALLCONTENT" && !(comboBoxItem.Tag as string).Contains("MYCOMPUTER") && !(comboBoxItem.Tag as string).Contains(UDN))
+                        if (!isKnown && comboBoxItem.Tag != "ALLCONTENT" && !(comboBoxItem.Tag as string).Contains("MYCOMPUTER") && !(comboBoxItem.Tag as string).Contains(UDN))
                         {
                             removeItem.Add(comboBoxItem);
                         }
@@ -1474,19 +1474,19 @@ namespace Evravel
                         List<Cover> deleteList = new List<Cover>();
                         foreach (Cover cover in AlbumList.DataSource)
                         {
-                            bool deleteFlag = false;
+                            bool hasItem = false;
                             lock (this.ContentCollectionView.View.SourceCollection)
                             {
                                 foreach (LibraryContainer item in this.ContentCollectionView.View.SourceCollection)
                                 {
                                     if (item.Album != null && item.Album.Equals(cover.Name))
                                     {
-                                        deleteFlag = true;
+                                        hasItem = true;
                                         break;
                                     }
                                 }
                             }
-                            if (!deleteFlag)
+                            if (!hasItem)
                                 deleteList.Add(cover);
                         }
                         foreach (Cover cover in deleteList)
@@ -1569,18 +1569,18 @@ namespace Evravel
                         {
                             foreach (Cover cover in coverList)
                             {
-                                bool deleteFlag = false;
+                                bool hasItem = false;
                                 foreach (LibraryContainer item in this.ContentCollectionView.View.SourceCollection)
                                 {
                                     // A cover stays only if some item both matches the search text
                                     // and has that album name.
                                     if (SetSearchItem(item) && item.Album != null && item.Album.Equals(cover.Name))
                                     {
-                                        deleteFlag = true;
+                                        hasItem = true;
                                         break;
                                     }
                                 }
-                                if (!deleteFlag)
+                                if (!hasItem)
                                     deleteList.Add(cover);
                             }
                         }
@@ -1719,19 +1719,19 @@ namespace Evravel
                     List<Cover> deleteList = new List<Cover>();
                     foreach (Cover cover in AlbumList.DataSource)
                     {
-                        bool deleteFlag = false;
+                        bool hasItem = false;
                         lock (this.ContentCollectionView.View.SourceCollection)
                         {
                             foreach (LibraryContainer item in this.ContentCollectionView.View.SourceCollection)
                             {
                                 if (item.Album != null && item.Album.Equals(cover.Name))
                                 {
-                                    deleteFlag = true;
+                                    hasItem = true;
                                     break;
                                 }
                             }
                         }
-                        if (!deleteFlag)
+                        if (!hasItem)
                             deleteList.Add(cover);
                     }
                     foreach (Cover cover in deleteList)
@@ -1773,17 +1773,17 @@ namespace Evravel
                     {
                         foreach (Cover cover in coverList)
                         {
-                            bool deleteFlag = false;
+                            bool hasItem = false;
                             foreach (LibraryContainer item in this.ContentCollectionView.View.SourceCollection)
                             {
                                 // Covers whose album has no item matching the search are left out.
                                 if (SetSearchItem(item) && item.Album != null && item.Album.Equals(cover.Name))
                                 {
-                                    deleteFlag = true;
+                                    hasItem = true;
                                     break;
                                 }
                             }
-                            if (!deleteFlag)
+                            if (!hasItem)
                                 deleteList.Add(cover);
                         }
                     }
