@@ -40,7 +40,7 @@ namespace Evravel.Views
         }
         private LoggingMessageControl logger = LoggingMessageControl.Instance;
         private ListBoxItem hitResult;
-        private WrapPanel WrapPanelWidth;
+        private WrapPanel wrapPanel;
         private ObservableCollection<PlayListItem> hitResultList = new ObservableCollection<PlayListItem>();
         private int itemwidth = 163;
 
@@ -478,10 +478,10 @@ namespace Evravel.Views
         {
             // This step is skipped when it would push the offset above 0. For example, -163
             // becomes 0, but 0 would become 163 and is refused.
-            double left = this.WrapPanelWidth.Margin.Left + this.itemwidth;
+            double left = this.wrapPanel.Margin.Left + this.itemwidth;
             if (left <= 0.0)
             {
-                this.WrapPanelWidth.Margin = new Thickness(left, 0.0, 0.0, 0.0);
+                this.wrapPanel.Margin = new Thickness(left, 0.0, 0.0, 0.0);
             }
             this.PageIndex();
         }
@@ -490,10 +490,10 @@ namespace Evravel.Views
         {
             // The step is taken only while some panel width is still left past the new offset.
             // With a 489 wide panel, 0 → -163 → -326 is allowed, but -489 is refused.
-            double left = this.WrapPanelWidth.Margin.Left - this.itemwidth;
-            if (this.WrapPanelWidth.ActualWidth - Math.Abs(left) > 0.0)
+            double left = this.wrapPanel.Margin.Left - this.itemwidth;
+            if (this.wrapPanel.ActualWidth - Math.Abs(left) > 0.0)
             {
-                this.WrapPanelWidth.Margin = new Thickness(left, 0.0, 0.0, 0.0);
+                this.wrapPanel.Margin = new Thickness(left, 0.0, 0.0, 0.0);
             }
             this.PageIndex();
         }
@@ -504,15 +504,15 @@ namespace Evravel.Views
             double pageCount = 0.0;
             // For an offset of -326 with a 489 wide panel, this gives index 3 and count 3, shown
             // as "3/3". Neither value is rounded.
-            pageIndex = Math.Abs(this.WrapPanelWidth.Margin.Left) / this.itemwidth + 1.0;
+            pageIndex = Math.Abs(this.wrapPanel.Margin.Left) / this.itemwidth + 1.0;
             // A panel narrower than one tile still counts as a single page.
-            if (this.WrapPanelWidth.ActualWidth < this.itemwidth)
+            if (this.wrapPanel.ActualWidth < this.itemwidth)
             {
                 pageCount = 1.0;
             }
             else
             {
-                pageCount = this.WrapPanelWidth.ActualWidth / this.itemwidth;
+                pageCount = this.wrapPanel.ActualWidth / this.itemwidth;
             }
             this.PageNumberText = pageIndex + "/" + pageCount;
             this.SetPageButtonState(pageIndex, pageCount);
@@ -524,16 +524,16 @@ namespace Evravel.Views
             {
                 // The first WrapPanel that raises SizeChanged is cached, and the paging buttons
                 // work on it from then on.
-                if (this.WrapPanelWidth == null)
+                if (this.wrapPanel == null)
                 {
-                    this.WrapPanelWidth = (sender as WrapPanel);
+                    this.wrapPanel = (sender as WrapPanel);
                 }
-                Thickness margin = this.WrapPanelWidth.Margin;
+                Thickness margin = this.wrapPanel.Margin;
                 // If shrinking left the offset equal to the whole width, the view shows nothing.
                 // It steps back by one tile so the last page stays visible.
-                if (margin.Left < 0.0 && this.WrapPanelWidth.ActualWidth != 0.0 && this.WrapPanelWidth.ActualWidth == Math.Abs(this.WrapPanelWidth.Margin.Left))
+                if (margin.Left < 0.0 && this.wrapPanel.ActualWidth != 0.0 && this.wrapPanel.ActualWidth == Math.Abs(this.wrapPanel.Margin.Left))
                 {
-                    this.WrapPanelWidth.Margin = new Thickness(this.WrapPanelWidth.Margin.Left + this.itemwidth, 0.0, 0.0, 0.0);
+                    this.wrapPanel.Margin = new Thickness(this.wrapPanel.Margin.Left + this.itemwidth, 0.0, 0.0, 0.0);
                 }
                 this.PageIndex();
             }
