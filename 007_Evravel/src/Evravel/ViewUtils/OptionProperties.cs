@@ -560,14 +560,14 @@ namespace Evravel.ViewUtils
         {
             get
             {
-                return ViewTypeToString(GetStringOptionProperties("MovieViewType"));
+                return StringToViewType(GetStringOptionProperties("MovieViewType"));
             }
             set
             {
                 // View types outside this set are dropped silently, and no event is raised.
                 if (value == ViewType.Grid || value == ViewType.List || value == ViewType.Tile)
                 {
-                    SetStringOptionProperties("MovieViewType", StringToViewType(value));
+                    SetStringOptionProperties("MovieViewType", ViewTypeToString(value));
                     OnPropertyChanged("MovieViewType");
                 }
             }
@@ -577,13 +577,13 @@ namespace Evravel.ViewUtils
         {
             get
             {
-                return ViewTypeToString(GetStringOptionProperties("PhotoViewType"));
+                return StringToViewType(GetStringOptionProperties("PhotoViewType"));
             }
             set
             {
                 if (value == ViewType.Grid || value == ViewType.List || value == ViewType.Tile)
                 {
-                    SetStringOptionProperties("PhotoViewType", StringToViewType(value));
+                    SetStringOptionProperties("PhotoViewType", ViewTypeToString(value));
                     OnPropertyChanged("PhotoViewType");
                 }
             }
@@ -593,14 +593,14 @@ namespace Evravel.ViewUtils
         {
             get
             {
-                return ViewTypeToString(GetStringOptionProperties("MusicViewType"));
+                return StringToViewType(GetStringOptionProperties("MusicViewType"));
             }
             set
             {
                 // Music alone also accepts Album.
                 if (value == ViewType.Grid || value == ViewType.List || value == ViewType.Tile || value == ViewType.Album)
                 {
-                    SetStringOptionProperties("MusicViewType", StringToViewType(value));
+                    SetStringOptionProperties("MusicViewType", ViewTypeToString(value));
                     OnPropertyChanged("MusicViewType");
                 }
             }
@@ -683,7 +683,7 @@ namespace Evravel.ViewUtils
         /// <summary>
         /// Turns a stored name into a ViewType. Empty or unknown text gives Grid.
         /// </summary>
-        private ViewType ViewTypeToString(string type)
+        private ViewType StringToViewType(string type)
         {
             if (type == "Album")
             {
@@ -704,7 +704,7 @@ namespace Evravel.ViewUtils
             return ViewType.Grid;
         }
 
-        private string StringToViewType(ViewType type)
+        private string ViewTypeToString(ViewType type)
         {
             if (type == ViewType.Album)
             {
