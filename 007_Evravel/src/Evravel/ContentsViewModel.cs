@@ -264,19 +264,19 @@ namespace Evravel
             if (ContentInfo == null)
                 return;
             // Distinct servers are counted by name. For example, items from A, A and B give 2.
-            List<string> ContentServerName = new List<string>();
+            List<string> contentServerNames = new List<string>();
             foreach (var item in list)
             {
-                bool AddItemFlag = false;
-                foreach (var item2 in ContentServerName)
+                bool isListed = false;
+                foreach (var item2 in contentServerNames)
                 {
                     if (item2 == item.Server.Name)
-                        AddItemFlag = true;
+                        isListed = true;
                 }
-                if (!AddItemFlag)
-                    ContentServerName.Add(item.Server.Name);
+                if (!isListed)
+                    contentServerNames.Add(item.Server.Name);
             }
-            ContentInfo.NumberOfCount_Server = ContentServerName.Count;
+            ContentInfo.NumberOfCount_Server = contentServerNames.Count;
         }
 
         public void DefaultContentCountChange(ObservableCollection<LibraryContainer> list)
@@ -309,19 +309,19 @@ namespace Evravel
             if (ContentInfo == null)
                 return;
             // Here servers are counted by UDN, over the filtered view rather than a given list.
-            List<Server> ContentServerName = new List<Server>();
+            List<Server> contentServers = new List<Server>();
             foreach (LibraryContainer item in this.ContentCollectionView.View)
             {
-                bool AddItemFlag = false;
-                foreach (var a in ContentServerName)
+                bool isListed = false;
+                foreach (var server in contentServers)
                 {
-                    if (item.Server.UniqueDeviceName == a.UniqueDeviceName)
-                        AddItemFlag = true;
+                    if (item.Server.UniqueDeviceName == server.UniqueDeviceName)
+                        isListed = true;
                 }
-                if (!AddItemFlag)
-                    ContentServerName.Add(item.Server);
+                if (!isListed)
+                    contentServers.Add(item.Server);
             }
-            ContentInfo.NumberOfCount_Server = ContentServerName.Count;
+            ContentInfo.NumberOfCount_Server = contentServers.Count;
         }
 
         public void SetMyServerName(string serverName)
@@ -392,13 +392,13 @@ namespace Evravel
                 // the local server never shows up twice.
                 foreach (Server server in this._mainViewModel.Servers)
                 {
-                    bool AddItemFlag = false;
+                    bool isListed = false;
                     foreach (ComboBoxItem comboBoxItem in ContentViewWin.cb_serverlists.Items)
                     {
                         if (server.UniqueDeviceName == comboBoxItem.Tag as string || server.UniqueDeviceName == UDN )
-                            AddItemFlag = true;
+                            isListed = true;
                     }
-                    if (!AddItemFlag)
+                    if (!isListed)
                     {
                         ComboBoxItem ContentserverItem = new ComboBoxItem();
                         ContentserverItem.Content = server.Name;
@@ -418,13 +418,13 @@ namespace Evravel
 
                     foreach (ComboBoxItem comboBoxItem in ContentViewWin.cb_serverlists.Items)
                     {
-                        bool removeFlag = false;
+                        bool isKnown = false;
                         foreach (Server server in this._mainViewModel.Servers)
                         {
                             if (server.UniqueDeviceName == comboBoxItem.Tag as string)
-                                removeFlag = true;
+                                isKnown = true;
                         }
-                        if (!removeFlag && comboBoxItem.Tag != "ALLCONTENT" && !(comboBoxItem.Tag as string).Contains("MYCOMPUTER") && !(comboBoxItem.Tag as string).Contains(UDN))
+                        if (!isKnown && comboBoxItem.Tag != "ALLCONTENT" && !(comboBoxItem.Tag as string).Contains("MYCOMPUTER") && !(comboBoxItem.Tag as string).Contains(UDN))
                         {
                             removeItem.Add(comboBoxItem);
                         }
@@ -916,9 +916,9 @@ namespace Evravel
             }
         }
 
-        public void ChangeSelectAllButtonName(bool btnName)
+        public void ChangeSelectAllButtonName(bool selectAll)
         {
-            SelectAllButtonContent = btnName;
+            SelectAllButtonContent = selectAll;
         }
 
         protected void OnSearchContents()
@@ -986,14 +986,14 @@ namespace Evravel
             mainViewModel.RefreshRenderer(true);
         }
 
-        protected void OnToggleSelectDeselectAll(bool btnName)
+        protected void OnToggleSelectDeselectAll(bool selectAll)
         {
             Debug.WriteLine("~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~");
             if (!mainViewModel.ShowNetworkWarining())
                 return;
             if (OptionProperties.Instance.SoundStatus)
                 mainViewModel.PlaySound(SmartShare.Properties.Resources.Windows_Startup);
-            if (btnName)
+            if (selectAll)
             {
                 ContentsView.SelectAll();
                 ContentViewWin.ContentInfomationVisibleControl();
@@ -1474,19 +1474,19 @@ namespace Evravel
                         List<Cover> deleteList = new List<Cover>();
                         foreach (Cover cover in AlbumList.DataSource)
                         {
-                            bool deleteFlag = false;
+                            bool hasItem = false;
                             lock (this.ContentCollectionView.View.SourceCollection)
                             {
                                 foreach (LibraryContainer item in this.ContentCollectionView.View.SourceCollection)
                                 {
                                     if (item.Album != null && item.Album.Equals(cover.Name))
                                     {
-                                        deleteFlag = true;
+                                        hasItem = true;
                                         break;
                                     }
                                 }
                             }
-                            if (!deleteFlag)
+                            if (!hasItem)
                                 deleteList.Add(cover);
                         }
                         foreach (Cover cover in deleteList)
@@ -1569,18 +1569,18 @@ namespace Evravel
                         {
                             foreach (Cover cover in coverList)
                             {
-                                bool deleteFlag = false;
+                                bool hasItem = false;
                                 foreach (LibraryContainer item in this.ContentCollectionView.View.SourceCollection)
                                 {
                                     // A cover stays only if some item both matches the search text
                                     // and has that album name.
                                     if (SetSearchItem(item) && item.Album != null && item.Album.Equals(cover.Name))
                                     {
-                                        deleteFlag = true;
+                                        hasItem = true;
                                         break;
                                     }
                                 }
-                                if (!deleteFlag)
+                                if (!hasItem)
                                     deleteList.Add(cover);
                             }
                         }
@@ -1719,19 +1719,19 @@ namespace Evravel
                     List<Cover> deleteList = new List<Cover>();
                     foreach (Cover cover in AlbumList.DataSource)
                     {
-                        bool deleteFlag = false;
+                        bool hasItem = false;
                         lock (this.ContentCollectionView.View.SourceCollection)
                         {
                             foreach (LibraryContainer item in this.ContentCollectionView.View.SourceCollection)
                             {
                                 if (item.Album != null && item.Album.Equals(cover.Name))
                                 {
-                                    deleteFlag = true;
+                                    hasItem = true;
                                     break;
                                 }
                             }
                         }
-                        if (!deleteFlag)
+                        if (!hasItem)
                             deleteList.Add(cover);
                     }
                     foreach (Cover cover in deleteList)
@@ -1773,17 +1773,17 @@ namespace Evravel
                     {
                         foreach (Cover cover in coverList)
                         {
-                            bool deleteFlag = false;
+                            bool hasItem = false;
                             foreach (LibraryContainer item in this.ContentCollectionView.View.SourceCollection)
                             {
                                 // Covers whose album has no item matching the search are left out.
                                 if (SetSearchItem(item) && item.Album != null && item.Album.Equals(cover.Name))
                                 {
-                                    deleteFlag = true;
+                                    hasItem = true;
                                     break;
                                 }
                             }
-                            if (!deleteFlag)
+                            if (!hasItem)
                                 deleteList.Add(cover);
                         }
                     }
@@ -2535,15 +2535,15 @@ namespace Evravel
                         // first.
                         this.ContentCollectionView.SortDescriptions.Clear();
 
-                        string ss = SortText(msg);
-                        FileLogger.Instance.Log(LogLevel.DEBUG, "SortHeaderChange : " + ss);
+                        string sortProperty = SortText(msg);
+                        FileLogger.Instance.Log(LogLevel.DEBUG, "SortHeaderChange : " + sortProperty);
                         FileLogger.Instance.Log(LogLevel.DEBUG, "SortHeaderChange : " + Direction);
                         // Direction starts as Descending and only changes when a header is clicked
                         // again.
-                        this.ContentCollectionView.SortDescriptions.Add(new SortDescription(ss, Direction));
+                        this.ContentCollectionView.SortDescriptions.Add(new SortDescription(sortProperty, Direction));
                         // FrameSize gets FrameSize2 as a second key, so items with the same first
                         // value are ordered by the second one.
-                        if (ss.Equals("FrameSize"))
+                        if (sortProperty.Equals("FrameSize"))
                             this.ContentCollectionView.SortDescriptions.Add(new SortDescription("FrameSize2", Direction));
 
                         // The header texts are raised again so the arrow moves to the new sort
@@ -2747,10 +2747,10 @@ namespace Evravel
                 ContentCollectionView.View.MoveCurrentToFirst();
                 do
                 {
-                    LibraryContainer courtContainer = ContentCollectionView.View.CurrentItem as LibraryContainer;       
-                    if (selectedContents.Contains(courtContainer))
+                    LibraryContainer currentContainer = ContentCollectionView.View.CurrentItem as LibraryContainer;       
+                    if (selectedContents.Contains(currentContainer))
                     {
-                        HitResultList.Add(courtContainer);
+                        HitResultList.Add(currentContainer);
                     }
                 } while (ContentCollectionView.View.MoveCurrentToNext());
             }
@@ -2761,9 +2761,9 @@ namespace Evravel
                 ContentCollectionView.View.MoveCurrentToFirst();
                 do
                 {
-                    LibraryContainer courtContainer = ContentCollectionView.View.CurrentItem as LibraryContainer;
-                    if (courtContainer != null)
-                        HitResultList.Add(courtContainer);
+                    LibraryContainer currentContainer = ContentCollectionView.View.CurrentItem as LibraryContainer;
+                    if (currentContainer != null)
+                        HitResultList.Add(currentContainer);
                 } while (ContentCollectionView.View.MoveCurrentToNext());
             }
         }

@@ -271,7 +271,7 @@ namespace Evravel.ViewModels
 		{
 			if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 			{
-				this.PlaySound((Stream)SmartShare.Properties.Resources.Windows_Startup);
+				this.PlaySound(SmartShare.Properties.Resources.Windows_Startup);
 			}
 			if (this.optionWindowStart)
 			{
@@ -329,7 +329,7 @@ namespace Evravel.ViewModels
 		{
 			if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 			{
-				this.PlaySound((Stream)SmartShare.Properties.Resources.Windows_Startup);
+				this.PlaySound(SmartShare.Properties.Resources.Windows_Startup);
 			}
 			try
 			{
@@ -609,7 +609,7 @@ namespace Evravel.ViewModels
 								// Photo and music sizes are parsed as Int32. A size above
 								// 2147483647 throws and is left out of the total. Movie sizes are
 								// parsed as double.
-								num1 = num1 + (double)int.Parse(libraryContainer.Size);
+								num1 = num1 + int.Parse(libraryContainer.Size);
 							}
 							catch
 							{
@@ -654,7 +654,7 @@ namespace Evravel.ViewModels
 						}
 						try
 						{
-							num2 = num2 + (double)int.Parse(selectedItem1.Size);
+							num2 = num2 + int.Parse(selectedItem1.Size);
 						}
 						catch
 						{
@@ -998,7 +998,7 @@ namespace Evravel.ViewModels
 			SystemEvents.PowerModeChanged += new PowerModeChangedEventHandler(this.ChangeSystemMode);
 			if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 			{
-				this.PlaySound((Stream)SmartShare.Properties.Resources._4pagechange);
+				this.PlaySound(SmartShare.Properties.Resources._4pagechange);
 			}
 			this.MovieViewType = Evravel.ViewUtils.OptionProperties.Instance.MovieViewType;
 			this.PhotoViewType = Evravel.ViewUtils.OptionProperties.Instance.PhotoViewType;
@@ -1019,10 +1019,10 @@ namespace Evravel.ViewModels
 				this.RefreshRenderer(true);
 			};
 			timer.Start();
-			this.dmrvm._dmrView.DMRItemMouseEnter += new Evravel.Views.DMRItemMouseEvent((bool e) => {
+			this.dmrvm._dmrView.DMRItemMouseEnter += new Evravel.Views.DMRItemMouseEvent((bool isMouseOver) => {
 				if (this.cvm.ContentViewWin != null)
 				{
-					this.cvm.ContentViewWin.text_DmrMouseOver_StateChanged(e);
+					this.cvm.ContentViewWin.text_DmrMouseOver_StateChanged(isMouseOver);
 				}
 			});
 			try
@@ -1192,7 +1192,7 @@ namespace Evravel.ViewModels
 				// 2-second tick after restarting RefreshUITimer.
 				int num1 = -1;
 				dispatcherTimer.Interval = new TimeSpan(0, 0, 2);
-				dispatcherTimer.Tick += (object e, EventArgs s) => {
+				dispatcherTimer.Tick += (object s, EventArgs e) => {
 					this.RefreshUITimer.Start();
 					if (num1 != -1)
 					{
@@ -2095,7 +2095,7 @@ namespace Evravel.ViewModels
 							}
 							if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 							{
-								this.PlaySound((Stream)SmartShare.Properties.Resources.Windows_Hardware_Remove);
+								this.PlaySound(SmartShare.Properties.Resources.Windows_Hardware_Remove);
 							}
 						}
 					}
@@ -2155,7 +2155,7 @@ namespace Evravel.ViewModels
 								}
 								if (Evravel.ViewUtils.OptionProperties.Instance.SoundStatus)
 								{
-									this.PlaySound((Stream)SmartShare.Properties.Resources.Windows_Hardware_Remove);
+									this.PlaySound(SmartShare.Properties.Resources.Windows_Hardware_Remove);
 								}
 							}
 						}
@@ -2407,21 +2407,21 @@ namespace Evravel.ViewModels
 					};
 					this.createLibraryXmlRunner.Start();
 				}
-				string[] name = new string[this.Servers.Count];
-				string[] strArrays = new string[this.Servers.Count];
+				string[] uniqueDeviceNames = new string[this.Servers.Count];
+				string[] names = new string[this.Servers.Count];
 				string[] ipAddresses = new string[this.Servers.Count];
 				lock (this.Servers)
 				{
 					int num = 0;
 					foreach (Server _server in this._servers)
 					{
-						name[num] = _server.UniqueDeviceName;
-						strArrays[num] = _server.Name;
+						uniqueDeviceNames[num] = _server.UniqueDeviceName;
+						names[num] = _server.Name;
 						ipAddresses[num] = _server.IPAddress.ToString();
 						num++;
 					}
 				}
-				UserSettings.Instance.saveDMSLIST(name, strArrays, ipAddresses);
+				UserSettings.Instance.saveDMSLIST(uniqueDeviceNames, names, ipAddresses);
 			}
 			catch
 			{
@@ -2643,7 +2643,7 @@ namespace Evravel.ViewModels
 				// num holds the index last handled, so a server is started only once per cursor
 				// value.
 				int num = -1;
-				while (this.serverCount < (int)serverArr.Length)
+				while (this.serverCount < serverArr.Length)
 				{
 					// An abort returns straight away and skips the cleanup below. Setting the
 					// event first releases anything still waiting in WaitOne.
@@ -2664,7 +2664,7 @@ namespace Evravel.ViewModels
 						try
 						{
 							num = this.serverCount;
-							if (this.serverCount >= (int)serverArr.Length)
+							if (this.serverCount >= serverArr.Length)
 							{
 								this.isAggregationCompletedEvent.Set();
 								break;
@@ -2773,7 +2773,7 @@ namespace Evravel.ViewModels
 		{
 			Control control = new Control()
 			{
-				MinWidth = (double)0
+				MinWidth = 0
 			};
 			this.cvm.Progressbar.Visibility = Visibility.Hidden;
 		}
@@ -3096,7 +3096,7 @@ namespace Evravel.ViewModels
 				{
 					// Photos get the slideshow time as their duration. For example, a timeout of 5
 					// gives "0:00:05".
-					libraryContainer.Duration = TimeSpan.FromSeconds((double)UserSettings.Instance.SlideShowTimeout).ToString("h\\:mm\\:ss");
+					libraryContainer.Duration = TimeSpan.FromSeconds(UserSettings.Instance.SlideShowTimeout).ToString("h\\:mm\\:ss");
 					ObservableCollection<LibraryContainer> contentPhotoItems = this.ContentPhotoItems;
 					bool flag1 = false;
 					try
@@ -3464,41 +3464,41 @@ namespace Evravel.ViewModels
 		/// </summary>
 		public void SetError(StandardError eCode)
 		{
-			string item = (string)ResourceDictionaryUtil.Resources["ErrorText_Generic"];
+			string errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Generic"];
 			switch (eCode)
 			{
 				case StandardError.SE_PLAY:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Play"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Play"];
 					break;
 				}
 				case StandardError.SE_PAUSE:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Pause"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Pause"];
 					break;
 				}
 				case StandardError.SE_STOP:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Stop"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Stop"];
 					break;
 				}
 				case StandardError.SE_SEEK:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Seek"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Seek"];
 					break;
 				}
 				case StandardError.SE_SETVOLUME:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Volume"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Volume"];
 					break;
 				}
 				case StandardError.SE_INVALID_FORMAT:
 				{
-					item = (string)ResourceDictionaryUtil.Resources["ErrorText_Format"];
+					errorMessage = (string)ResourceDictionaryUtil.Resources["ErrorText_Format"];
 					break;
 				}
 			}
-			this.InformationErrorViewModel = new InformationErrorViewModel(item);
+			this.InformationErrorViewModel = new InformationErrorViewModel(errorMessage);
 		}
 
 		public void PlaySound(Stream path)
