@@ -328,6 +328,7 @@ namespace Evravel.ViewUtils
                     {
                         if( element.Attribute( "IpAddress" ) != null )
                         {
+                            element.Attribute( "IpAddress" ).Value = item.IpAddress;
                         }
                     }
                     catch
