@@ -167,11 +167,11 @@ namespace SmartShareDMR
                 y /= (96d);
 
                 //work area..
-                System.Windows.Forms.Screen[] allScreens = new System.Windows.Forms.Screen[] { screen };
+                System.Windows.Forms.Screen[] windowScreen = new System.Windows.Forms.Screen[] { screen };
 
                 // Only the screen that holds the window is walked. The
                 // window's Left, in DIPs, is compared with each screen's left edge scaled to DIPs.
-                foreach (System.Windows.Forms.Screen obj in allScreens)
+                foreach (System.Windows.Forms.Screen obj in windowScreen)
                 {
                
                 // This branch takes the first screen whose left edge is at or right of the
@@ -653,7 +653,7 @@ namespace SmartShareDMR
                             }
                         }
 
-                        // Same rule as Next: -1 when Currentlib is not in queueList.
+                        // -1 when Currentlib is not in queueList, 0 when it is the first item: nothing comes before it.
                         this.next_index = queueList.IndexOf(Currentlib);
                         if(
                             this.next_index<1)
