@@ -689,15 +689,7 @@ namespace Evravel.Models
                                     NO_MEDIA_OVERLAP = false;
                                     // If the position query fails, zero position and zero duration
                                     // are used instead.
-                                    PlayListItemPosition position = null;
-                                    try
-                                    {
-                                        position = Renderer.GetCurrentTrackPosition(CurrentPlayItem);
-                                    }
-                                    catch
-                                    {
-                                        position = new PlayListItemPosition(TimeSpan.Zero, TimeSpan.Zero);
-                                    }
+                                    PlayListItemPosition position = GetTrackPositionOrZero();
 
                                     if (this.CurrentPlayItem == null)
                                     {
