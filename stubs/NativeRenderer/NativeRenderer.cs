@@ -2,7 +2,7 @@
 // that DMRServiceCtrl wraps (MediaRenderer, PLT_UPnP, the MediaRenderer_SetChangedState* functions,
 // the constructor taking name, GUID and log folder, StartService), which can't be had here.
 // It is a partial part of DMRServiceCtrl, so it is compiled into 005's assembly through a
-// <Compile Include> link in 005_LibMediaRenderer/LibMediaRenderer.csproj; it has no project of its own.
+// <Compile Include> link in LibMediaRenderer/LibMediaRenderer.csproj; it has no project of its own.
 // It keeps the state the host reports, and takes a controller's requests (the Control* methods, a
 // direct call in place of the network) and calls the bridge's On* methods as the native renderer
 // does. UPnP Play carries no URI, so the URI and metadata of SetAVTransportURI are kept for Play.
