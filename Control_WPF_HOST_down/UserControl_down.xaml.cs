@@ -208,7 +208,7 @@ namespace Control_WPF_HOST_down
                     image_next_btn.IsEnabled = true;
                 }
 
-                if (playlist_index > 1)
+                if (playlist_index > 0)
                 {
                     image_prev_btn.IsEnabled = true;
                       
@@ -298,8 +298,8 @@ namespace Control_WPF_HOST_down
                     slider_seek_video.Value = 0;
                     bottom_label_position.Content = "0:00:00";
 
-                    image_pause_btn.Visibility = Visibility.Visible;
-                    image_play_btn.Visibility = Visibility.Hidden;
+                    image_pause_btn.Visibility = Visibility.Hidden;
+                    image_play_btn.Visibility = Visibility.Visible;
 
                     regedit_io.fctSetReg("GALRALIO\\SELSALIO Smart Share", "set_control_btn", 3);
                 }
@@ -321,8 +321,8 @@ namespace Control_WPF_HOST_down
                  slider_seek_video.Value = 0;
                  bottom_label_position.Content = "0:00:00";
 
-                 image_pause_btn.Visibility = Visibility.Visible;
-                 image_play_btn.Visibility = Visibility.Hidden;
+                 image_pause_btn.Visibility = Visibility.Hidden;
+                 image_play_btn.Visibility = Visibility.Visible;
 
                  if (playlist_count <= 1)
                  {
@@ -344,7 +344,7 @@ namespace Control_WPF_HOST_down
                          return;
                      }
 
-                     if (playlist_index > 1)
+                     if (playlist_index > 0)
                      {
                          image_prev_btn.IsEnabled = true;
 
@@ -378,16 +378,18 @@ namespace Control_WPF_HOST_down
         {
             Messagebottom(1);
 
-            image_pause_btn.Visibility = Visibility.Hidden;
-            image_play_btn.Visibility = Visibility.Visible;            
+            image_pause_btn.Visibility = Visibility.Visible;
+            image_play_btn.Visibility = Visibility.Hidden;
+
+            dispatchTimer.Start();
         }
 
         private void image_pause_btn_Click(object sender, RoutedEventArgs e)
         {
             Messagebottom(2);
 
-            image_pause_btn.Visibility = Visibility.Visible;
-            image_play_btn.Visibility = Visibility.Hidden;
+            image_pause_btn.Visibility = Visibility.Hidden;
+            image_play_btn.Visibility = Visibility.Visible;
             
             dispatchTimer.Stop();
         }
@@ -443,7 +445,7 @@ namespace Control_WPF_HOST_down
             
             if (playlist_count != 0)
             {
-                if (playlist_count - 1 == playlist_index + 1)
+                if (playlist_count - 1 > playlist_index + 1)
                 {
                     image_next_btn.IsEnabled = true;
                 }
