@@ -137,10 +137,10 @@ namespace SmartShareDMR.Utils
             #region Get SmartShareDMR reg value
             try
             {
-                RegistryKey myRegKey = Registry.LocalMachine.OpenSubKey("SOFTWARE", true);
+                RegistryKey myRegKey = Registry.LocalMachine.OpenSubKey("SOFTWARE");
                 // If the subkey is absent this returns null, and the next GetValue throws into the
                 // empty catch, leaving every field null.
-                RegistryKey testRegKey = myRegKey.OpenSubKey("GALRALIO\\SELSALIO Smart Share", true);
+                RegistryKey testRegKey = myRegKey.OpenSubKey("GALRALIO\\SELSALIO Smart Share");
 
                 // Each GetValue is called twice, once to test and once to read, so a concurrent
                 // write between the two calls could be seen inconsistently.
