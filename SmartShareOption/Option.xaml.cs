@@ -654,7 +654,7 @@ namespace SmartShareOption
 
         public void DMSStartToPlay(TreeViewWithIcons hitResult)
         {
-            if (hitResult.Type != libDragType.TreeViewType.Folder)
+            if (hitResult.Type != libDragType.TreeViewType.Folder && hitResult.Type != libDragType.TreeViewType.VirtualFolder)
             {
                 // With the server off, the user must agree to start it. Declining returns without
                 // playing.

@@ -201,9 +201,9 @@ namespace SmartShareOption.ViewUtils
         
         public void SelectedContentPlay()
         {
-            // Folders never play. Every other type goes through the server start, the playlist
-            // write and the play request.
-            if (Type != TreeViewType.Folder)
+            // Folders never play. Every other type, which CreatWPLFile writes, goes through the
+            // server start, the playlist write and the play request.
+            if (Type != TreeViewType.Folder && Type != TreeViewType.VirtualFolder)
             {
                 if (!DMSProtocol.Instance.IsDMSStart)
                 {
