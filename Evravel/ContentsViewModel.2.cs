@@ -1772,12 +1772,11 @@ namespace Evravel
                         }
                     }
                     int cnt = 0;
-                    // Each music item produces one Cover, so an album with several tracks yields
-                    // several Covers with the same Name. Covers with a null Name (untagged albums)
-                    // are never added.
+                    // Each music item produces one Cover, and GetAlbumIndex keeps one Cover per
+                    // Name. Covers with a null Name (untagged albums) are never added.
                     foreach (Cover item in sortMusicList)
                     {
-                        if (item.Name != null && CurrentViewType == ViewType.Album)
+                        if (item.Name != null && CurrentViewType == ViewType.Album && GetAlbumIndex(item) == -1)
                         {
                             AlbumList.Add(item);
                             AlbumList.SetChangeCoverFlowItem(-1);
@@ -1935,7 +1934,7 @@ namespace Evravel
                     }
                     foreach (Cover item in temporaryList)
                     {
-                        if (item.Name != null && CurrentViewType == ViewType.Album)
+                        if (item.Name != null && CurrentViewType == ViewType.Album && GetAlbumIndex(item) == -1)
                         {
                             AlbumList.Add(item);
                             AlbumList.SetChangeCoverFlowItem(-1);

@@ -1657,7 +1657,7 @@ namespace Evravel
 
         /// <summary>
         /// This rebuilds the cover list from scratch. It empties AlbumList first and adds a cover
-        /// for each music item whose album name is set.
+        /// for each album name that music items set, once per name.
         /// </summary>
         private void SetAlbumList()
         {
@@ -1699,7 +1699,7 @@ namespace Evravel
                     int SleepCount = 0;
                     foreach (Cover item in coverList)
                     {
-                        if (item.Name != null && CurrentViewType == ViewType.Album)
+                        if (item.Name != null && CurrentViewType == ViewType.Album && GetAlbumIndex(item) == -1)
                         {
                             AlbumList.Add(item);
                             AlbumList.SetChangeCoverFlowItem(-1);
@@ -1801,7 +1801,7 @@ namespace Evravel
                     }
                     foreach (Cover item in coverList)
                     {
-                        if (item.Name != null && CurrentViewType == ViewType.Album)
+                        if (item.Name != null && CurrentViewType == ViewType.Album && GetAlbumIndex(item) == -1)
                         {
                             AlbumList.Add(item);
                             AlbumList.SetChangeCoverFlowItem(-1);
