@@ -102,18 +102,18 @@ namespace Evravel.ViewUtils
 
         #region Xml
         /// <summary>
-        /// Opening with FileMode.Open is only a probe for whether the file exists. Any failure, not
-        /// just a missing file, makes the catch overwrite it with an empty DMRList root.
+        /// Opening with FileMode.Open is only a probe for whether the file exists. Only a missing
+        /// file makes the catch write an empty DMRList root.
         /// </summary>
         public void CreateRendererListXmlFile()
         {
             try
             {
-                FileStream fs = new FileStream(DMRListXmlFileName, FileMode.Open, FileAccess.ReadWrite);
+                FileStream fs = new FileStream(DMRListXmlFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 fs.Flush();
                 fs.Close();
             }
-            catch
+            catch (FileNotFoundException)
             {
                 XmlTextWriter xw = null;
                 xw = new XmlTextWriter(DMRListXmlFileName, System.Text.Encoding.UTF8);
@@ -134,15 +134,15 @@ namespace Evravel.ViewUtils
         /// <summary>
         /// Windows Media Player renderers report a name with a trailing " (...)" suffix, which is
         /// cut at the last " (". For example, "Living Room (WMP)" becomes "Living Room". If the
-        /// name matches but has no " (", the failed match has Index 0 and the result is an empty
-        /// string.
+        /// name matches but has no " (", it is kept whole.
         /// </summary>
         public string DmrNickName(string modelName, string name)
         {
             Match result = Regex.Match(modelName.ToLower(), "windows media player");
+            Match cut = Regex.Match(name, " \\(", RegexOptions.RightToLeft);
             if (result.Success)
             {
-                return name.Substring(0, Regex.Match(name, " \\(", RegexOptions.RightToLeft).Index);
+                return cut.Success ? name.Substring(0, cut.Index) : name;
             }
             else
             {
@@ -150,7 +150,7 @@ namespace Evravel.ViewUtils
                 if (result.Success)
                 {
 
-                    return name.Substring(0, Regex.Match(name, " \\(", RegexOptions.RightToLeft).Index);
+                    return cut.Success ? name.Substring(0, cut.Index) : name;
                 }
             }
 

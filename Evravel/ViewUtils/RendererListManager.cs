@@ -77,13 +77,13 @@ namespace Evravel.ViewUtils
         {
             try
             {
-                // FileMode.Open throws when the file does not exist, and that exception is what
+                // FileMode.Open throws when the file does not exist, and that exception alone
                 // leads to writing a new list.
-                FileStream fs = new FileStream( DMRListXmlFileName, FileMode.Open, FileAccess.ReadWrite );
+                FileStream fs = new FileStream( DMRListXmlFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite );
                 fs.Flush();
                 fs.Close();
             }
-            catch
+            catch( FileNotFoundException )
             {
                 // A new list has only an empty DMRList root, so readers see zero DMR elements.
                 XmlTextWriter xmlWriter = new XmlTextWriter( DMRListXmlFileName, Encoding.UTF8 );
@@ -113,16 +113,17 @@ namespace Evravel.ViewUtils
             // Both strings must be non-null, since ToLower is called on them. The name is cut at
             // its last " (" when either the model name or the name contains "windows media
             // player". Example: "Den PC (Player)" gives "Den PC".
+            // RightToLeft finds the last " (", so "A (b) (c)" gives "A (b)". A name without " ("
+            // is kept whole.
+            Match cut = Regex.Match( name, " \\(", RegexOptions.RightToLeft );
             if( Regex.Match( modelName.ToLower(), "windows media player" ).Success == true )
             {
-                // RightToLeft finds the last " (", so "A (b) (c)" gives "A (b)". When there is no
-                // " (", the failed match has Index 0 and the result is an empty string.
-                return name.Substring( 0, Regex.Match( name, " \\(", RegexOptions.RightToLeft ).Index );
+                return cut.Success ? name.Substring( 0, cut.Index ) : name;
             }
 
             if( Regex.Match( name.ToLower(), "windows media player" ).Success == true )
             {
-                return name.Substring( 0, Regex.Match( name, " \\(", RegexOptions.RightToLeft ).Index );
+                return cut.Success ? name.Substring( 0, cut.Index ) : name;
             }
 
             return name;

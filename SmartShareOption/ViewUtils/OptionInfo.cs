@@ -31,7 +31,7 @@ namespace SmartShareOption.ViewUtils
         {
             try
             {
-                using (new FileStream(OptionsFilePath, FileMode.Open, FileAccess.ReadWrite))
+                using (new FileStream(OptionsFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                 }
                 return true;

@@ -80,17 +80,16 @@ namespace SmartShareOption.ViewUtils
         /// </summary>
         public void CreateRendererListXmlFile()
         {
-            // Opening with ReadWrite only tests that the file exists and can be opened. Any
-            // failure, including a file that exists but is locked or denied, falls into the catch,
-            // which overwrites it with an empty DMRList.
+            // Opening only tests that the file exists. A missing file alone falls into the catch,
+            // which writes an empty DMRList.
             try
             {
                 FileStream fStream = new FileStream(DMRListXmlFileName, FileMode.Open,
-                                                    FileAccess.ReadWrite);
+                                                    FileAccess.Read, FileShare.ReadWrite);
                 fStream.Flush();
                 fStream.Close();
             }
-            catch
+            catch (FileNotFoundException)
             {
                 XmlTextWriter itw = null;
                 itw = new XmlTextWriter(DMRListXmlFileName, Encoding.UTF8);
@@ -430,17 +429,17 @@ namespace SmartShareOption.ViewUtils
 
         /// <summary>
         /// For matching names, cuts the text from the last " (" on. With a matching model name,
-        /// "Library (PC1)" gives "Library". If " (" is absent, Index is 0 and the result is an
-        /// empty string.
+        /// "Library (PC1)" gives "Library". If " (" is absent, the name is kept whole.
         /// </summary>
         public string DmrNickName(string modelName, string name)
         {
             Match match = Regex.Match(modelName.ToLower(), "windows media player");
+            Match cut = Regex.Match(name, " \\(", RegexOptions.RightToLeft);
             if (match.Success)
-                return name.Substring(0, Regex.Match(name, " \\(", RegexOptions.RightToLeft).Index);
+                return cut.Success ? name.Substring(0, cut.Index) : name;
             match = Regex.Match(name.ToLower(), "windows media player");
             if (match.Success)
-                return name.Substring(0, Regex.Match(name, " \\(", RegexOptions.RightToLeft).Index);
+                return cut.Success ? name.Substring(0, cut.Index) : name;
 
             return name;
         }

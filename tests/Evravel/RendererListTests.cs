@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Evravel.Models;
 using Evravel.ViewUtils;
@@ -71,6 +72,30 @@ namespace Tests.Evravel
 
             Assert.False(RendererListManager.Instance.AddRendererItem(item));
             Assert.Null(RendererListManager.Instance.GetRendererItem(item.UID).UID);
+        }
+
+        [Fact]
+        public void AListHeldOpenByAReaderIsKept()
+        {
+            RendererItem item = NewRenderer("Hall", "Box");
+            RendererListManager.Instance.AddRendererItem(item);
+
+            using (new FileStream(RendererListManager.Instance.DMRListXmlFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                RendererListManager.Instance.CreateRendererListXmlFile();
+                global::MiniController.Utils.RendererListManager.Instance.CreateRendererListXmlFile();
+            }
+
+            Assert.Equal("Hall", RendererListManager.Instance.GetRendererItem(item.UID).NickName);
+        }
+
+        [Fact]
+        public void AMediaPlayerNameIsCutAtItsLastSuffixAndKeptWholeWithoutOne()
+        {
+            Assert.Equal("Den PC (a)", RendererListManager.Instance.DmrNickName("Windows Media Player", "Den PC (a) (user)"));
+            Assert.Equal("Den PC", RendererListManager.Instance.DmrNickName("Windows Media Player", "Den PC"));
+            Assert.Equal("Den PC", global::MiniController.Utils.RendererListManager.Instance.DmrNickName("Windows Media Player", "Den PC"));
+            Assert.Equal("Den PC", global::SmartShareOption.ViewUtils.RendererListManager.Instance.DmrNickName("Windows Media Player", "Den PC"));
         }
 
         private static RendererItem NewName(RendererItem item, string deviceName)

@@ -36,6 +36,11 @@ namespace Tests.Evravel
 
             CallDMSSetting("CreateDMSSetting");
             Assert.Equal(uuid, XElement.Load(path).Element("settingTable").Element("dms_uuid").Value);
+
+            // Also while another reader has the file open.
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                CallDMSSetting("CreateDMSSetting");
+            Assert.Equal(uuid, XElement.Load(path).Element("settingTable").Element("dms_uuid").Value);
         }
 
         [Fact]

@@ -33,6 +33,11 @@ namespace Tests.Option
                 Assert.False(device.SharingStatus);
                 Assert.Equal("icon7", device.DefaultIconName);
                 Assert.Equal("False", (string)XElement.Load(list.DMRListXmlFileName).Element("DMR").Attribute("SharingStatus"));
+
+                // The list is kept while another reader has it open.
+                using (new FileStream(list.DMRListXmlFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    list.CreateRendererListXmlFile();
+                Assert.Equal("Living room", list.GetRendererItems().Single().DeviceName);
             }
             finally
             {

@@ -23,8 +23,9 @@ namespace Tests.Option
                 OptionInfo.DMSName = "Den PC";
                 OptionInfo.OrgPlayRequestMessage = false;
                 OptionInfo.OrgTranscodingState = true;
-                // An existing file is kept as it is.
-                Assert.True(OptionInfo.CreateInfosFile());
+                // An existing file is kept as it is, also while another reader has it open.
+                using (new FileStream(OptionInfo.OptionsFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    Assert.True(OptionInfo.CreateInfosFile());
 
                 Assert.True(OptionInfo.DmsStart);
                 Assert.Equal("Den PC", OptionInfo.DMSName);

@@ -68,14 +68,14 @@ namespace MiniController.Utils
         public string DmrNickName(string modelName, string name)
         {
             // ToLower makes the match case-insensitive. For Windows Media Player devices the name
-            // is cut before its last " (", so "Den PC (user)" becomes "Den PC". If the name has no
-            // " (", the failed match has Index 0 and the result is empty. A null modelName or name
-            // throws.
+            // is cut before its last " (", so "Den PC (user)" becomes "Den PC". A name without
+            // " (" is kept whole. A null modelName or name throws.
             Match m0 = Regex.Match(modelName.ToLower(), "windows media player");
+            Match cut = Regex.Match(name, " \\(", RegexOptions.RightToLeft);
 
             if (m0.Success == true)
             {
-                return name.Substring(0, Regex.Match(name, " \\(", RegexOptions.RightToLeft).Index);
+                return cut.Success ? name.Substring(0, cut.Index) : name;
             }
             else
             {
@@ -84,7 +84,7 @@ namespace MiniController.Utils
 
                 if (m0.Success == true)
                 {
-                    return name.Substring(0, Regex.Match(name, " \\(", RegexOptions.RightToLeft).Index);
+                    return cut.Success ? name.Substring(0, cut.Index) : name;
                 }
                 else
                 {
@@ -648,16 +648,15 @@ namespace MiniController.Utils
         {
             try
             {
-                // Opening for read and write only probes the file. Any failure of the probe, not
-                // just a missing file, leads to writing a new empty DMRList root. The user's
-                // folder must already exist, or the writer throws as well.
-                FileStream fileStream = new FileStream(DMRListXmlFileName, FileMode.Open, FileAccess.ReadWrite);
+                // Opening only probes the file. A missing file alone leads to writing a new empty
+                // DMRList root. The user's folder must already exist, or the writer throws as well.
+                FileStream fileStream = new FileStream(DMRListXmlFileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
                 fileStream.Flush();
 
                 fileStream.Close();
             }
-            catch
+            catch (FileNotFoundException)
             {
                 XmlTextWriter textWriter = null;
                 //creates the file because it does not exist

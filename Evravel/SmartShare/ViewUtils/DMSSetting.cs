@@ -31,18 +31,18 @@ namespace SmartShare.ViewUtils
         }
 
         /// <summary>
-        /// Opening read/write tests that the file exists and is writable. Any failure, not only a
-        /// missing file, rewrites it, and every rewrite generates a new dms_uuid.
+        /// Opening tests that the file exists. Only a missing file is written, and every write
+        /// generates a new dms_uuid.
         /// </summary>
         public static void CreateDMSSetting()
         {
             try
             {
-                FileStream fs = new FileStream(DmsSettingPath, FileMode.Open, FileAccess.ReadWrite);
+                FileStream fs = new FileStream(DmsSettingPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 fs.Flush();
                 fs.Close();
             }
-            catch
+            catch (FileNotFoundException)
             {
                 XmlTextWriter xmlwriter = null;
                 xmlwriter = new XmlTextWriter(DmsSettingPath, System.Text.Encoding.UTF8);
